@@ -104,11 +104,11 @@ public class Affix : StatBase
     {
         rollRanges = new Dictionary<int, int[]>()
         {
-            { (int)Rarity.Normal, range0 },
-            { (int)Rarity.Magic, range1 },
-            { (int)Rarity.Rare, range2 },
-            { (int)Rarity.Epic, range3 },
-            { (int)Rarity.Unique, range4 }
+            { (int)ItemGenerator.Rarity.Salvaged, range0 },
+            { (int)ItemGenerator.Rarity.Forged, range1 },
+            { (int)ItemGenerator.Rarity.Enchanted, range2 },
+            { (int)ItemGenerator.Rarity.Blessed, range3 },
+            { (int)ItemGenerator.Rarity.God, range4 }
         };
     }
 }

@@ -211,7 +211,7 @@ using UnityEngine;
 
         //display cell tool tip
         if (ToolTipManager.manager.toolTipObject != toolTipInterface.customTooltipPosition && floorEffect) {
-             ToolTipManager.manager.AssignSkillToolTip(toolTipInterface.customTooltipPosition, floorEffect.groundSkill, floorEffect.remainingDuration, isAffix: true, copies: floorEffect.activations, manual: false);
+             ToolTipManager.manager.AssignSkillToolTip(toolTipInterface.customTooltipPosition, floorEffect.groundSkill, floorEffect.remainingDuration, isFloorEffect: true, remainingActivations: floorEffect.activations, isHidden: false);
         }
 
         isMouseHovered = true;
@@ -220,7 +220,7 @@ using UnityEngine;
 
             var castingCharCell =  playerController.CellIndex;
 
-            var attackDirection = cellIndex >= castingCharCell ? UserController.Direction.Right : UserController.Direction.Left;
+            var attackDirection = cellIndex >= castingCharCell ? UserController.Direction.RIGHT : UserController.Direction.LEFT;
 
             var skill = grid.targetModeSkill;
 
@@ -242,7 +242,7 @@ using UnityEngine;
 
                 if (skill is Movement)
                 {
-                    grid.SourceHighlight(castingCharCell, skill, attackDirection, flickerFlag: true);
+                    grid.SourceHighlight(castingCharCell, skill, attackDirection, showTargetCellOnly: true);
                 }
                 else if (cellIndex >= castingCharCell - skill.range && cellIndex <= castingCharCell + skill.range) //aoe can not be changed by movement
                 {

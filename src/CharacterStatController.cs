@@ -113,7 +113,7 @@ public class CharacterStatController : MonoBehaviour
             if (resource is AdrenalineController)
             {
                 // Adrenaline keeps its current value when its max changes, unlike the other bars.
-                resource.SetMax((int)statsInstance["Adrenaline"].GetValueWithMultipliers(), resetValue:false);
+                resource.SetMax((int)statsInstance["Adrenaline"].GetValueWithMultipliers(), refill:false);
             }
             else if(resource is SliderController)
             {
@@ -161,21 +161,21 @@ public class CharacterStatController : MonoBehaviour
             {
                 TextLineController textLine = Instantiate(HUDManager.manager.textLinePrefab, statDisplayObj).GetComponent<TextLineController>();
                 textLine.lineText.fontSize = 15;
-                textLine.InitializeTextLine(null, option2Button: false, option1Button: false, startHidden: true);
+                textLine.InitializeTextLine(null, false, false, true, false);
                 Vector2Int actionLimits = userController.aiInstance.GetTurnActionLimits();
                 Vector2Int movementLimits = userController.aiInstance.GetTurnMovementLimits();
                 textLine.UpdateMainText($"TURN LIMITS: \nActions: {actionLimits.x} - {actionLimits.y}\nMovement: {movementLimits.x} - {movementLimits.y}");
             }
         }
         
-        // Alternate lines start hidden, giving the list its striped look.
+        // Alternate lines take the alt alpha, giving the list its striped look.
         bool shade = false;
         foreach (var stat in statsInstance.Keys)
         {
             TextLineController textLine = Instantiate(HUDManager.manager.textLinePrefab, statDisplayObj).GetComponent<TextLineController>();
             textLine.lineText.fontSize = 15;
             statDisplayDict.Add(stat, textLine);
-            textLine.InitializeTextLine(null, startHidden: shade);
+            textLine.InitializeTextLine(null, false, false, shade, false);
 
             shade = !shade;
         }
@@ -334,7 +334,7 @@ public class CharacterStatController : MonoBehaviour
             // is flipped because GetHit takes damage.
             if (resource == ResourceType.Health)
             {
-                userController.GetHit(-change, effectStats, name: sourceStatusEffect.name); //deal damage to the player as a synthetic hit
+                userController.GetHit(-change, effectStats, null, sourceStatusEffect.name, change > 0 ? HitType.HEAL : HitType.DEFAULT); //deal damage to the player as a synthetic hit
             }
             else
             {

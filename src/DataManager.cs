@@ -181,7 +181,7 @@ public class DataManager : MonoBehaviour
         finally{
             file.Close();
             UnityEngine.Debug.Log(GetCurrentSettingsFileName(currentProfile) + " Saved.");
-            HUDManager.manager.DisplayTextPrompt("Profile: " + currentProfile + " Saved." ,textColor: ColorSelector.colors.UIAlert);
+            HUDManager.manager.DisplayTextPrompt("Profile: " + currentProfile + " Saved." ,color: ColorSelector.colors.UIAlert);
         }
     }
 
@@ -297,7 +297,7 @@ public class DataManager : MonoBehaviour
             gm.playerController_1.characterStatController.UpdateAllStats(true);
 
             Debug.Log(GetCurrentDataFileName(currentProfile) + " Loaded.");
-            HUDManager.manager.DisplayTextPrompt("Profile: " + currentProfile + " Loaded." ,textColor: ColorSelector.colors.UIAlert);
+            HUDManager.manager.DisplayTextPrompt("Profile: " + currentProfile + " Loaded." ,color: ColorSelector.colors.UIAlert);
 
             return LoadSettings();
 
@@ -389,7 +389,7 @@ public class DataManager : MonoBehaviour
            if (storage as EquipmentContainerBase != null) {
                //place
                newItem.transform.position = storage.transform.position;
-               (storage as EquipmentContainerBase).EquipItemToContainer(gridElement, reloading: true);
+               (storage as EquipmentContainerBase).EquipItemToContainer(gridElement, ignoreItemPlacement: true);
 
            } else {
 

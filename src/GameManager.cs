@@ -123,7 +123,7 @@ public class GameManager : MonoBehaviour
                     var roundData = currentFightTask.rounds[ii];
                     for (int jj = 0; jj < roundData.opponentData.Length; jj++)
                     {
-                        if (roundData.opponentData[jj].opponentType == FightTask.OpponentType.SPECIFIC)
+                        if (roundData.opponentData[jj].opponentType == FightTask.OpponentType.PREFAB)
                         {
                             npc = Instantiate(roundData.opponentData[jj].opponentPrefab);
                         }
@@ -423,7 +423,7 @@ public class GameManager : MonoBehaviour
         playerController_2.gameObject.SetActive(true);
         yield return new WaitForSeconds(0.5f);
 
-        AI oppAi = playerController_2.GetComponent<AI>();
+        AI oppAi = playerController_2.aiInstance;
         // Places the opponent behind player 1 by twice the AI's free space in cells, e.g. 2 cells
         // and size 1 gives x minus 4.
         float distance = playerController_1.transform.position.x + GridSystem.cellSize * (oppAi.CheckEmptySpaceFromTarget() * -2);

@@ -10,6 +10,8 @@ using UnityEngine;
 public class GridSystem : MonoBehaviour
 {
 	public static GridSystem manager;
+	// Cell icon categories, passed as the icon's duration change: a hit adds no duration.
+	public enum iconCategories { Hit = 0 }
 	private List<GameObject> gridIndex;
 	public GameObject cell;
 

@@ -4,6 +4,8 @@ using XNode;
 [CreateAssetMenu(fileName = "New Skill Tree", menuName = "Skill Tree")]
 public class SkillTree : NodeGraph
 {
+    public enum treeSide { A, B }
+
     public GameObject treeParent;//Parent prefab of a particular skill tree we load from
 
     public string treePrefabPath

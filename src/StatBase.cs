@@ -32,7 +32,8 @@ public class StatBase : ScriptableObject
         Instant,    // will occur after effect, before cast
         EndOfTurn,
         TurnBegin,
-        PerAction
+        PerAction,
+        Passive = Instant // stat effects are applied with the instant timing, when the status is gained
     }
 
     /// <summary>

@@ -117,7 +117,7 @@ public class SummonController : UserController
             if (summonSkill.SkillAllyAndSelfHitCheck(summonerUserController, otherHitbox.userController) == false)
                 return;
          
-            summonSkill.ShotgunCheckAndApplySkill(null, summonerUserController, otherHitbox.userController);
+            summonSkill.ShotgunCheckAndApplySkill(null, summonerUserController, otherHitbox.userController, false);
         }
 
         // Runs even when the other hitbox has no user controller, so any collision consumes the

@@ -40,8 +40,8 @@ public class TabController : MonoBehaviour
         //Initialize tabs for sub inventories
         switch (sidePanelManager.panelSide)    
         {
-            //Main sidebar (non-toggled) only has the character tab
-            case SidePanelManager.SidePanelSide.Main:
+            //Left sidebar (stash and shop): its tabs start hidden until a town building shows them
+            case HUDManager.PanelSide.LEFT:
                 HUDManager.manager.SetTabVisibilityState(false, tabType);
                 break;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static AffixDatabase;
+using static ItemAffixDatabase;
 using static SkillGraph;
 
 public class ToolTipManager : MonoBehaviour
@@ -384,7 +384,7 @@ public class ToolTipManager : MonoBehaviour
                 {
                     // Set the icon data for the current skilltree
                     GameObject newSkillTreeIcon = Instantiate(SkillTreeIcon, pickerGridTransform);
-                    newSkillTreeIcon.GetComponent<SkillTreeIconController>().Initialize(SkillTreeDatabase.GetSkillTreeRef(currentTreeID), index, button);
+                    newSkillTreeIcon.GetComponent<SkillTreeIconController>().Initialize(SkillTreeDatabase.GetSkillTreeRef(currentTreeID, false), index, button);
                 }
             }
 
@@ -393,7 +393,7 @@ public class ToolTipManager : MonoBehaviour
             {
                 // Set the icon data for the clear choice button
                 GameObject newSkillTreeIcon = Instantiate(SkillTreeIcon, pickerGridTransform);
-                newSkillTreeIcon.GetComponent<SkillTreeIconController>().Initialize(SkillTreeDatabase.GetSkillTreeRef(skilltreeID), index, button);
+                newSkillTreeIcon.GetComponent<SkillTreeIconController>().Initialize(SkillTreeDatabase.GetSkillTreeRef(skilltreeID, false), index, button);
             }
         }
         else

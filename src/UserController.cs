@@ -864,7 +864,7 @@ using UnityEngine.UI;
 
             if (fade)
             {
-                yield return characterPartController.FadeAllSprites(toTransparent:true);
+                yield return characterPartController.FadeAllSprites(isFadeOut:true);
                 disableFootStepSounds = true;
             }
             

@@ -170,7 +170,7 @@ public class Movement : TargetCast
 
         for (int i = 0; i < resourceCosts.Length; i++)
         {
-            ResourceCostEntry.CostType costType = resourceCosts[i].costType;
+            Skill.CostType costType = resourceCosts[i].costType;
             float computedCost = 0;
 
             //find stat on target

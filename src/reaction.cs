@@ -22,7 +22,7 @@ public class Reaction : Skill
         if (user.isPlayer)
         {
             // Players enter target mode first; others animate straight to the reaction trigger.
-            user.GetComponent<UserController>().TargetModeTrigger(this);
+            user.GetComponent<UserController>().TargetModeTrigger(this, user.CurrentCell);
         }
         else
         {

@@ -1,0 +1,6 @@
+public enum HandType
+{
+    OPEN,
+    CLOSED,
+    GRIP
+}

@@ -1,0 +1,9 @@
+public enum HitType
+{
+    DEFAULT,
+    CRITICAL,
+    GLANCING,
+    DODGED,
+    HEAL,
+    STUN
+}

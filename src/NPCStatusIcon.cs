@@ -1,0 +1,6 @@
+public enum NPCStatusIcon
+{
+    NONE,
+    QUESTION,
+    EXCLAMATION
+}

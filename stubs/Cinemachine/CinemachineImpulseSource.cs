@@ -1,0 +1,20 @@
+// Stand-in for the Cinemachine package (impulse source), written from the game's calls: no camera is shaken.
+using UnityEngine;
+
+namespace Cinemachine
+{
+    public class CinemachineImpulseSource : MonoBehaviour
+    {
+        public void GenerateImpulse()
+        {
+        }
+
+        public void GenerateImpulse(float force)
+        {
+        }
+
+        public void GenerateImpulse(Vector3 velocity)
+        {
+        }
+    }
+}

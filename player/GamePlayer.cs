@@ -78,6 +78,20 @@ public static class GamePlayer
             case "screen":
                 Console.Out.WriteLine(Screen());
                 return;
+            case "click":
+                Click(argument);
+                return;
+            case "hover":
+                Point(Find(argument));
+                Frames(1);
+                return;
+            case "drag":
+                string[] names = argument.Split(new[] { ' ' }, 2);
+                Drag(names[0], names.Length > 1 ? names[1] : names[0]);
+                return;
+            case "type":
+                Type(argument);
+                return;
         }
         KeyCode key;
         if (Enum.TryParse(command, out key))
@@ -87,6 +101,82 @@ public static class GamePlayer
             return;
         }
         Debug.LogError("Unknown command: " + line);
+    }
+
+    public static GameObject Find(string name)
+    {
+        foreach (GameObject go in Engine.AllObjects)
+        {
+            if (go.name == name && go.activeInHierarchy)
+            {
+                return go;
+            }
+        }
+        Debug.LogError("No active object named " + name);
+        return null;
+    }
+
+    static void Point(GameObject target)
+    {
+        Input.pointerTarget = target;
+        if (target == null)
+        {
+            return;
+        }
+        Camera camera = Camera.main;
+        bool onCanvas = target.transform is RectTransform && target.GetComponentInParent<Canvas>() != null;
+        Input.mousePosition = onCanvas || camera == null ? target.transform.position : camera.WorldToScreenPoint(target.transform.position);
+    }
+
+    public static void Click(string name)
+    {
+        GameObject target = Find(name);
+        if (target == null)
+        {
+            return;
+        }
+        Point(target);
+        Frames(1);
+        Input.PressKey(KeyCode.Mouse0);
+        Frames(2);
+    }
+
+    public static void Drag(string name, string to)
+    {
+        GameObject from = Find(name);
+        GameObject target = Find(to);
+        if (from == null || target == null)
+        {
+            return;
+        }
+        Point(from);
+        Frames(1);
+        Input.KeyDown(KeyCode.Mouse0);
+        Frames(1);
+        Point(target);
+        Frames(2);
+        Input.KeyUp(KeyCode.Mouse0);
+        Frames(1);
+    }
+
+    public static void Type(string text)
+    {
+        GameObject selected = UnityEngine.EventSystems.EventSystem.current == null ? null : UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+        UnityEngine.UI.InputField field = selected == null ? null : selected.GetComponent<UnityEngine.UI.InputField>();
+        TMPro.TMP_InputField tmpField = selected == null ? null : selected.GetComponent<TMPro.TMP_InputField>();
+        if (field != null)
+        {
+            field.text += text;
+        }
+        else if (tmpField != null)
+        {
+            tmpField.text += text;
+        }
+        else
+        {
+            Debug.LogError("No input field is selected");
+        }
+        Frames(1);
     }
 
     public static string Screen()

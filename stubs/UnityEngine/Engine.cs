@@ -42,8 +42,13 @@ namespace UnityEngine
             foreach (GameObject go in new List<GameObject>(objects))
             {
                 go.destroyed = true;
+                foreach (Component component in go.components)
+                {
+                    component.destroyed = true;
+                }
             }
             objects.Clear();
+            Resources.Unload();
             awakened.Clear();
             pendingStart.Clear();
             started.Clear();

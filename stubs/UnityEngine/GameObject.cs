@@ -106,8 +106,29 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform) && transform is RectTransform)
+            if (type == typeof(RectTransform))
             {
+                if (!(transform is RectTransform))
+                {
+                    Transform old = transform;
+                    RectTransform rect = (RectTransform)Activator.CreateInstance(type, true);
+                    rect.name = name;
+                    rect.owner = this;
+                    rect.localPosition = old.localPosition;
+                    rect.localRotation = old.localRotation;
+                    rect.localScale = old.localScale;
+                    rect.parentTransform = old.parentTransform;
+                    rect.children.AddRange(old.children);
+                    foreach (Transform child in old.children)
+                    {
+                        child.parentTransform = rect;
+                    }
+                    if (old.parentTransform != null)
+                    {
+                        old.parentTransform.children[old.parentTransform.children.IndexOf(old)] = rect;
+                    }
+                    components[0] = rect;
+                }
                 return transform;
             }
             return AddComponentInternal(type, true);

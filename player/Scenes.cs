@@ -14,6 +14,12 @@ public static class Scenes
             case "Main Menu":
                 BuildMainMenu();
                 break;
+            case "Town":
+                TownScene.Build();
+                break;
+            case "arenatest1":
+                ArenaScene.Build();
+                break;
         }
     }
 

@@ -49,9 +49,9 @@ public class ItemAffixDatabase : MonoBehaviour
     {
         ValidateDatabase(group);
 
-        // The folder is named by letter: group 0 reads "ItemAffix\A", group 1 reads "ItemAffix\B",
+        // The folder is named by letter: group 0 reads "ItemAffix/A", group 1 reads "ItemAffix/B",
         // and so on.
-        string groupDictionaryPath = "ItemAffix\\" + Convert.ToChar((int)group + 65);
+        string groupDictionaryPath = "ItemAffix/" + Convert.ToChar((int)group + 65);
         foreach (var itemAffix in Resources.LoadAll<Affix>(groupDictionaryPath))
         {
             string id = itemAffix.name;

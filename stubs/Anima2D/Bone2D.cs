@@ -6,29 +6,11 @@ namespace Anima2D
 {
     public class Bone2D : MonoBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private float m_Length = 1f;
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
-
-        public float localLength
-        {
-            get { return m_Length; }
-            set { m_Length = value; }
-        }
-
-        public Vector3 localEndPosition
-        {
-            get { return new Vector3(m_Length, 0f, 0f); }
-        }
+        public float localLength = 1f;
 
         public Vector3 endPosition
         {
-            get { return transform.TransformPoint(localEndPosition); }
+            get { return transform.TransformPoint(new Vector3(localLength, 0f, 0f)); }
         }
     }
 }

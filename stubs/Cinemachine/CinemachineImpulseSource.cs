@@ -8,13 +8,5 @@ namespace Cinemachine
         public void GenerateImpulse()
         {
         }
-
-        public void GenerateImpulse(float force)
-        {
-        }
-
-        public void GenerateImpulse(Vector3 velocity)
-        {
-        }
     }
 }

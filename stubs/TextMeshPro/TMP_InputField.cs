@@ -1,198 +1,55 @@
 // Stand-in for the TextMeshPro package (TMPro: TMP_InputField), written from the game's calls: the text is kept
-// and shown in its text component; a change invokes onValueChanged, and leaving the field (deselect or
-// DeactivateInputField) invokes onEndEdit. The start program types into the selected field.
-using System;
-using UnityEngine;
+// and a change invokes onValueChanged; leaving the field (deselect or DeactivateInputField) invokes onEndEdit.
+// The start program types into the selected field.
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
 {
     public class TMP_InputField : Selectable
     {
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SelectionEvent : UnityEvent<string>
-        {
-        }
-
-        [SerializeField] protected TMP_Text m_TextComponent;
-        [SerializeField] protected Graphic m_Placeholder;
-        [SerializeField] protected int m_CharacterLimit = 0;
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
-        [SerializeField] private SelectionEvent m_OnSelect = new SelectionEvent();
-        [SerializeField] private SelectionEvent m_OnDeselect = new SelectionEvent();
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] protected string m_Text = string.Empty;
-
-        [NonSerialized] private bool m_AllowInput;
-        private bool m_ShouldActivateOnSelect = true;
-
-        public TMP_Text textComponent
-        {
-            get { return m_TextComponent; }
-            set { m_TextComponent = value; }
-        }
-
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set { m_Placeholder = value; }
-        }
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set { m_CharacterLimit = Math.Max(0, value); }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
-        }
-
-        public SubmitEvent onSubmit
-        {
-            get { return m_OnSubmit; }
-            set { m_OnSubmit = value; }
-        }
-
-        public SelectionEvent onSelect
-        {
-            get { return m_OnSelect; }
-            set { m_OnSelect = value; }
-        }
-
-        public SelectionEvent onDeselect
-        {
-            get { return m_OnDeselect; }
-            set { m_OnDeselect = value; }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
-        public bool isFocused
-        {
-            get { return m_AllowInput; }
-        }
-
-        public bool shouldActivateOnSelect
-        {
-            get { return m_ShouldActivateOnSelect; }
-            set { m_ShouldActivateOnSelect = value; }
-        }
+        public UnityEvent<string> onValueChanged = new UnityEvent<string>();
+        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
+        private string content = "";
+        private bool editing;
 
         public string text
         {
-            get { return m_Text; }
-            set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
-        }
-
-        protected void SetText(string value, bool sendCallback)
-        {
-            if (value == null)
+            get { return content; }
+            set
             {
-                value = "";
-            }
-            if (m_CharacterLimit > 0 && value.Length > m_CharacterLimit)
-            {
-                value = value.Substring(0, m_CharacterLimit);
-            }
-            if (m_Text == value)
-            {
-                return;
-            }
-            m_Text = value;
-            if (m_TextComponent != null)
-            {
-                m_TextComponent.text = m_Text;
-            }
-            if (m_Placeholder != null)
-            {
-                m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
-            }
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(m_Text);
+                string newText = value ?? "";
+                if (newText != content)
+                {
+                    content = newText;
+                    onValueChanged.Invoke(content);
+                }
             }
         }
 
         public void ActivateInputField()
         {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != gameObject && !EventSystem.current.alreadySelecting)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject);
-            }
-            m_AllowInput = true;
+            Select();
+            editing = true;
         }
 
-        public void DeactivateInputField(bool clearSelection = false)
+        public void DeactivateInputField()
         {
-            if (!m_AllowInput)
+            if (editing)
             {
-                return;
-            }
-            m_AllowInput = false;
-            if (m_Placeholder != null)
-            {
-                m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
-            }
-            if (IsInteractable())
-            {
-                m_OnEndEdit.Invoke(m_Text);
-            }
-            if (clearSelection && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject && !EventSystem.current.alreadySelecting)
-            {
-                EventSystem.current.SetSelectedGameObject(null);
+                editing = false;
+                onEndEdit.Invoke(content);
             }
         }
 
-        public override void OnSelect(BaseEventData eventData)
+        internal override void Selected()
         {
-            base.OnSelect(eventData);
-            m_OnSelect.Invoke(m_Text);
-            if (m_ShouldActivateOnSelect)
-            {
-                ActivateInputField();
-            }
+            editing = true;
         }
 
-        public override void OnDeselect(BaseEventData eventData)
+        internal override void Deselected()
         {
             DeactivateInputField();
-            base.OnDeselect(eventData);
-            m_OnDeselect.Invoke(m_Text);
-        }
-
-        protected override void OnDisable()
-        {
-            DeactivateInputField();
-            base.OnDisable();
         }
     }
 }

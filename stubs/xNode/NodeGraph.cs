@@ -1,6 +1,6 @@
 // Stand-in for the xNode package (XNode.NodeGraph), written from the game's calls: a graph holds its nodes, and
-// Copy makes a graph of copied nodes whose links (ports, and node fields or lists of the graph and its nodes)
-// point into the copy.
+// Copy makes a graph of copied nodes whose node fields and lists (of the graph and of its nodes) point into
+// the copy.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,12 +11,7 @@ namespace XNode
 {
     public abstract class NodeGraph : ScriptableObject
     {
-        [SerializeField] public List<Node> nodes = new List<Node>();
-
-        public T AddNode<T>() where T : Node
-        {
-            return AddNode(typeof(T)) as T;
-        }
+        public List<Node> nodes = new List<Node>();
 
         public virtual Node AddNode(Type type, Vector2? position = null)
         {
@@ -26,98 +21,46 @@ namespace XNode
             {
                 node.position = position.Value;
             }
-            node.UpdatePorts();
             nodes.Add(node);
             return node;
-        }
-
-        public virtual Node CopyNode(Node original)
-        {
-            Node node = Instantiate(original);
-            node.graph = this;
-            node.CopyPortsFrom(original, null, null);
-            nodes.Add(node);
-            return node;
-        }
-
-        public virtual void RemoveNode(Node node)
-        {
-            node.ClearConnections();
-            nodes.Remove(node);
-            Destroy(node);
-        }
-
-        public virtual void Clear()
-        {
-            foreach (Node node in nodes.ToArray())
-            {
-                if (node != null)
-                {
-                    Destroy(node);
-                }
-            }
-            nodes.Clear();
         }
 
         public virtual NodeGraph Copy()
         {
             NodeGraph graph = Instantiate(this);
-            graph.nodes = new List<Node>();
-            foreach (Node original in nodes)
-            {
-                if (original == null)
-                {
-                    graph.nodes.Add(null);
-                    continue;
-                }
-                Node node = Instantiate(original);
-                node.graph = graph;
-                graph.nodes.Add(node);
-            }
             Dictionary<Node, Node> copies = new Dictionary<Node, Node>();
             for (int i = 0; i < nodes.Count; i++)
             {
                 if (nodes[i] != null)
                 {
-                    graph.nodes[i].CopyPortsFrom(nodes[i], nodes, graph.nodes);
-                    copies[nodes[i]] = graph.nodes[i];
+                    Node node = Instantiate(nodes[i]);
+                    node.graph = graph;
+                    copies[nodes[i]] = node;
+                    graph.nodes[i] = node;
                 }
             }
-            Redirect(graph, copies);
-            foreach (Node node in graph.nodes)
+            Remap(graph, copies);
+            foreach (Node node in copies.Values)
             {
-                if (node != null)
-                {
-                    Redirect(node, copies);
-                }
+                Remap(node, copies);
             }
             return graph;
         }
 
-        static void Redirect(UnityEngine.Object target, Dictionary<Node, Node> copies)
+        static void Remap(object target, Dictionary<Node, Node> copies)
         {
             foreach (FieldInfo field in ObjectCopier.SerializedFields(target.GetType()))
             {
                 object value = field.GetValue(target);
-                Node node = value as Node;
                 Node copy;
-                if (node != null)
+                if (value is Node && copies.TryGetValue((Node)value, out copy))
                 {
-                    if (copies.TryGetValue(node, out copy))
-                    {
-                        field.SetValue(target, copy);
-                    }
-                    continue;
+                    field.SetValue(target, copy);
                 }
                 IList list = value as IList;
-                if (list == null)
+                for (int i = 0; list != null && i < list.Count; i++)
                 {
-                    continue;
-                }
-                for (int i = 0; i < list.Count; i++)
-                {
-                    node = list[i] as Node;
-                    if (node != null && copies.TryGetValue(node, out copy))
+                    if (list[i] is Node && copies.TryGetValue((Node)list[i], out copy))
                     {
                         list[i] = copy;
                     }

@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine's UnityEngine.EventSystems package (EventSystem with its mouse input module),
-// written from the game's calls. Each frame it reads the pointer stand-in (Input.pointerTarget, mousePosition
-// and the mouse buttons) and sends enter/exit, down/up/click, begin-drag/drag/drop/end-drag to the handler
-// interfaces of the UI object under the pointer, as Unity's StandaloneInputModule does.
+// Stand-in for the Unity engine's UnityEngine.EventSystems package (EventSystem), written from the game's
+// calls. Each frame it reads the pointer stand-in (Input.pointerTarget, mousePosition and the mouse buttons)
+// and sends enter/exit, down/up/click and begin-drag/drag/drop/end-drag to the handler interfaces of the UI
+// object under the pointer and of its parents. A pointer down selects the selectable under it.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -10,160 +10,54 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
-        static readonly List<EventSystem> systems = new List<EventSystem>();
+        public static EventSystem current;
 
-        [SerializeField] private GameObject m_FirstSelected;
-        [SerializeField] private bool m_sendNavigationEvents = true;
-        [SerializeField] private int m_DragThreshold = 10;
-
-        [NonSerialized] private GameObject m_CurrentSelected;
-        [NonSerialized] private bool m_SelectionGuard;
-        [NonSerialized] private BaseEventData m_DummyData;
-        private readonly PointerEventData[] pointers = new PointerEventData[3];
-        private readonly GameObject[] lastOver = new GameObject[3];
-
-        public static EventSystem current
-        {
-            get
-            {
-                systems.RemoveAll(s => s == null || !s.isActiveAndEnabled);
-                return systems.Count > 0 ? systems[0] : null;
-            }
-            set
-            {
-                if (value == null)
-                {
-                    return;
-                }
-                systems.Remove(value);
-                systems.Insert(0, value);
-            }
-        }
-
-        public bool sendNavigationEvents
-        {
-            get { return m_sendNavigationEvents; }
-            set { m_sendNavigationEvents = value; }
-        }
-
-        public int pixelDragThreshold
-        {
-            get { return m_DragThreshold; }
-            set { m_DragThreshold = value; }
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
+        private GameObject selected;
+        private List<GameObject> hovered = new List<GameObject>();
+        private PointerEventData[] pointers = new PointerEventData[3];
+        private GameObject[] pressed = new GameObject[3];
+        private GameObject[] clicked = new GameObject[3];
+        private GameObject[] dragged = new GameObject[3];
+        private bool[] dragging = new bool[3];
+        private GameObject lastOver;
 
         public GameObject currentSelectedGameObject
         {
-            get { return m_CurrentSelected; }
+            get { return selected; }
         }
 
-        public bool alreadySelecting
+        public void SetSelectedGameObject(GameObject go)
         {
-            get { return m_SelectionGuard; }
-        }
-
-        BaseEventData baseEventDataCache
-        {
-            get
+            if (go == selected)
             {
-                if (m_DummyData == null)
+                return;
+            }
+            GameObject old = selected;
+            selected = go;
+            if (old != null)
+            {
+                foreach (Selectable selectable in old.GetComponents<Selectable>())
                 {
-                    m_DummyData = new BaseEventData(this);
+                    selectable.Deselected();
                 }
-                return m_DummyData;
             }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            SetSelectedGameObject(selected, baseEventDataCache);
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (m_SelectionGuard)
+            if (go != null)
             {
-                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
-                return;
+                foreach (Selectable selectable in go.GetComponents<Selectable>())
+                {
+                    selectable.Selected();
+                }
             }
-            m_SelectionGuard = true;
-            if (selected == m_CurrentSelected)
-            {
-                m_SelectionGuard = false;
-                return;
-            }
-            ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
-            m_CurrentSelected = selected;
-            ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
-            m_SelectionGuard = false;
         }
 
         public bool IsPointerOverGameObject()
         {
-            return IsPointerOverGameObject(-1);
+            return RaycastTarget(Input.pointerTarget) != null;
         }
 
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            PointerEventData data = pointers[0];
-            return data != null && data.pointerEnter != null;
-        }
-
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            foreach (BaseRaycaster module in FindObjectsOfType<BaseRaycaster>())
-            {
-                if (module.IsActive())
-                {
-                    module.Raycast(eventData, raycastResults);
-                }
-            }
-            raycastResults.Sort((a, b) => b.depth.CompareTo(a.depth));
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (!systems.Contains(this))
-            {
-                systems.Add(this);
-            }
-        }
-
-        protected override void OnDisable()
-        {
-            systems.Remove(this);
-            base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            if (m_CurrentSelected == null && m_FirstSelected != null)
-            {
-                SetSelectedGameObject(m_FirstSelected);
-            }
-        }
-
-        protected virtual void Update()
-        {
-            if (current != this)
-            {
-                return;
-            }
-            ProcessMouse();
-        }
-
-        // The UI object that a ray from the pointer would hit: the named object, or its nearest parent when it
-        // takes no raycasts; nothing when it is not a UI object or a canvas group above it blocks raycasts.
-        public static GameObject RaycastTarget(GameObject go)
+        // The UI object that the pointer hits: the pointed object, or its nearest parent when it takes no
+        // raycasts; nothing when it is not a UI object or a canvas group above it blocks raycasts.
+        internal static GameObject RaycastTarget(GameObject go)
         {
             if (go == null || !go.activeInHierarchy)
             {
@@ -172,7 +66,7 @@ namespace UnityEngine.EventSystems
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 Graphic graphic = t.GetComponent<Graphic>();
-                if (graphic == null && t.GetComponent<RectTransform>() == null)
+                if (graphic == null && !(t is RectTransform))
                 {
                     return null;
                 }
@@ -180,254 +74,201 @@ namespace UnityEngine.EventSystems
                 {
                     continue;
                 }
-                return BlocksRaycasts(t) ? t.gameObject : null;
+                for (Transform g = t; g != null; g = g.parent)
+                {
+                    CanvasGroup canvasGroup = g.GetComponent<CanvasGroup>();
+                    if (canvasGroup != null && canvasGroup.enabled && !canvasGroup.blocksRaycasts)
+                    {
+                        return null;
+                    }
+                }
+                return t.gameObject;
             }
             return null;
         }
 
-        static bool BlocksRaycasts(Transform t)
+        void OnEnable()
         {
-            for (; t != null; t = t.parent)
+            if (current == null)
             {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group == null || !group.enabled)
+                current = this;
+            }
+        }
+
+        void OnDisable()
+        {
+            if (current == this)
+            {
+                current = null;
+            }
+        }
+
+        void Update()
+        {
+            if (current != this)
+            {
+                return;
+            }
+            GameObject over = RaycastTarget(Input.pointerTarget);
+            Vector2 position = Input.mousePosition;
+            for (int button = 0; button < 3; button++)
+            {
+                if (pointers[button] == null)
+                {
+                    pointers[button] = new PointerEventData(this);
+                    pointers[button].button = (PointerEventData.InputButton)button;
+                    pointers[button].position = position;
+                }
+                pointers[button].delta = position - pointers[button].position;
+                pointers[button].position = position;
+                pointers[button].pointerEnter = over;
+            }
+            bool moved = pointers[0].delta != Vector2.zero || over != lastOver;
+            lastOver = over;
+            EnterAndExit(pointers[0], over);
+            for (int button = 0; button < 3; button++)
+            {
+                PointerEventData data = pointers[button];
+                if (Input.GetMouseButtonDown(button))
+                {
+                    Press(button, data, over);
+                }
+                else if (moved && dragged[button] != null && (Input.GetMouseButton(button) || Input.GetMouseButtonUp(button)))
+                {
+                    Drag(button, data);
+                }
+                if (Input.GetMouseButtonUp(button))
+                {
+                    Release(button, data, over);
+                }
+            }
+        }
+
+        void EnterAndExit(PointerEventData data, GameObject over)
+        {
+            List<GameObject> chain = new List<GameObject>();
+            for (Transform t = over == null ? null : over.transform; t != null; t = t.parent)
+            {
+                chain.Add(t.gameObject);
+            }
+            foreach (GameObject go in hovered.ToArray())
+            {
+                if (!chain.Contains(go))
+                {
+                    hovered.Remove(go);
+                    Send<IPointerExitHandler>(go, h => h.OnPointerExit(data));
+                }
+            }
+            for (int i = chain.Count - 1; i >= 0; i--)
+            {
+                if (!hovered.Contains(chain[i]))
+                {
+                    hovered.Add(chain[i]);
+                    Send<IPointerEnterHandler>(chain[i], h => h.OnPointerEnter(data));
+                }
+            }
+        }
+
+        void Press(int button, PointerEventData data, GameObject over)
+        {
+            if (button == 0)
+            {
+                Selectable selectable = over == null ? null : over.GetComponentInParent<Selectable>();
+                SetSelectedGameObject(selectable != null && selectable.interactable ? selectable.gameObject : null);
+            }
+            pressed[button] = SendUp<IPointerDownHandler>(over, h => h.OnPointerDown(data));
+            clicked[button] = FindHandler<IPointerClickHandler>(over);
+            if (pressed[button] == null)
+            {
+                pressed[button] = clicked[button];
+            }
+            dragged[button] = FindHandler<IDragHandler>(over);
+            dragging[button] = false;
+        }
+
+        void Drag(int button, PointerEventData data)
+        {
+            if (!dragging[button])
+            {
+                dragging[button] = true;
+                Send<IBeginDragHandler>(dragged[button], h => h.OnBeginDrag(data));
+                if (pressed[button] != dragged[button])
+                {
+                    Send<IPointerUpHandler>(pressed[button], h => h.OnPointerUp(data));
+                    pressed[button] = null;
+                    clicked[button] = null;
+                }
+            }
+            Send<IDragHandler>(dragged[button], h => h.OnDrag(data));
+        }
+
+        void Release(int button, PointerEventData data, GameObject over)
+        {
+            Send<IPointerUpHandler>(pressed[button], h => h.OnPointerUp(data));
+            if (clicked[button] != null && clicked[button] == FindHandler<IPointerClickHandler>(over))
+            {
+                Send<IPointerClickHandler>(clicked[button], h => h.OnPointerClick(data));
+            }
+            if (dragging[button])
+            {
+                SendUp<IDropHandler>(over, h => h.OnDrop(data));
+                Send<IEndDragHandler>(dragged[button], h => h.OnEndDrag(data));
+            }
+            pressed[button] = null;
+            clicked[button] = null;
+            dragged[button] = null;
+            dragging[button] = false;
+        }
+
+        static bool Send<T>(GameObject go, Action<T> call) where T : class
+        {
+            bool found = false;
+            if (go == null || !go.activeInHierarchy)
+            {
+                return found;
+            }
+            foreach (Component component in go.GetComponents<Component>())
+            {
+                T handler = component as T;
+                Behaviour behaviour = component as Behaviour;
+                if (handler == null || (behaviour != null && !behaviour.isActiveAndEnabled))
                 {
                     continue;
                 }
-                if (!group.blocksRaycasts)
+                found = true;
+                try
                 {
-                    return false;
+                    call(handler);
                 }
-                if (group.ignoreParentGroups)
+                catch (Exception e)
                 {
-                    return true;
+                    Debug.LogException(e);
                 }
             }
-            return true;
+            return found;
         }
 
-        PointerEventData GetPointer(int button)
+        static GameObject FindHandler<T>(GameObject go) where T : class
         {
-            if (pointers[button] == null)
+            for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
             {
-                pointers[button] = new PointerEventData(this);
-                pointers[button].pointerId = -1 - button;
-                pointers[button].button = (PointerEventData.InputButton)button;
-            }
-            return pointers[button];
-        }
-
-        void ProcessMouse()
-        {
-            GameObject over = RaycastTarget(Input.pointerTarget);
-            Vector2 position = Input.mousePosition;
-            PointerEventData left = GetPointer(0);
-            left.delta = position - left.position;
-            left.position = position;
-            left.scrollDelta = Vector2.zero;
-            left.pointerCurrentRaycast = MakeHit(over, position);
-            HandlePointerExitAndEnter(left, over);
-
-            for (int button = 0; button < 3; button++)
-            {
-                PointerEventData data = GetPointer(button);
-                if (button > 0)
+                foreach (Component component in t.GetComponents<Component>())
                 {
-                    data.position = left.position;
-                    data.delta = left.delta;
-                    data.pointerCurrentRaycast = left.pointerCurrentRaycast;
-                    data.pointerEnter = left.pointerEnter;
-                    data.hovered = left.hovered;
-                }
-                if (Input.GetMouseButtonDown(button))
-                {
-                    Press(data, over);
-                }
-                if (Input.GetMouseButton(button) || Input.GetMouseButtonUp(button))
-                {
-                    ProcessDrag(data, over, over != lastOver[button]);
-                }
-                lastOver[button] = over;
-                if (Input.GetMouseButtonUp(button))
-                {
-                    Release(data, over);
-                }
-            }
-        }
-
-        RaycastResult MakeHit(GameObject over, Vector2 position)
-        {
-            RaycastResult hit = new RaycastResult();
-            if (over != null)
-            {
-                hit.gameObject = over;
-                hit.module = over.GetComponentInParent<BaseRaycaster>();
-                hit.screenPosition = position;
-                hit.worldPosition = over.transform.position;
-            }
-            return hit;
-        }
-
-        static GameObject FindCommonRoot(GameObject a, GameObject b)
-        {
-            if (a == null || b == null)
-            {
-                return null;
-            }
-            for (Transform t1 = a.transform; t1 != null; t1 = t1.parent)
-            {
-                for (Transform t2 = b.transform; t2 != null; t2 = t2.parent)
-                {
-                    if (t1 == t2)
+                    Behaviour behaviour = component as Behaviour;
+                    if (component is T && (behaviour == null || behaviour.isActiveAndEnabled))
                     {
-                        return t1.gameObject;
+                        return t.gameObject;
                     }
                 }
             }
             return null;
         }
 
-        void HandlePointerExitAndEnter(PointerEventData data, GameObject newEnterTarget)
+        static GameObject SendUp<T>(GameObject go, Action<T> call) where T : class
         {
-            if (newEnterTarget == null || data.pointerEnter == null)
-            {
-                foreach (GameObject hovered in data.hovered.ToArray())
-                {
-                    ExecuteEvents.Execute(hovered, data, ExecuteEvents.pointerExitHandler);
-                }
-                data.hovered.Clear();
-                if (newEnterTarget == null)
-                {
-                    data.pointerEnter = null;
-                    return;
-                }
-            }
-            if (data.pointerEnter == newEnterTarget && newEnterTarget)
-            {
-                return;
-            }
-            GameObject commonRoot = FindCommonRoot(data.pointerEnter, newEnterTarget);
-            if (data.pointerEnter != null)
-            {
-                for (Transform t = data.pointerEnter.transform; t != null; t = t.parent)
-                {
-                    if (commonRoot != null && commonRoot.transform == t)
-                    {
-                        break;
-                    }
-                    ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
-                    data.hovered.Remove(t.gameObject);
-                }
-            }
-            data.pointerEnter = newEnterTarget;
-            if (newEnterTarget != null)
-            {
-                for (Transform t = newEnterTarget.transform; t != null && t.gameObject != commonRoot; t = t.parent)
-                {
-                    ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
-                    data.hovered.Add(t.gameObject);
-                }
-            }
-        }
-
-        void Press(PointerEventData data, GameObject over)
-        {
-            data.eligibleForClick = true;
-            data.delta = Vector2.zero;
-            data.dragging = false;
-            data.useDragThreshold = true;
-            data.pressPosition = data.position;
-            data.pointerPressRaycast = data.pointerCurrentRaycast;
-
-            GameObject selectHandler = ExecuteEvents.GetEventHandler<ISelectHandler>(over);
-            if (selectHandler != m_CurrentSelected)
-            {
-                SetSelectedGameObject(null, data);
-            }
-
-            GameObject newPressed = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
-            GameObject newClick = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
-            if (newPressed == null)
-            {
-                newPressed = newClick;
-            }
-            float time = Time.unscaledTime;
-            if (newPressed == data.lastPress && time - data.clickTime < 0.3f)
-            {
-                data.clickCount++;
-            }
-            else
-            {
-                data.clickCount = 1;
-            }
-            data.clickTime = time;
-            data.pointerPress = newPressed;
-            data.rawPointerPress = over;
-            data.pointerClick = newClick;
-
-            data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
-            if (data.pointerDrag != null)
-            {
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
-            }
-        }
-
-        void ProcessDrag(PointerEventData data, GameObject over, bool targetChanged)
-        {
-            if (data.pointerDrag == null)
-            {
-                return;
-            }
-            bool moved = data.IsPointerMoving() || targetChanged;
-            if (!data.dragging && moved && ShouldStartDrag(data, over))
-            {
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
-                data.dragging = true;
-            }
-            if (data.dragging && moved)
-            {
-                if (data.pointerPress != data.pointerDrag)
-                {
-                    ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-                    data.eligibleForClick = false;
-                    data.pointerPress = null;
-                    data.rawPointerPress = null;
-                }
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
-            }
-        }
-
-        bool ShouldStartDrag(PointerEventData data, GameObject over)
-        {
-            if (!data.useDragThreshold || over != data.pointerPressRaycast.gameObject)
-            {
-                return true;
-            }
-            return (data.pressPosition - data.position).magnitude >= m_DragThreshold;
-        }
-
-        void Release(PointerEventData data, GameObject over)
-        {
-            ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
-            if (data.pointerClick != null && data.pointerClick == clickHandler && data.eligibleForClick)
-            {
-                ExecuteEvents.Execute(data.pointerClick, data, ExecuteEvents.pointerClickHandler);
-            }
-            if (data.pointerDrag != null && data.dragging)
-            {
-                ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.dropHandler);
-            }
-            data.eligibleForClick = false;
-            data.pointerPress = null;
-            data.rawPointerPress = null;
-            data.pointerClick = null;
-            if (data.pointerDrag != null && data.dragging)
-            {
-                ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
-            }
-            data.dragging = false;
-            data.pointerDrag = null;
+            GameObject handler = FindHandler<T>(go);
+            Send(handler, call);
+            return handler;
         }
     }
 }

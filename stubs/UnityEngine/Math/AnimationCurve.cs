@@ -9,16 +9,6 @@ namespace UnityEngine
     {
         public Keyframe[] keys = new Keyframe[0];
 
-        public AnimationCurve()
-        {
-        }
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = (Keyframe[])keys.Clone();
-            Array.Sort(this.keys, (first, second) => first.time.CompareTo(second.time));
-        }
-
         public float Evaluate(float time)
         {
             if (keys == null || keys.Length == 0)

@@ -28,25 +28,21 @@ namespace UnityEngine
         public float x
         {
             get { return xMinValue; }
-            set { xMinValue = value; }
         }
 
         public float y
         {
             get { return yMinValue; }
-            set { yMinValue = value; }
         }
 
         public float width
         {
             get { return widthValue; }
-            set { widthValue = value; }
         }
 
         public float height
         {
             get { return heightValue; }
-            set { heightValue = value; }
         }
 
         public float xMin
@@ -72,11 +68,6 @@ namespace UnityEngine
         public Vector2 size
         {
             get { return new Vector2(widthValue, heightValue); }
-            set
-            {
-                widthValue = value.x;
-                heightValue = value.y;
-            }
         }
 
         public bool Overlaps(Rect other)

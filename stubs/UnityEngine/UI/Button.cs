@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.UI package (Button), written from the game's calls: a left click
 // on an active, interactable button invokes onClick.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -8,35 +7,14 @@ namespace UnityEngine.UI
 {
     public class Button : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
+        public UnityEvent onClick = new UnityEvent();
 
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
+        public void OnPointerClick(PointerEventData eventData)
         {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
-
-        private void Press()
-        {
-            if (!IsActive() || !IsInteractable())
+            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable())
             {
-                return;
+                onClick.Invoke();
             }
-            m_OnClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            Press();
         }
     }
 }

@@ -1,43 +1,10 @@
-// Stand-in for the Unity engine's UnityEngine.UI package (Shadow, Outline), written from the game's calls: the
-// effect's settings are kept; nothing is drawn.
+// Stand-in for the Unity engine's UnityEngine.UI package (Outline), written from the game's calls: it is only
+// turned on and off; nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-        protected Graphic graphic
-        {
-            get { return GetComponent<Graphic>(); }
-        }
-    }
-
-    public class Shadow : BaseMeshEffect
-    {
-        [SerializeField] private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        [SerializeField] private Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        [SerializeField] private bool m_UseGraphicAlpha = true;
-
-        public Color effectColor
-        {
-            get { return m_EffectColor; }
-            set { m_EffectColor = value; }
-        }
-
-        public Vector2 effectDistance
-        {
-            get { return m_EffectDistance; }
-            set { m_EffectDistance = value; }
-        }
-
-        public bool useGraphicAlpha
-        {
-            get { return m_UseGraphicAlpha; }
-            set { m_UseGraphicAlpha = value; }
-        }
-    }
-
-    public class Outline : Shadow
+    public class Outline : UIBehaviour
     {
     }
 }

@@ -2,50 +2,24 @@
 // into the rectangle's plane (directly for an overlay canvas, through the camera otherwise).
 namespace UnityEngine
 {
-    public sealed class RectTransformUtility
+    public static class RectTransformUtility
     {
-        RectTransformUtility()
-        {
-        }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            if (cam == null)
-            {
-                worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
-            }
-            else
-            {
-                Vector3 onCamera = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
-                worldPoint = new Vector3(onCamera.x, onCamera.y, rect.position.z);
-            }
-            return true;
-        }
-
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            Vector3 worldPoint;
-            if (ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out worldPoint))
+            Vector3 worldPoint = new Vector3(screenPoint.x, screenPoint.y, 0f);
+            if (cam != null)
             {
-                localPoint = rect.InverseTransformPoint(worldPoint);
-                return true;
+                worldPoint = cam.ScreenToWorldPoint(worldPoint);
             }
-            localPoint = Vector2.zero;
-            return false;
+            worldPoint.z = rect.position.z;
+            localPoint = rect.InverseTransformPoint(worldPoint);
+            return true;
         }
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
         {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
             Vector2 local;
-            if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local))
-            {
-                return false;
-            }
+            ScreenPointToLocalPointInRectangle(rect, screenPoint, null, out local);
             Rect r = rect.rect;
             return local.x >= r.x && local.x < r.x + r.width && local.y >= r.y && local.y < r.y + r.height;
         }

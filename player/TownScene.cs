@@ -1,0 +1,106 @@
+// The Town scene (build scene 1), made in code as the scene holds it: the managers and HUD, the player, the
+// camera, the walkable ground, the NPCs with their buildings (shop, stash) and the town's windows (dialogue,
+// fight modal).
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class TownScene
+{
+    public static void Build()
+    {
+        Hud.BuildManagers();
+        GameManager gameManager = Hud.BuildGameManager();
+        HUDManager hud = Hud.BuildCanvas(true);
+        gameManager.playerController_1 = Hud.Player("Player", new Vector3(0f, 5f, 0f));
+        BuildCamera();
+        Hud.Node("TownManager", null, typeof(TownManager));
+
+        GameObject ground = Hud.Node("Walkable Area", null);
+        ground.AddComponent<BoxCollider2D>().size = new Vector2(120f, 6f);
+        ground.transform.position = new Vector3(0f, 5f, 0f);
+        ground.AddComponent<WalkableArea>();
+
+        Transform root = hud.transform;
+        BuildDialogueWindow(root);
+        GameObject fightModal = BuildFightModal(root);
+        AlphaCanvas alphaCanvas = Hud.Node("Alpha Canvas", root).AddComponent<AlphaCanvas>();
+        alphaCanvas.welcomeWindow = Hud.Ui("Welcome Window", root, typeof(Image));
+        Hud.MakeButton("Okay Button", alphaCanvas.welcomeWindow.transform, "Okay", () => alphaCanvas.WelcomeOkayButton());
+        alphaCanvas.welcomeWindow.SetActive(false);
+        alphaCanvas.fightModalWindow = fightModal;
+        alphaCanvas.preBuiltPlayers = new List<GameObject>();
+        alphaCanvas.preBuiltNPCs = new List<GameObject>();
+
+        BuildBuildings();
+    }
+
+    static void BuildCamera()
+    {
+        GameObject cameraObject = Hud.Node("Main Camera", null);
+        cameraObject.tag = "MainCamera";
+        cameraObject.transform.position = new Vector3(0f, 5f, -10f);
+        cameraObject.AddComponent<Camera>().orthographicSize = 5f;
+        TownCameraController controller = cameraObject.AddComponent<TownCameraController>();
+        controller.smoothSpeed = 10f;
+        controller.xOffset = 2f;
+        controller.leftBound = Hud.Node("Left Bound", null, typeof(SpriteRenderer));
+        controller.leftBound.transform.position = new Vector3(-60f, 5f, 0f);
+        controller.rightBound = Hud.Node("Right Bound", null, typeof(SpriteRenderer));
+        controller.rightBound.transform.position = new Vector3(60f, 5f, 0f);
+    }
+
+    static void BuildDialogueWindow(Transform root)
+    {
+        GameObject window = Hud.Window("Dialogue Window", root);
+        DialogueManager dialogue = window.AddComponent<DialogueManager>();
+        dialogue.NPCNameText = Hud.TmpLabel("NPC Name", window.transform);
+        dialogue.NPCTextDisplay = Hud.TmpLabel("NPC Text", window.transform);
+        dialogue.dialogueOptionsContainer = (RectTransform)Hud.Ui("Dialogue Options", window.transform).transform;
+        dialogue.dialogueOptionPrefab = Hud.Find("Dialogue Option");
+    }
+
+    static GameObject BuildFightModal(Transform root)
+    {
+        Button fightButton = Hud.MakeButton("Fight Modal Button", root, "Fight");
+        GameObject window = Hud.Window("Fight Modal", root);
+        FightModalController fightModal = window.AddComponent<FightModalController>();
+        Hud.Set(fightModal, "questFightLinePrefab", Hud.Find("Quest Fight Line"));
+        Hud.Set(fightModal, "questFightListTransform", Hud.Ui("Quest Fight List", window.transform).transform);
+        Hud.Set(fightModal, "descriptionText", Hud.TmpLabel("Description", window.transform));
+        Hud.Set(fightModal, "rewardText", Hud.TmpLabel("Reward", window.transform));
+        Hud.Set(fightModal, "fightModalButton", fightButton);
+        Hud.Set(fightModal, "startButton", Hud.MakeButton("Start Button", window.transform, "Start"));
+        Hud.Set(fightModal, "xButton", Hud.MakeButton("X Button", window.transform, "X"));
+        return window;
+    }
+
+    // The clickable town: one NPC for each NPC asset, the shop and the stash.
+    static void BuildBuildings()
+    {
+        float x = -20f;
+        foreach (NPC npc in Resources.LoadAll<NPC>("../Data/NPCs"))
+        {
+            TownNPCController controller = Clickable<TownNPCController>(npc.displayName, x);
+            controller.npcData = npc;
+            controller.iconRenderer = Hud.Node("Status Icon", controller.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            x += 8f;
+        }
+        TownShopController shop = Clickable<TownShopController>("Shop", 20f);
+        Hud.Set(shop, "itemCount", 6);
+        shop.shopElements = new List<ShopElement>();
+        Clickable<TownStashController>("Stash", 30f);
+    }
+
+    static T Clickable<T>(string name, float x) where T : TownClickableBase
+    {
+        GameObject go = Hud.Node(name, null, typeof(SpriteRenderer));
+        go.transform.position = new Vector3(x, 5f, 0f);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(2f, 4f);
+        ToolTipInterface toolTip = go.AddComponent<ToolTipInterface>();
+        toolTip.customTooltipPosition = Hud.Node("Tooltip Position", go.transform);
+        toolTip.customTooltipPosition.transform.localPosition = new Vector3(0f, 3f, 0f);
+        return go.AddComponent<T>();
+    }
+}

@@ -29,6 +29,7 @@ public static class GamePlayer
         Engine.Reset();
         quit = false;
         Application.dataPath = dataPath;
+        ClearDatabases();
         Application.persistentDataPath = persistentPath;
         Directory.CreateDirectory(persistentPath);
         Engine.sceneBuilder = Scenes.Build;
@@ -39,6 +40,30 @@ public static class GamePlayer
         }
         Engine.LoadSceneNow(index);
         Engine.Step();
+    }
+
+    // A new start has empty static databases, as a new process would: DataManager.Awake loads them again.
+    static void ClearDatabases()
+    {
+        SkillDatabase.LoadDatabase();
+        SkillDatabase.ClearDatabase();
+        SkillTreeDatabase.LoadDatabase();
+        SkillTreeDatabase.ClearDatabase();
+        StatDatabase.LoadDatabase();
+        StatDatabase.ClearDatabase();
+        StatusEffectDatabase.LoadDatabase();
+        StatusEffectDatabase.ClearDatabase();
+        ItemDatabase.LoadDatabase();
+        ItemDatabase.ClearDatabase();
+        ItemAffixDatabase.LoadDatabase();
+        for (int group = 0; group < (int)Affix.AffixGroup.NUM_AFFIXGROUP; group++)
+        {
+            ItemAffixDatabase.ClearDatabase((Affix.AffixGroup)group);
+        }
+        CreatureDatabase.LoadDatabase();
+        CreatureDatabase.ClearDatabase();
+        QuestDatabase.LoadDatabase();
+        QuestDatabase.ClearDatabase();
     }
 
     public static void Frames(int count)

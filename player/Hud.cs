@@ -195,7 +195,7 @@ public static class Hud
         BuildPausePanel(hud, root);
         BuildModalWindow(root);
         ToolTipManager toolTipManager = BuildToolTips(root);
-        BuildSidePanels(hud, root, town);
+        BuildSidePanels(hud, root);
         toolTipManager.skillTreeRef = hud.skillTreeCanvasController.gameObject;
         BuildNpcStatDisplay(hud, root);
 
@@ -270,16 +270,17 @@ public static class Hud
 
     static void BuildPausePanel(HUDManager hud, Transform root)
     {
-        GameObject pausePanel = Ui("Pause Panel", root, typeof(Image));
+        GameObject menu = Ui("Menu", root);
+        MenuManager menuManager = menu.AddComponent<MenuManager>();
+        GameObject pausePanel = Ui("Pause Panel", menu.transform, typeof(Image));
         hud.PausePanel = pausePanel;
-        MenuManager menuManager = pausePanel.AddComponent<MenuManager>();
         menuManager.profileText = Label("Profile Text", pausePanel.transform);
         menuManager.returnButton = MakeButton("Return To Town Button", pausePanel.transform, "Return to Town");
         MakeButton("Reload Button", pausePanel.transform, "Reload", () => MenuManager.manager.ReloadLevelButton());
         MakeButton("Quit Button", pausePanel.transform, "Quit", () => MenuManager.manager.Quit());
         MakeButton("Keybinds Button", pausePanel.transform, "Keybinds", () => HUDManager.manager.TogglePanelActive(HUDManager.manager.Keybinds));
 
-        GameObject saves = Ui("Save Manager", pausePanel.transform);
+        GameObject saves = Ui("Save Manager", menu.transform);
         SaveManager saveManager = saves.AddComponent<SaveManager>();
         saveManager.UItext = Pick("Prefabs/UI/ProfileButton", "Profile Button");
         saveManager.profiles = Ui("Profiles", saves.transform);
@@ -328,7 +329,7 @@ public static class Hud
         return toolTipManager;
     }
 
-    static void BuildSidePanels(HUDManager hud, Transform root, bool town)
+    static void BuildSidePanels(HUDManager hud, Transform root)
     {
         SidePanelManager left = SidePanel("Left Panel", root, HUDManager.PanelSide.LEFT);
         SidePanelManager right = SidePanel("Right Panel", root, HUDManager.PanelSide.RIGHT);

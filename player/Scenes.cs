@@ -89,7 +89,6 @@ public static class Scenes
         teleport.onClick.AddListener(() => menu.Teleport(1));
 
         GameObject profileList = MakeUI("Profile List", canvas.transform);
-        MakeText("Profile List Header", profileList.transform, "Profiles:");
         SaveManager saveManager = profileList.AddComponent<SaveManager>();
         saveManager.profiles = profileList;
         saveManager.UItext = MakeButton("Profile Button", prefabs, "").gameObject;

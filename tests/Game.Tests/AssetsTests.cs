@@ -4,8 +4,6 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 [Collection("engine")]
 public class AssetsTests
 {

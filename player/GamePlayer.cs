@@ -128,11 +128,19 @@ public static class GamePlayer
         Debug.LogError("Unknown command: " + line);
     }
 
+    // NAME, or NAME#N for the N-th active object of that name (copies share their prefab's name).
     public static GameObject Find(string name)
     {
+        int hash = name.LastIndexOf('#');
+        int skip = 0;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out skip))
+        {
+            name = name.Substring(0, hash);
+            skip--;
+        }
         foreach (GameObject go in Engine.AllObjects)
         {
-            if (go.name == name && go.activeInHierarchy)
+            if (go.name == name && go.activeInHierarchy && skip-- <= 0)
             {
                 return go;
             }
@@ -218,7 +226,25 @@ public static class GamePlayer
             {
                 lines.Add(go.name + ": " + text.text);
             }
+            TMPro.TMP_Text tmpText = go.GetComponent<TMPro.TMP_Text>();
+            if (tmpText != null && tmpText.enabled && !string.IsNullOrEmpty(tmpText.text) && !Hidden(go))
+            {
+                lines.Add(go.name + ": " + tmpText.text);
+            }
         }
         return string.Join(Environment.NewLine, lines);
+    }
+
+    // A text below a canvas group that is faded out is not on the screen.
+    static bool Hidden(GameObject go)
+    {
+        foreach (CanvasGroup group in go.GetComponentsInParent<CanvasGroup>())
+        {
+            if (group.alpha <= 0f)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }

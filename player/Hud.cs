@@ -555,6 +555,7 @@ public static class Hud
 
         GameObject gridContainer = Prefab("Grid Container", typeof(Image));
         gridContainer.AddComponent<GridContainer>();
+        gridContainer.AddComponent<GridCellName>();
 
         GameObject item = Prefab("Item", typeof(Image));
         item.AddComponent<GridElement>();
@@ -579,10 +580,15 @@ public static class Hud
         GameObject transitionLine = Prefab("Transition Line");
         transitionLine.AddComponent<UILineRenderer>();
 
-        Prefab("ToolTip", typeof(Image));
-        Prefab("ToolTip Line", typeof(Image));
-        GameObject picker = Prefab("Picker ToolTip", typeof(Image));
-        picker.AddComponent<PickerToolTipController>();
+        GameObject toolTip = Prefab("ToolTip", typeof(Image));
+        Label("Title", toolTip.transform);
+        Prefab("ToolTip Line", typeof(Text));
+        GameObject picker = Prefab("Picker ToolTip", typeof(Image), typeof(CanvasGroup));
+        PickerToolTipController pickerController = picker.AddComponent<PickerToolTipController>();
+        Label("Title", picker.transform);
+        pickerController.searchInputField = Ui("Search Field", picker.transform, typeof(InputField));
+        pickerController.pickerGrid = Ui("Picker Grid", picker.transform);
+        picker.AddComponent<PickerListeners>();
         GameObject skillIcon = Prefab("Skill Icon", typeof(Image));
         skillIcon.AddComponent<SkillIconController>();
         GameObject skillTreeIcon = Prefab("Skill Tree Icon", typeof(Image));
@@ -638,5 +644,16 @@ public static class Hud
             }
         }
         throw new ArgumentException(target.GetType().Name + " has no field " + field);
+    }
+
+    // The picker prefab's inspector listener (search field to OnTextValueChanged), set on each copy as the
+    // serialized prefab would hold it.
+    public class PickerListeners : MonoBehaviour
+    {
+        void Awake()
+        {
+            PickerToolTipController picker = GetComponent<PickerToolTipController>();
+            picker.searchInputField.GetComponent<InputField>().onValueChanged.AddListener(picker.OnTextValueChanged);
+        }
     }
 }

@@ -2,6 +2,7 @@
 // camera, the walkable ground, the NPCs with their buildings (shop, stash) and the town's windows (dialogue,
 // fight modal).
 using System.Collections.Generic;
+using HUDExtensionMethods;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,6 +60,7 @@ public static class TownScene
         dialogue.NPCTextDisplay = Hud.TmpLabel("NPC Text", window.transform);
         dialogue.dialogueOptionsContainer = (RectTransform)Hud.Ui("Dialogue Options", window.transform).transform;
         dialogue.dialogueOptionPrefab = Hud.Find("Dialogue Option");
+        window.GetComponent<CanvasGroup>().SetState(false);
     }
 
     static GameObject BuildFightModal(Transform root)
@@ -73,13 +75,14 @@ public static class TownScene
         Hud.Set(fightModal, "fightModalButton", fightButton);
         Hud.Set(fightModal, "startButton", Hud.MakeButton("Start Button", window.transform, "Start"));
         Hud.Set(fightModal, "xButton", Hud.MakeButton("X Button", window.transform, "X"));
+        window.GetComponent<CanvasGroup>().SetState(false);
         return window;
     }
 
     // The clickable town: one NPC for each NPC asset, the shop and the stash.
     static void BuildBuildings()
     {
-        float x = -20f;
+        float x = -6f;
         foreach (NPC npc in Resources.LoadAll<NPC>("../Data/NPCs"))
         {
             TownNPCController controller = Clickable<TownNPCController>(npc.displayName, x);
@@ -87,10 +90,10 @@ public static class TownScene
             controller.iconRenderer = Hud.Node("Status Icon", controller.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             x += 8f;
         }
-        TownShopController shop = Clickable<TownShopController>("Shop", 20f);
+        TownShopController shop = Clickable<TownShopController>("Shop", 5f);
         Hud.Set(shop, "itemCount", 6);
         shop.shopElements = new List<ShopElement>();
-        Clickable<TownStashController>("Stash", 30f);
+        Clickable<TownStashController>("Stash", 8f);
     }
 
     static T Clickable<T>(string name, float x) where T : TownClickableBase

@@ -235,7 +235,7 @@ public class SkillButtonHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
         hovered = true;
 
         //If not attached to a player unit, or assigned an empty slot, do not show highlight. 
-        if(playerController == null || skillInstance.skillID == "Empty")
+        if(playerController == null || skillInstance.skillID == "empty")
         {
             return;
         }  
@@ -263,7 +263,7 @@ public class SkillButtonHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
         //Set hover flag false
         hovered = false;
 
-        if (playerController == null || skillInstance.skillID == "Empty")
+        if (playerController == null || skillInstance.skillID == "empty")
         {
             return;
         }
@@ -344,7 +344,7 @@ public class SkillButtonHandler : MonoBehaviour, IPointerEnterHandler, IPointerE
             ToolTipManager.manager.CloseToolTip();
         }
         //Left Button
-        else if (eventData.button == PointerEventData.InputButton.Left && GameManager.manager.playerController_1.skillManager.skillBar[skillIndex] != "Empty" && !GameManager.IsInTown)
+        else if (eventData.button == PointerEventData.InputButton.Left && GameManager.manager.playerController_1.skillManager.skillBar[skillIndex].ToLower() != "empty" && !GameManager.IsInTown)
         {
             if (weaponLocked)
             {

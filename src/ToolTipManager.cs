@@ -424,7 +424,7 @@ public class ToolTipManager : MonoBehaviour
         // Update new skill icons if needed
         foreach (Skill skill in skillList)
         {
-            if (skill.skillID == "Empty")
+            if (skill.skillID == "empty")
                 continue;
 
             // Skip if the skill is already on the action bar

@@ -743,7 +743,7 @@ namespace UnityEngine
             Time.Advance();
             foreach (Behaviour behaviour in new List<Behaviour>(pendingStart))
             {
-                if (behaviour.destroyed || !behaviour.isActiveAndEnabled || started.Contains(behaviour))
+                if (behaviour.destroyed || !behaviour.isActiveAndEnabled || started.Contains(behaviour) || BeingDestroyed(behaviour))
                 {
                     continue;
                 }
@@ -778,6 +778,30 @@ namespace UnityEngine
                 LoadSceneNow(scene);
                 operation.Finish();
             }
+        }
+
+        // A behaviour whose object was passed to Destroy this frame is not started: it never gets a first frame.
+        static bool BeingDestroyed(Behaviour behaviour)
+        {
+            foreach (KeyValuePair<Object, float> entry in pendingDestroy)
+            {
+                if (entry.Value > Time.time)
+                {
+                    continue;
+                }
+                if (ReferenceEquals(entry.Key, behaviour))
+                {
+                    return true;
+                }
+                for (Transform t = behaviour.transform; t != null; t = t.parentTransform)
+                {
+                    if (ReferenceEquals(entry.Key, t.gameObject))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         static void CallAll(string method)

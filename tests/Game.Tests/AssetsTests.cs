@@ -10,45 +10,16 @@ public class AssetsTests
     [Fact]
     public void DatabasesLoadEveryAssetKind()
     {
-        TextWriter error = Console.Error;
-        TextWriter output = Console.Out;
-        StringWriter errors = new StringWriter();
-        StringWriter log = new StringWriter();
-        Console.SetError(errors);
-        Console.SetOut(log);
-        try
+        // DataManager.Awake loads every database; then every other asset through the same loader.
+        GameTest.Boot("Main Menu", 1);
+        StatusEffectDatabase.ForceLoadDatabase();
+        foreach (string file in Directory.GetFiles(Application.dataPath, "*.json", SearchOption.AllDirectories))
         {
-            Application.dataPath = GamePlayer.FindAssets();
-            Engine.Reset();
-            // Static databases outlive a reset: load (if no test did yet), clear, and let DataManager load them again.
-            SkillDatabase.LoadDatabase();
-            SkillDatabase.ClearDatabase();
-            SkillTreeDatabase.LoadDatabase();
-            SkillTreeDatabase.ClearDatabase();
-            StatDatabase.LoadDatabase();
-            StatDatabase.ClearDatabase();
-            ItemDatabase.LoadDatabase();
-            ItemDatabase.ClearDatabase();
-            CreatureDatabase.LoadDatabase();
-            CreatureDatabase.ClearDatabase();
-            QuestDatabase.LoadDatabase();
-            QuestDatabase.ClearDatabase();
-            new GameObject("DataManager").AddComponent<DataManager>();
-            StatusEffectDatabase.ForceLoadDatabase();
-            // Every other asset (prefabs, sheets, dialogue) through the same loader.
-            foreach (string file in Directory.GetFiles(Application.dataPath, "*.json", SearchOption.AllDirectories))
-            {
-                string path = Path.GetRelativePath(Path.Combine(Application.dataPath, "Resources"), file);
-                Assert.NotNull(Resources.Load<UnityEngine.Object>(path.Substring(0, path.Length - ".json".Length)));
-            }
+            string path = Path.GetRelativePath(Path.Combine(Application.dataPath, "Resources"), file);
+            Assert.NotNull(Resources.Load<UnityEngine.Object>(path.Substring(0, path.Length - ".json".Length)));
         }
-        finally
-        {
-            Console.SetError(error);
-            Console.SetOut(output);
-        }
-        Assert.Equal("", errors.ToString());
-        Assert.DoesNotContain(".json:", log.ToString());
+        GameTest.AssertNoErrors();
+        Assert.DoesNotContain(".json:", GameTest.log.ToString());
 
         Assert.IsType<Movement>(SkillDatabase.GetSkillInstance("Walk"));
         Assert.Equal("empty", SkillDatabase.GetSkillInstance("Empty").skillID);
@@ -77,13 +48,5 @@ public class AssetsTests
         Assert.IsType<FightTask>(((QuestGraph.QuestStateNode)quest.nodes[1]).instancedTasks[0]);
         Assert.Equal(1, ((QuestGraph.QuestStateNode)quest.nodes[0]).outputQuestNodes[0].id);
 
-        // The next test's reset reads the assets anew: leave no database holding this test's objects.
-        SkillDatabase.ClearDatabase();
-        SkillTreeDatabase.ClearDatabase();
-        StatDatabase.ClearDatabase();
-        ItemDatabase.ClearDatabase();
-        CreatureDatabase.ClearDatabase();
-        QuestDatabase.ClearDatabase();
-        StatusEffectDatabase.ClearDatabase();
     }
 }

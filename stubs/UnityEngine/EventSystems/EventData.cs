@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
         public InputButton button;
         public Vector2 position;
         public Vector2 delta;
-        public GameObject pointerEnter;
 
         public PointerEventData(EventSystem eventSystem)
         {

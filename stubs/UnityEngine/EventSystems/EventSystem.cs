@@ -105,6 +105,10 @@ namespace UnityEngine.EventSystems
 
         void Update()
         {
+            if (current == null)
+            {
+                current = this;
+            }
             if (current != this)
             {
                 return;
@@ -121,7 +125,6 @@ namespace UnityEngine.EventSystems
                 }
                 pointers[button].delta = position - pointers[button].position;
                 pointers[button].position = position;
-                pointers[button].pointerEnter = over;
             }
             bool moved = pointers[0].delta != Vector2.zero || over != lastOver;
             lastOver = over;
@@ -174,7 +177,7 @@ namespace UnityEngine.EventSystems
             if (button == 0)
             {
                 Selectable selectable = over == null ? null : over.GetComponentInParent<Selectable>();
-                SetSelectedGameObject(selectable != null && selectable.interactable ? selectable.gameObject : null);
+                SetSelectedGameObject(selectable != null && selectable.IsInteractable() ? selectable.gameObject : null);
             }
             pressed[button] = SendUp<IPointerDownHandler>(over, h => h.OnPointerDown(data));
             clicked[button] = FindHandler<IPointerClickHandler>(over);

@@ -4,8 +4,6 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
-        public int sortingOrder;
-
         public static void ForceUpdateCanvases()
         {
         }

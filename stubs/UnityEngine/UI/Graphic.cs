@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.UI package (Graphic, MaskableGraphic), written from the game's
-// calls: colour, material and the raycast flag are kept; nothing is drawn.
+// calls: colour and the raycast flag are kept; nothing is drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,13 +7,7 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public Material material;
         public bool raycastTarget = true;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
 
         public virtual void SetAllDirty()
         {

@@ -15,6 +15,16 @@ public static class ArenaScene
         BuildCamera();
         BuildGrid();
         Hud.Node("VFXAssetManager", null, typeof(VFXAssetManager));
+        BuildShop();
+    }
+
+    // The shop that the console's enable_arena_shop command fills and shows as shop 0; nothing to click in the arena.
+    static void BuildShop()
+    {
+        GameObject go = Hud.Node("Arena Shop", null, typeof(ToolTipInterface));
+        TownShopController shop = go.AddComponent<TownShopController>();
+        Hud.Set(shop, "itemCount", 6);
+        shop.shopElements = new System.Collections.Generic.List<ShopElement>();
     }
 
     // The scene's second fighter, which GameManager discards for the first opponent of its round queue.

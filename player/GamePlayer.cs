@@ -28,8 +28,17 @@ public static class GamePlayer
     {
         Engine.Reset();
         quit = false;
+        Application.quitRequested = false;
         Application.dataPath = dataPath;
         ClearDatabases();
+        // The profile and the key bindings are static: a new start has none chosen, as a new process would.
+        DataManager.currentProfile = "None";
+        KeyBinder.Keybinds = null;
+        KeyBinder.waitingForKey = false;
+        HUDManager.isHotKeyLock = false;
+        // Quests are static too: a new start has none taken and no fight chosen.
+        typeof(QuestManager).GetField("activeQuestInstancesDict", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        QuestManager.nextFightTaskInstance = null;
         Application.persistentDataPath = persistentPath;
         Directory.CreateDirectory(persistentPath);
         Engine.sceneBuilder = Scenes.Build;
@@ -116,6 +125,10 @@ public static class GamePlayer
                 return;
             case "type":
                 Type(argument);
+                return;
+            case "scroll":
+                Input.SetAxis("Mouse ScrollWheel", float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                Frames(1);
                 return;
         }
         KeyCode key;
@@ -222,7 +235,7 @@ public static class GamePlayer
                 continue;
             }
             UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();
-            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+            if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && !Hidden(go))
             {
                 lines.Add(go.name + ": " + text.text);
             }

@@ -117,6 +117,7 @@ public static class Hud
         gameManager.b_AIvsAI = GamePlayer.aiVsAi;
         gameManager.b_devMode = true;
         gameManager.levelExperience = AssetAt<Experience>("Data/Experience");
+        gameManager.mixer = new UnityEngine.Audio.AudioMixer();
         Set(gameManager, "testStatGenerator", AssetAt<StatGenerator>("Data/StatGenerator"));
         return gameManager;
     }
@@ -204,6 +205,8 @@ public static class Hud
         DebugControl debugControl = Node("DebugControl", root).AddComponent<DebugControl>();
         Set(debugControl, "debugPanel", debugPanel);
         hud.debugControl = debugControl;
+        DebugTeleport("Town Teleport Button", debugPanel.transform, debugControl, 1, 2);
+        DebugTeleport("Arena Teleport Button", debugPanel.transform, debugControl, 2, 1);
 
         BuildBattleLog(root);
         BuildConsole(root);
@@ -278,6 +281,10 @@ public static class Hud
         menuManager.returnButton = MakeButton("Return To Town Button", pausePanel.transform, "Return to Town");
         MakeButton("Reload Button", pausePanel.transform, "Reload", () => MenuManager.manager.ReloadLevelButton());
         MakeButton("Quit Button", pausePanel.transform, "Quit", () => MenuManager.manager.Quit());
+        Slider volume = Ui("Volume Slider", pausePanel.transform).AddComponent<Slider>();
+        volume.minValue = 0.0001f;
+        volume.value = 1f;
+        volume.onValueChanged.AddListener(menuManager.SetVolume);
         MakeButton("Keybinds Button", pausePanel.transform, "Keybinds", () => HUDManager.manager.TogglePanelActive(HUDManager.manager.Keybinds));
 
         GameObject saves = Ui("Save Manager", menu.transform);
@@ -391,6 +398,7 @@ public static class Hud
         skillTreeCanvas.skillTreeContainer = container;
         skillTreeCanvas.skillPointText = Label("Skill Point Text", skillTreeWindow.transform);
         skillTreeCanvas.skillPointText.gameObject.SetActive(false);
+        MakeButton("Respec Button", skillTreeWindow.transform, "Respec", () => skillTreeController.isRespecMode = !skillTreeController.isRespecMode);
         hud.skillTreeCanvasController = skillTreeCanvas;
         Tab("Skill Tree Tab", right, HUDManager.PanelTabType.SKILLTREE, null, null);
 
@@ -477,15 +485,32 @@ public static class Hud
         Set(display, "usedSkillNameText", Label("Used Skill Name", go.transform));
     }
 
+    // A debug panel button that teleports to a scene, shown only in the scene it is allowed in.
+    static void DebugTeleport(string name, Transform panel, DebugControl debugControl, int sceneIndex, int allowedScene)
+    {
+        Button button = MakeButton(name, panel, "Teleport " + sceneIndex, () => debugControl.Teleport(sceneIndex));
+        button.gameObject.AddComponent<DebugPanelEnable>().allowedScene = allowedScene;
+    }
+
     static void BuildBattleLog(Transform root)
     {
         GameObject go = Ui("Battle Log", root);
+        ((RectTransform)go.transform).sizeDelta = new Vector2(1920f, 1080f);
         BattleLog battleLog = go.AddComponent<BattleLog>();
         GameObject window = Ui("Battle Log Window", go.transform, typeof(Image), typeof(CanvasGroup));
+        RectTransform windowRect = (RectTransform)window.transform;
+        windowRect.sizeDelta = new Vector2(800f, 400f);
+        windowRect.localPosition = new Vector3(-500f, -300f, 0f);
         Set(battleLog, "battleLogObject", window);
         GameObject content = Ui("Battle Log Text", window.transform);
         Set(battleLog, "_battleLogTextTransform", (RectTransform)content.transform);
         Set(battleLog, "_scrollbar", Ui("Scrollbar", window.transform).AddComponent<Scrollbar>());
+        MakeButton("Battle Log X Button", window.transform, "X", () => battleLog.XButtonTrigger());
+        CornerDragHandler corner = Ui("ResizeCorner", window.transform, typeof(Image)).AddComponent<CornerDragHandler>();
+        corner.transform.localPosition = new Vector3(400f, -200f, 0f);
+        corner.boundRectTransform = (RectTransform)go.transform;
+        corner.battleLogRect = windowRect;
+        corner.panelRectTransform = windowRect;
     }
 
     static void BuildConsole(Transform root)
@@ -558,7 +583,7 @@ public static class Hud
         gridContainer.AddComponent<GridCellName>();
 
         GameObject item = Prefab("Item", typeof(Image));
-        item.AddComponent<GridElement>();
+        item.AddComponent<GridElement>().occupied = new List<GridContainer>();
 
         GameObject shopElement = Prefab("Shop Element", typeof(Image));
         ShopElement element = shopElement.AddComponent<ShopElement>();

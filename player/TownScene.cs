@@ -16,7 +16,9 @@ public static class TownScene
         HUDManager hud = Hud.BuildCanvas(true);
         gameManager.playerController_1 = Hud.Player("Player", new Vector3(0f, 5f, 0f));
         BuildCamera();
-        Hud.Node("TownManager", null, typeof(TownManager));
+        TownManager townManager = Hud.Node("TownManager", null).AddComponent<TownManager>();
+        townManager.questionMark = Hud.AssetAt<Sprite>("Art/QuestionMark");
+        townManager.exclamationMark = Hud.AssetAt<Sprite>("Art/ExclamationMark");
 
         GameObject ground = Hud.Node("Walkable Area", null);
         ground.AddComponent<BoxCollider2D>().size = new Vector2(120f, 6f);
@@ -31,10 +33,28 @@ public static class TownScene
         Hud.MakeButton("Okay Button", alphaCanvas.welcomeWindow.transform, "Okay", () => alphaCanvas.WelcomeOkayButton());
         alphaCanvas.welcomeWindow.SetActive(false);
         alphaCanvas.fightModalWindow = fightModal;
-        alphaCanvas.preBuiltPlayers = new List<GameObject>();
-        alphaCanvas.preBuiltNPCs = new List<GameObject>();
+        alphaCanvas.preBuiltPlayers = new List<GameObject> { Hud.AssetAt<GameObject>("Prefabs/Characters/Player") };
+        alphaCanvas.preBuiltNPCs = new List<GameObject> { Resources.Load<GameObject>("Creatures/NPC_humanoid_blank") };
+        FighterPicker("Player", fightModal.transform, alphaCanvas, alphaCanvas.preBuiltPlayers, true);
+        FighterPicker("NPC", fightModal.transform, alphaCanvas, alphaCanvas.preBuiltNPCs, false);
+        Hud.MakeButton("Start Game Button", fightModal.transform, "Start Game", () => alphaCanvas.StartGame());
 
         BuildBuildings();
+    }
+
+    // One button a pre-built fighter, each side in its own group, so that one of each side stays chosen.
+    static void FighterPicker(string side, Transform parent, AlphaCanvas alphaCanvas, List<GameObject> fighters, bool isPlayer)
+    {
+        Transform group = Hud.Ui(side + " Picker", parent).transform;
+        for (int i = 0; i < fighters.Count; i++)
+        {
+            Button button = Hud.MakeButton(side + " Button " + (i + 1), group, fighters[i].name);
+            FightModalButton fightModalButton = button.gameObject.AddComponent<FightModalButton>();
+            fightModalButton.fightModal = alphaCanvas;
+            fightModalButton.index = i;
+            fightModalButton.isPlayer = isPlayer;
+            button.onClick.AddListener(fightModalButton.OnClick);
+        }
     }
 
     static void BuildCamera()
@@ -94,6 +114,11 @@ public static class TownScene
         Hud.Set(shop, "itemCount", 6);
         shop.shopElements = new List<ShopElement>();
         Clickable<TownStashController>("Stash", 8f);
+        GameObject sign = Hud.Node("Sign", null, typeof(SpriteRenderer));
+        sign.transform.position = new Vector3(-30f, 5f, 0f);
+        sign.AddComponent<BoxCollider2D>().size = new Vector2(2f, 3f);
+        sign.AddComponent<ToolTipInterface>().customTooltipPosition = Hud.Node("Tooltip Position", sign.transform);
+        sign.AddComponent<GameObjectTextTooltip>().text = "Arena";
     }
 
     static T Clickable<T>(string name, float x) where T : TownClickableBase

@@ -59,6 +59,7 @@ public class ArenaCameraController : MonoBehaviour
     {
         //start with auto camera mode by default
         isAutoCameraMode = true;
+        manualModeLock = false;
 
         gameManager = GameManager.manager;
         targetOrtho = mainArenaCamera.m_Lens.OrthographicSize;

@@ -332,7 +332,7 @@ public class CharacterStatController : MonoBehaviour
             }
             // Health changes go through GetHit so that mitigation and hit handling apply; the sign
             // is flipped because GetHit takes damage.
-            if (resource == ResourceType.Health)
+            if (resource == ResourceType.Life)
             {
                 userController.GetHit(-change, effectStats, null, sourceStatusEffect.name, change > 0 ? HitType.HEAL : HitType.DEFAULT); //deal damage to the player as a synthetic hit
             }

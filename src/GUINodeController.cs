@@ -29,7 +29,7 @@ public class GUINodeController : MonoBehaviour, IPointerClickHandler, IPointerEn
     [HideInInspector]
     public LocalSkillTreeReference treeRef;
 
-    void Start()
+    void Awake()
     {
         // The parent tree component must exist; nodeRef is looked up in its graph by ID.
         treeRef = GetComponentInParent<LocalSkillTreeReference>();
@@ -78,7 +78,7 @@ public class GUINodeController : MonoBehaviour, IPointerClickHandler, IPointerEn
         if (treeRef == null)
         {
             Debug.Log("tree ref == null");
-            Start();
+            Awake();
         }
         if (allocate)
         {

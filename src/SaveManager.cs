@@ -23,11 +23,9 @@ public class SaveManager : MonoBehaviour
     {
         foreach (Transform child in profiles.transform)
         {
-            // Destroy is deferred until the end of the frame, so old entries are still children at
-            // the later childCount check.
             GameObject.Destroy(child.gameObject);
         }
-        
+        int profileCount = 0;
         if (Directory.Exists(Application.persistentDataPath)) 
         {
             DirectoryInfo directory = new DirectoryInfo(Application.persistentDataPath);
@@ -39,6 +37,7 @@ public class SaveManager : MonoBehaviour
                 // own profile.
                 if (file.Name.EndsWith(".dat"))
                 {
+                    profileCount++;
                     GameObject UItextInstance = Instantiate(UItext, profiles.transform);
                     UItextInstance.GetComponentInChildren<Text>().text = file.Name;
                     // Dynamically setup onClick based on list element
@@ -49,9 +48,9 @@ public class SaveManager : MonoBehaviour
             }
         }
         // If no profiles exist
-        if (transform.childCount == 1)
+        if (profileCount == 0)
         {
-            Instantiate(UItext, transform).GetComponentInChildren<Text>().text = "none";
+            Instantiate(UItext, profiles.transform).GetComponentInChildren<Text>().text = "none";
         }
     }
 

@@ -29,8 +29,20 @@ namespace UnityEngine
 
         public string name
         {
-            get { return objectName; }
-            set { objectName = value ?? ""; }
+            get
+            {
+                Component component = this as Component;
+                return component != null && component.owner != null ? component.owner.name : objectName;
+            }
+            set
+            {
+                Component component = this as Component;
+                if (component != null && component.owner != null)
+                {
+                    component.owner.name = value;
+                }
+                objectName = value ?? "";
+            }
         }
 
         public HideFlags hideFlags { get; set; }

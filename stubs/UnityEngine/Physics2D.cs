@@ -87,8 +87,25 @@ namespace UnityEngine
         }
     }
 
+    // Merges the other colliders of its object: its bounds are theirs together.
     public class CompositeCollider2D : Collider2D
     {
+        internal override Rect LocalRect()
+        {
+            Rect merged = base.LocalRect();
+            bool found = false;
+            foreach (Collider2D collider in GetComponents<Collider2D>())
+            {
+                if (collider == this)
+                {
+                    continue;
+                }
+                Rect r = collider.LocalRect();
+                merged = found ? Rect.MinMaxRect(Mathf.Min(merged.xMin, r.xMin), Mathf.Min(merged.yMin, r.yMin), Mathf.Max(merged.xMax, r.xMax), Mathf.Max(merged.yMax, r.yMax)) : r;
+                found = true;
+            }
+            return merged;
+        }
     }
 
     public class Rigidbody2D : Component

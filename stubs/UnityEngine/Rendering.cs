@@ -396,9 +396,17 @@ namespace UnityEngine
             parameters[name] = true;
         }
 
+        // No clips or transitions are played: an Animator with a controller stays in its controller's default state.
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo();
+            RuntimeAnimatorController controller = runtimeAnimatorController;
+            while (controller is AnimatorOverrideController)
+            {
+                controller = ((AnimatorOverrideController)controller).runtimeAnimatorController;
+            }
+            AnimatorStateInfo info = new AnimatorStateInfo();
+            info.state = controller == null ? null : controller.defaultState;
+            return info;
         }
     }
 }

@@ -126,8 +126,8 @@ namespace UnityEngine.EventSystems
                 pointers[button].delta = position - pointers[button].position;
                 pointers[button].position = position;
             }
-            bool moved = pointers[0].delta != Vector2.zero || over != lastOver;
-            lastOver = over;
+            bool moved = pointers[0].delta != Vector2.zero || Input.pointerTarget != lastOver;
+            lastOver = Input.pointerTarget;
             EnterAndExit(pointers[0], over);
             for (int button = 0; button < 3; button++)
             {

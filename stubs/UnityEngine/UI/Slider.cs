@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine's UnityEngine.UI package (Slider), written from the game's calls: the value is
-// kept within its range and a change invokes onValueChanged.
+// kept within its range and a change invokes onValueChanged; a press or drag on it sets the value at the pointer.
+using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
         private float minimum = 0f;
@@ -43,6 +44,27 @@ namespace UnityEngine.UI
                     onValueChanged.Invoke(current);
                 }
             }
+        }
+
+        public void OnPointerDown(PointerEventData eventData)
+        {
+            SetFromPointer(eventData.position);
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            SetFromPointer(eventData.position);
+        }
+
+        private void SetFromPointer(Vector2 position)
+        {
+            RectTransform rectTransform = transform as RectTransform;
+            if (rectTransform == null || !IsInteractable())
+            {
+                return;
+            }
+            Rect area = rectTransform.rect;
+            value = Mathf.Lerp(minimum, maximum, (position.x - rectTransform.position.x - area.xMin) / area.width);
         }
     }
 }

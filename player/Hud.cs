@@ -345,7 +345,7 @@ public static class Hud
 
         // Left: the stash and the shop, opened by the town's buildings.
         GameObject stashWindow = TabWindow("Stash Window", left);
-        StorageGrid stash = Storage<StorageGrid>("Stash", stashWindow.transform, StorageID.Stash, 8, 10);
+        StorageGrid stash = Storage<StorageGrid>("Stash Grid", stashWindow.transform, StorageID.Stash, 8, 10);
         Tab("Stash Tab", left, HUDManager.PanelTabType.STASH, stashWindow, stash);
 
         GameObject shopWindow = TabWindow("Shop Window", left);

@@ -40,41 +40,17 @@ public class ItemsTests
     }
 
     [Fact]
-    public void Explore()
+    public void ExplorePotion()
     {
-        GameTest.Boot("Town");
-        DataManager.manager.InstantiateLoadedItems(new List<ItemData> { Data("leather vest", 0, 0), Data("short sword", 0, 2), Data("dagger", 0, 3), Data("spear", 0, 4), Data("copper ring", 5, 9) });
-        GameTest.Run("X", "wait 2");
-        GameTest.Run("click leather vest", "click User Storage 3,0", "click User Storage 3,0");
-        Dump("pick vest");
-        GameTest.Run("click User Storage 0,3");
-        Dump("blocked");
-        GameTest.Run("click User Storage 0,0");
-        output.WriteLine(Cells("leather vest"));
-        GameTest.Run("click dagger", "click Off Hand");
-        Dump("dagger");
-        GameTest.Run("click spear");
-        Dump("spear picked");
-        GameTest.Run("click Main Hand");
-        Dump("spear equipped");
-        GameTest.Run("wait 3");
-        Dump("spear");
-        var parts = GameManager.manager.playerController_1.GetComponent<CharacterPartController>().characterRendererDictionary;
-        output.WriteLine("inside " + parts[HumanoidBodyPart.WEAPON_INSIDE].transform.childCount + " outside " + parts[HumanoidBodyPart.WEAPON_OUTSIDE].transform.childCount + " body " + parts[HumanoidBodyPart.UPPERTORSO].currentChildEquipmentPart);
-        GameTest.Run("click copper ring", "click Destroy Item Button");
-        output.WriteLine(GamePlayer.Screen().Split('\n').Where(l => !l.Contains("Key Text") && !l.StartsWith("Text:") && !l.StartsWith("Title: ") && !l.StartsWith("Line:")).Aggregate("", (a, b) => a + "\n" + b));
-        GameTest.Run("click Button 1", "wait 2");
-        Dump("destroyed");
-        output.WriteLine("ring objects " + Engine.AllObjects.Count(g => g.name == "copper ring"));
-        GameTest.Run("click Stash", "wait 300", "click User Storage 0,0");
-        Dump("stash pick");
-        GameTest.Run("click Stash 0,0");
-        Dump("stash place");
-        GameObject vest = Engine.AllObjects.First(g => g.name == "leather vest");
-        output.WriteLine("vest path " + string.Join("/", Path(vest.transform)) + " active " + vest.activeSelf);
-        GameObject cell = GamePlayer.Find("Stash 0,0");
-        output.WriteLine("cell path " + string.Join("/", Path(cell.transform)));
-        output.WriteLine("player " + GameManager.manager.playerController_1.transform.position);
+        GameTest.Boot("arenatest1");
+        ItemData potion = new ItemData("healing potion", "healing potion", ItemGenerator.Rarity.Salvaged, new List<AffixEntry>(), null, StorageID.Potion);
+        DataManager.manager.InstantiateLoadedItems(new List<ItemData> { potion });
+        UserController player = GameManager.manager.playerController_1;
+        player.resourceDictionary[ResourceType.Life].ChangeValue(-50);
+        GameTest.Run("wait 5");
+        output.WriteLine("life " + player.resourceDictionary[ResourceType.Life].currentValue);
+        GameTest.Run("X", "click Potion", "wait 300");
+        output.WriteLine("life " + player.resourceDictionary[ResourceType.Life].currentValue);
         output.WriteLine("errors " + GameTest.errors);
         output.WriteLine("log " + GameTest.log);
     }

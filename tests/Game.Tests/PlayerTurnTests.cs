@@ -29,6 +29,7 @@ public class PlayerTurnTests
         for (int i = 0; i < skills.Length; i++) sm.ReplaceSkill(i + 1, skills[i]);
         foreach (string c in File.ReadAllLines("/tmp/t8/cmds.txt"))
         {
+            if (c == "free") { GameManager.manager.playerController_1.DebugToggleFreeSkillCosts(); continue; }
             if (c == "dump") { r += Dump(""); continue; }
             if (c == "screen") { r += GamePlayer.Screen() + "\n"; continue; }
             GameTest.Run(c);

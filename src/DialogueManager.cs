@@ -100,7 +100,7 @@ public class DialogueManager : MonoBehaviour
 
     private void Update()
     {
-        if (dialogueOptionsContainer.childCount > 0)
+        if (currentDialogueTree != null && dialogueOptionsContainer.childCount > 0)
         {
             for (int i = 0; i < dialogueOptionsContainer.childCount; ++i)
             {

@@ -304,6 +304,7 @@ public class GridSystem : MonoBehaviour
 		{
 			ResetHighlight();
 			isTargetMode = false;
+			HUDManager.manager.ResetSkillCostPreviews();
 			HUDManager.manager.CloseTextPrompt();
 			foreach (UserController botController in GameManager.manager.characterList)
 			{

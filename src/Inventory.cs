@@ -124,7 +124,7 @@ public class Inventory : MonoBehaviour
     public void RemoveItemFromUserStorage(GridElement itemInUserStorage)
     {
         DeleteItemRecords(itemInUserStorage, false);
-        Destroy(itemInUserStorage); 
+        Destroy(itemInUserStorage.gameObject); 
     }
 
     /// <summary>
@@ -272,7 +272,7 @@ public class Inventory : MonoBehaviour
 
     public void DestroyCursorItem()
     {
-        Destroy(cursorItem);
+        Destroy(cursorItem.gameObject);
         cursorItem = null;
     }
 

@@ -18,14 +18,14 @@ public class KeyBinder : MonoBehaviour
 			{
 								KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.Alpha4,
 								KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.Alpha7, KeyCode.Alpha8,
-								KeyCode.Alpha9, KeyCode.Minus, KeyCode.Equals
+								KeyCode.Alpha9, KeyCode.Alpha0, KeyCode.Minus, KeyCode.Equals
 			};
 
 	public static readonly KeyCode[] keypadNumericKeyCodes =
 	{
 								KeyCode.Keypad1, KeyCode.Keypad2, KeyCode.Keypad3, KeyCode.Keypad4,
 								KeyCode.Keypad5, KeyCode.Keypad6, KeyCode.Keypad7, KeyCode.Keypad8,
-								KeyCode.Keypad9, KeyCode.KeypadMinus, KeyCode.KeypadEquals
+								KeyCode.Keypad9, KeyCode.Keypad0, KeyCode.KeypadMinus, KeyCode.KeypadEquals
 			};
 	private void Awake()
 	{

@@ -355,7 +355,7 @@ using UnityEngine.UI;
 
         public void UpdateSkillUse(string skillID, int remainingCooldown, bool enableNextMultiStageSkill = true, bool turnBegin = false)
         {
-            if(!isPlayer)
+            if(!isPlayer || !skillManager.skillBar.Contains(skillID))
             {
                 return;
             }

@@ -547,6 +547,7 @@ namespace UnityEngine
             {
                 List<Component> components = new List<Component>();
                 Collect(go, components);
+                Physics2D.ExitDestroyed(components);
                 bool active = go.activeInHierarchy;
                 foreach (Component component in components)
                 {

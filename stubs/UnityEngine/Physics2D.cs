@@ -207,6 +207,20 @@ namespace UnityEngine
             touching.UnionWith(now);
         }
 
+        // A destroyed collider ends its contacts with exit messages to both sides, as Unity does by default
+        // (Physics2D.callbacksOnDisable).
+        internal static void ExitDestroyed(List<Component> components)
+        {
+            foreach (KeyValuePair<Collider2D, Collider2D> pair in new List<KeyValuePair<Collider2D, Collider2D>>(touching))
+            {
+                if (components.Contains(pair.Key) || components.Contains(pair.Value))
+                {
+                    touching.Remove(pair);
+                    Send(pair, "OnTriggerExit2D");
+                }
+            }
+        }
+
         static bool Simulated(Collider2D collider)
         {
             Rigidbody2D body = collider.attachedRigidbody;

@@ -2,56 +2,145 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 [Collection("engine")]
 public class ItemsTests
 {
-    ITestOutputHelper output;
-    public ItemsTests(ITestOutputHelper output) { this.output = output; }
+    static CharacterStatController Stats { get { return GameManager.manager.playerController_1.characterStatController; } }
 
-    void Dump(string tag)
-    {
-        CharacterStatController stats = GameManager.manager.playerController_1.characterStatController;
-        output.WriteLine("--- " + tag + ": cursor " + (Inventory.manager.cursorItem ? Inventory.manager.cursorItem.gameObject.name : "-") + " life " + stats.GetCurrentAttributeStat("Life").attributeValue + " phys " + stats.GetCurrentDamageStat("Physical").GetCalculated_MinFlatDamage());
-        output.WriteLine("user items " + Inventory.storageGrids[StorageID.UserStorage].itemList.Count + " body " + (Inventory.storageGrids[StorageID.Body] as EquipmentContainerBase).equippedItem + " main " + HUDManager.manager.mainHandSlot.equippedItem+ " off " + HUDManager.manager.offHandSlot.equippedItem);
-        output.WriteLine("errors " + GameTest.errors + " hovered " + (Inventory.manager.cursorHoveredItem ? Inventory.manager.cursorHoveredItem.gameObject.name : "-") + " blocked " + typeof(Inventory).GetField("isBlockedByMultiple", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(Inventory.manager));
-        GameTest.errors.GetStringBuilder().Clear();
-    }
+    static StorageGrid Grid(StorageID id) { return Inventory.storageGrids[id]; }
 
-    static ItemData Data(string id, int row, int col)
+    // Items put into their storage by the game's own load path, each with the affix "Healthy" (+7 Life).
+    static void Load(StorageID storage, params string[] idRowCol)
     {
-        return new ItemData(id, id, ItemGenerator.Rarity.Salvaged, new List<AffixEntry> { new AffixEntry("Healthy", 0, 7) }, new[] { row, col }, StorageID.UserStorage);
-    }
-
-    static IEnumerable<string> Path(Transform t)
-    {
-        for (; t != null; t = t.parent)
+        List<ItemData> items = new List<ItemData>();
+        foreach (string entry in idRowCol)
         {
-            CanvasGroup g = t.GetComponent<CanvasGroup>();
-            yield return t.name + (g != null ? "[cg " + g.blocksRaycasts + " " + g.alpha + "]" : "") + (t.GetComponent<UnityEngine.UI.Graphic>() is UnityEngine.UI.Graphic gr ? "[g " + gr.raycastTarget + "]" : "");
+            string[] p = entry.Split(':');
+            int[] at = p.Length > 1 ? new[] { int.Parse(p[1]), int.Parse(p[2]) } : null;
+            items.Add(new ItemData(p[0], p[0], ItemGenerator.Rarity.Salvaged, new List<AffixEntry> { new AffixEntry("Healthy", 0, 7) }, at, storage));
         }
+        DataManager.manager.InstantiateLoadedItems(items);
     }
 
-    static string Cells(string name)
+    static string Cells(string item)
     {
-        GridElement e = GamePlayer.Find(name).GetComponent<GridElement>();
-        return name + "@" + e.storage.name + ":" + string.Join(" ", e.occupied.Select(c => c.position[0] + "," + c.position[1]));
+        return string.Join(" ", GamePlayer.Find(item).GetComponent<GridElement>().occupied.Select(c => c.position[0] + "," + c.position[1]));
     }
 
     [Fact]
-    public void ExplorePotion()
+    public void ShopSellsARandomItemIntoTheInventory()
+    {
+        GameTest.Boot("Town");
+        Inventory.ModifyCurrentCurrency(new Currency(-100000, 0, 0));
+        GameTest.Run("click Shop", "wait 300", "click Shop Element(Clone)");
+        Assert.Contains("Text Prompt: Not enough gold!", GamePlayer.Screen());
+        Assert.Null(ShopManager.manager.currentSelectedShopElement);
+
+        Inventory.ModifyCurrentCurrency(new Currency(100, 0, 0));
+        GameTest.Run("click Shop", "wait 5", "hover Shop Element(Clone)");
+        ShopElement row = GamePlayer.Find("Shop Element(Clone)").GetComponent<ShopElement>();
+        GridElement item = row.generatedItem;
+        Assert.Contains("<b>" + item.itemData.itemName + "</b>", GamePlayer.Screen());
+        int lines = item.ItemRef.baseStats.Count + item.itemData.affixes.Count;
+        Assert.Equal(lines, GamePlayer.Screen().Split('\n').Count(l => l.StartsWith("ToolTip Line(Clone): ")));
+
+        GameTest.Run("click Shop Element(Clone)", "click Buy Button", "click Shop Container", "X", "click User Storage 0,0");
+        GameTest.AssertNoErrors();
+        Assert.Equal(new[] { item }, Grid(StorageID.UserStorage).itemList);
+        Assert.Contains("0,0", Cells(item.gameObject.name));
+        Currency left = new Currency(100, 0, 0) - row.itemCost;
+        Assert.True(Inventory.CheckEnoughCurrentCurrency(left));
+        Assert.False(Inventory.CheckEnoughCurrentCurrency(left + new Currency(0, 0, 1)));
+        Assert.False(ShopManager.manager.isLocked);
+    }
+
+    [Fact]
+    public void GridRefusesTakenCellsDestroysAndStashes()
+    {
+        GameTest.Boot("Town");
+        Load(StorageID.UserStorage, "leather vest:0:0", "short sword:0:2", "dagger:0:3");
+        GameTest.Run("X", "click leather vest", "click User Storage 0,3");
+        Assert.Equal("leather vest", Inventory.manager.cursorItem.gameObject.name);
+        Assert.Equal("0,3 1,3", Cells("dagger"));
+        GameTest.Run("click User Storage 1,5");
+        Assert.Equal("0,4 1,4 2,4 0,5 1,5 2,5", Cells("leather vest"));
+
+        GameTest.Run("click User Storage 1,5", "click Destroy Item Button", "click Button 1", "wait 2");
+        Assert.DoesNotContain(Engine.AllObjects, g => g.name == "leather vest");
+        Assert.Equal(2, Grid(StorageID.UserStorage).itemList.Count);
+
+        GameTest.Run("click Stash", "wait 300", "click dagger", "click Stash Grid 0,0");
+        GameTest.AssertNoErrors();
+        Assert.Equal("dagger", Grid(StorageID.Stash).itemList.Single().gameObject.name);
+        Assert.Equal("0,0 1,0", Cells("dagger"));
+    }
+
+    [Fact]
+    public void EquipmentChangesStatsPanelPartsAndHands()
+    {
+        GameTest.Boot("Town");
+        Load(StorageID.UserStorage, "leather vest:0:0", "dagger:0:3", "spear:0:4");
+        var parts = GameManager.manager.playerController_1.GetComponent<CharacterPartController>().characterRendererDictionary;
+        GameTest.Run("X", "click leather vest", "click Body");
+        Assert.Equal(117, Stats.GetCurrentAttributeStat("Life").attributeValue);
+        Assert.Contains("Life max value: 117", GamePlayer.Screen());
+        CharacterPartBase vestPart = parts[HumanoidBodyPart.UPPERTORSO].currentChildEquipmentPart;
+
+        GameTest.Run("click Body", "click User Storage 1,0");
+        Assert.Equal(100, Stats.GetCurrentAttributeStat("Life").attributeValue);
+        Assert.NotSame(vestPart, parts[HumanoidBodyPart.UPPERTORSO].currentChildEquipmentPart);
+
+        GameTest.Run("click dagger", "click Off Hand", "click spear", "click Main Hand", "wait 3");
+        GameTest.AssertNoErrors();
+        Assert.Equal("spear", HUDManager.manager.mainHandSlot.equippedItem.gameObject.name);
+        Assert.Null(HUDManager.manager.offHandSlot.equippedItem);
+        Assert.Equal("dagger", Inventory.manager.cursorItem.gameObject.name);
+        Assert.Equal(1, parts[HumanoidBodyPart.WEAPON_INSIDE].transform.childCount);
+        Assert.Equal(3, Stats.GetCurrentDamageStat("Physical").GetCalculated_MinFlatDamage());
+    }
+
+    [Fact]
+    public void PotionContainerDrinksItsPotion()
     {
         GameTest.Boot("arenatest1");
-        ItemData potion = new ItemData("healing potion", "healing potion", ItemGenerator.Rarity.Salvaged, new List<AffixEntry>(), null, StorageID.Potion);
-        DataManager.manager.InstantiateLoadedItems(new List<ItemData> { potion });
-        UserController player = GameManager.manager.playerController_1;
-        player.resourceDictionary[ResourceType.Life].ChangeValue(-50);
-        GameTest.Run("wait 5");
-        output.WriteLine("life " + player.resourceDictionary[ResourceType.Life].currentValue);
-        GameTest.Run("X", "click Potion", "wait 300");
-        output.WriteLine("life " + player.resourceDictionary[ResourceType.Life].currentValue);
-        output.WriteLine("errors " + GameTest.errors);
-        output.WriteLine("log " + GameTest.log);
+        Load(StorageID.Potion, "healing potion");
+        GameTest.Run("X", "click Potion");
+        Assert.Equal("healing draught", GameManager.manager.playerController_1.currentSkill.skillID);
+        GameTest.Run("wait 30");
+        GameTest.AssertNoErrors();
+        Assert.Equal(1, GameManager.manager.playerController_1.numberOfActionsThisTurn);
+    }
+
+    [Fact]
+    public void GeneratedItemsDrawAffixesFromEachGroup()
+    {
+        GameTest.Boot("Town", 1);
+        for (int n = 0; n < 20; n++)
+        {
+            ItemData data = ItemGenerator.instance.GenerateItem(new[] { 2, 2, 1 }, StorageID.UserStorage).GetComponent<GridElement>().itemData;
+            Assert.Equal(new[] { 0, 0, 1, 1, 2 }, data.affixes.Select(a => a.affixGroup));
+            Assert.Equal(5, data.affixes.Select(a => a.affixID).Distinct().Count());
+            Assert.All(data.affixes, a => Assert.Equal((Affix.AffixGroup)a.affixGroup, a.GetAffixRef().group));
+        }
+    }
+
+    [Fact]
+    public void EquipThenUnequipGivesBackTheSameStats()
+    {
+        GameTest.Boot("Town");
+        string before = string.Join("|", StatDatabase.statDictionary.Keys.Select(k => Stats.GetCurrentStat(k).GetCurrentDisplayStatText()));
+        foreach (EquipmentContainerBase slot in Inventory.storageGrids.Values.OfType<EquipmentContainerBase>())
+        {
+            foreach (Item item in Resources.LoadAll<Item>("Items").Where(i => slot.EquipmentSlotTypeCheck(i)))
+            {
+                List<AffixEntry> affixes = new List<AffixEntry> { new AffixEntry("Sharp", 0, 9), new AffixEntry("Burning", 1, 9), new AffixEntry("Sturdy", 2, 9), new AffixEntry("Wise", 3, 9) };
+                DataManager.manager.InstantiateLoadedItems(new List<ItemData> { new ItemData(item.baseItemID, item.name, ItemGenerator.Rarity.God, affixes, null, slot.storageID) });
+                Assert.Same(item, slot.equippedItem.ItemRef);
+                slot.UnEquip();
+                Assert.Equal(before, string.Join("|", StatDatabase.statDictionary.Keys.Select(k => Stats.GetCurrentStat(k).GetCurrentDisplayStatText())));
+            }
+        }
+        GameTest.AssertNoErrors();
     }
 }

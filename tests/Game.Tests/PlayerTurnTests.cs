@@ -1,40 +1,103 @@
-using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
+// The player's turn in the arena, driven by hotkeys and clicks on the grid cells. The player starts on
+// cell 3 and the opponent on cell 7; slot 0 holds Walk (key 1), the other slots are filled as the picker does.
 [Collection("engine")]
 public class PlayerTurnTests
 {
-    static string Dump(string label)
+    static UserController Start(params string[] skills)
     {
-        UserController p = GameManager.manager.playerController_1;
-        UserController o = GameManager.manager.playerController_2;
-        string s = "== " + label + " frame " + Time.frameCount + "\nP cell " + (p ? p.CellIndex : -9) + " x " + (p ? p.transform.position.x : 0) + " myTurn " + (p ? p.myTurn : false);
-        if (p) foreach (var kv in p.resourceDictionary) s += " " + kv.Key + "=" + kv.Value.currentValue + "/" + kv.Value.maxValue;
-        if (p) s += " buffs " + string.Join(",", p.activeBuffs.Keys) + " debuffs " + string.Join(",", p.activeDebuffs.Keys);
-        s += "\nO cell " + (o ? o.CellIndex : -9) + " x " + (o ? o.transform.position.x : 0) + " myTurn " + (o ? o.myTurn : false);
-        if (o) foreach (var kv in o.resourceDictionary) s += " " + kv.Key + "=" + kv.Value.currentValue + "/" + kv.Value.maxValue;
-        if (o) s += " buffs " + string.Join(",", o.activeBuffs.Keys) + " debuffs " + string.Join(",", o.activeDebuffs.Keys);
-        s += "\nTarget " + GridSystem.manager.isTargetMode + " buttons " + GameManager.manager.buttonInteractableState + " turn " + GameManager.manager.turnCount + " chars " + GameManager.manager.characterList.Count;
-        return s + "\n";
+        GameTest.Boot("arenatest1");
+        UserController player = GameManager.manager.playerController_1;
+        for (int i = 0; i < skills.Length; i++)
+        {
+            player.skillManager.ReplaceSkill(i + 1, skills[i]);
+        }
+        return player;
+    }
+
+    static float Value(UserController user, ResourceType type)
+    {
+        return user.resourceDictionary[type].currentValue;
+    }
+
+    static string Log()
+    {
+        string text = "";
+        foreach (TMPro.TMP_Text line in GamePlayer.Find("Battle Log Text").GetComponentsInChildren<TMPro.TMP_Text>())
+        {
+            text += line.text + "\n";
+        }
+        return text;
     }
 
     [Fact]
-    public void Scratch()
+    public void TurnMovesHitsBuffsSummonsAndHandsOver()
     {
-        GameTest.Boot("arenatest1");
-        string r = Dump("boot");
-        SkillManager sm = GameManager.manager.playerController_1.skillManager;
-        string[] skills = System.Environment.GetEnvironmentVariable("SKILLS").Split(',');
-        for (int i = 0; i < skills.Length; i++) sm.ReplaceSkill(i + 1, skills[i]);
-        foreach (string c in File.ReadAllLines("/tmp/t8/cmds.txt"))
-        {
-            if (c == "free") { GameManager.manager.playerController_1.DebugToggleFreeSkillCosts(); continue; }
-            if (c == "dump") { r += Dump(""); continue; }
-            if (c == "screen") { r += GamePlayer.Screen() + "\n"; continue; }
-            GameTest.Run(c);
-            r += "> " + c + "\n"; if (System.Environment.GetEnvironmentVariable("ALLDUMP") != null) r += Dump("");
-        }
-        File.WriteAllText("/tmp/t8/scratch.txt", r + "\n---LOG\n" + GameTest.log + "\n---ERR\n" + GameTest.errors);
+        UserController player = Start("Trickshot", "Invigorate", "Summon Firebomb", "Meteor");
+        UserController opponent = GameManager.manager.playerController_2;
+        GameTest.Run("Alpha1", "click Cell 5", "wait 150");
+        Assert.Equal(5, player.CellIndex);
+        GameTest.Run("Alpha2", "click Cell 7", "wait 100");
+        Assert.True(Value(opponent, ResourceType.Life) < opponent.resourceDictionary[ResourceType.Life].maxValue);
+        Assert.Contains("using Trickshot", Log());
+        GameTest.Run("Alpha3", "wait 60");
+        Assert.NotNull(player.CheckForStatusEffect("Invigorated"));
+        GameTest.Run("Alpha4", "click Cell 4", "wait 60");
+        Assert.Contains(player, GameManager.manager.characterList.FindAll(x => x.isSummon).ConvertAll(x => ((SummonController)x).summonerUserController));
+        Assert.Equal(1, HUDManager.manager.leftSummonsDisplay.childCount);
+        GameTest.Run("Alpha5", "click Cell 7", "wait 60");
+        Assert.Single(GameManager.manager.timedEntities);
+
+        GameTest.Run("Space", "wait 1500");
+        Assert.Contains("Meteor", Log());
+        Assert.Contains("Begin Turn 2: " + opponent.CharacterName, Log());
+        Assert.True(player.myTurn);
+        Assert.Equal(3, GameManager.manager.turnCount);
+        Assert.True(GameManager.manager.buttonInteractableState);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void CostRangeEmptyCellAndLockRules()
+    {
+        UserController player = Start("Fire Blast", "Summon Firebomb");
+        player.DebugToggleFreeSkillCosts();
+        SkillButtonHandler fireBlast = HUDManager.LeftSkillBarList[1];
+        Text error = TextDisplayManager.manager.errorText;
+
+        // Escape and an out-of-range cell leave target mode with nothing spent and no cost preview left.
+        GameTest.Run("Alpha2", "Escape", "Alpha1", "click Cell 7", "wait 5");
+        Assert.False(GridSystem.manager.isTargetMode);
+        Assert.False(HUDManager.manager.PausePanel.activeSelf);
+        Assert.Equal(3, player.CellIndex);
+        Assert.Equal(40f, Value(player, ResourceType.Stamina));
+        Assert.Equal(50f, Value(player, ResourceType.Mana));
+
+        GameTest.Run("Alpha3", "click Cell 3", "wait 5");
+        Assert.Equal("Cell must be empty for this skill.", error.text);
+        Assert.Equal(50f, Value(player, ResourceType.Mana));
+        Assert.Equal(2, GameManager.manager.characterList.Count);
+
+        // Walk costs 2 stamina a cell; Fire Blast 20 mana, a third one cannot be paid.
+        GameTest.Run("Alpha1", "click Cell 5", "wait 150");
+        Assert.Equal(36f, Value(player, ResourceType.Stamina));
+        GameTest.Run("Alpha2", "click Cell 7", "wait 80", "Alpha2", "click Cell 7", "wait 80");
+        Assert.Equal(10f, Value(player, ResourceType.Mana));
+        Assert.True(fireBlast.resourceLocked);
+        Assert.Equal(Color.gray, fireBlast.GetComponent<Image>().color);
+        GameTest.Run("Alpha2", "wait 2");
+        Assert.Equal("Not enough Mana.", error.text);
+        Assert.False(GridSystem.manager.isTargetMode);
+        Assert.Equal(10f, Value(player, ResourceType.Mana));
+
+        // Mana refills at the end of the turn, which lifts the lock.
+        GameTest.Run("Space", "wait 1500");
+        Assert.True(player.myTurn);
+        Assert.False(fireBlast.resourceLocked);
+        Assert.Equal(Color.white, fireBlast.GetComponent<Image>().color);
+        GameTest.AssertNoErrors();
     }
 }

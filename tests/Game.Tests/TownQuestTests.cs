@@ -1,52 +1,130 @@
-using System;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 [Collection("engine")]
 public class TownQuestTests
 {
-    ITestOutputHelper o;
-    public TownQuestTests(ITestOutputHelper o) { this.o = o; }
-
-    void S(string label)
+    static Sprite Icon()
     {
-        string s = GamePlayer.Screen();
-        string r = "";
-        foreach (string l in s.Split('\n')) if (!System.Text.RegularExpressions.Regex.IsMatch(l.Trim(), "^(Key )?Text: [A-Za-z0-9/ :]*$") && !l.StartsWith("Title: 8")) r += l.Trim() + "\n";
-        o.WriteLine("== " + label + " scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "\n" + r);
+        return GamePlayer.Find("Trainer").GetComponent<TownNPCController>().iconRenderer.sprite;
+    }
+
+    static Quest Trial()
+    {
+        return QuestDatabase.GetQuestInstance("arenatrial");
+    }
+
+    // Takes the quest and tells the trainer we are ready: the talk task is done, the quest is at state 1.
+    static void TakeQuestAndTalk()
+    {
+        GameTest.Run("click Trainer", "wait 100", "Alpha1", "Alpha1", "Alpha1");
+        GameTest.Run("click Trainer", "wait 5", "Alpha1", "Alpha1", "Alpha1");
+    }
+
+    static GameObject GiveRing()
+    {
+        ItemData ring = new ItemData("copper ring", "Copper Ring", ItemGenerator.Rarity.Salvaged, new List<AffixEntry>(), new[] { 0, 0 }, StorageID.UserStorage);
+        DataManager.manager.InstantiateLoadedItems(new List<ItemData> { ring });
+        return GamePlayer.Find("Copper Ring");
     }
 
     [Fact]
-    public void Scratch()
+    public void ClickOnTrainerWalksThereAndOpensHisDialogue()
     {
         GameTest.Boot("Town");
+        Assert.Equal(TownManager.manager.exclamationMark, Icon());
         GameTest.Run("click Trainer", "wait 100");
-        S("talk");
+        Assert.Contains("NPC Text: Welcome to the arena. What do you want?", GamePlayer.Screen());
+        Assert.Contains("Text: 1. Any work for me?", GamePlayer.Screen());
+        GameTest.Run("click Walkable Area", "wait 100");
+        Assert.DoesNotContain("NPC Text", GamePlayer.Screen());
+        Assert.Equal(0f, GameManager.manager.playerController_1.transform.position.x, 1);
         GameTest.Run("Alpha1", "wait 2");
-        S("work");
-        GameTest.Run("Alpha1", "wait 2");
-        S("leave");
-        GameTest.Run("click Trainer", "wait 5");
-        S("talk2");
-        GameTest.Run("Alpha1", "wait 2");
-        S("ready");
-        GameTest.Run("Alpha1", "wait 2", "click Fight Modal Button", "wait 2");
-        S("fight");
-        GameTest.Run("click Quest Fight Line(Clone)", "wait 2");
-        S("line");
+        GameTest.Run("click Stash", "wait 100");
+        Assert.True(GamePlayer.Find("Stash Tab").activeSelf);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void DialogueGivesTheQuestAndCompletesItsTalkTask()
+    {
+        GameTest.Boot("Town");
+        GameTest.Run("click Trainer", "wait 100", "Alpha1");
+        Assert.True(QuestManager.CheckForActiveQuest("arenatrial"));
+        Assert.Contains("Text Prompt: New Quest: The Arena Trial", GamePlayer.Screen());
+        GameTest.Run("Alpha1", "Alpha1");
+        Assert.Equal(TownManager.manager.questionMark, Icon());
+        GameTest.Run("click Trainer", "wait 5", "click Dialogue Option(Clone)", "Alpha1", "Alpha1", "J");
+        Assert.Contains("Title: The Arena Trial - Current State ID: 1", GamePlayer.Screen());
+        Assert.Contains("State ID: 0 Talk to the trainer", GamePlayer.Screen());
+        Assert.Null(Icon());
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void WonQuestFightCompletesItsTaskBackInTown()
+    {
+        GameTest.Boot("Town");
+        TakeQuestAndTalk();
+        GameTest.Run("click Fight Modal Button", "click Quest Fight Line(Clone)");
+        Assert.Contains("Description: One round against a random opponent.", GamePlayer.Screen());
         GameTest.Run("click Start Button", "wait 60");
-        S("arena");
-        o.WriteLine("opp " + GameManager.manager.playerController_2 + " next " + QuestManager.nextFightTaskInstance);
-        GameTest.Run("BackQuote", "wait 30", "type d 2 9999", "Return", "wait 200");
-        S("killed");
-        GameTest.Run("click Button 2", "wait 60");
-        S("town");
-        GameTest.Run("click Trainer", "wait 100");
-        S("talk3");
-        GameTest.Run("Alpha1", "wait 2");
-        S("ring");
-        string lg = GameTest.log.ToString(); o.WriteLine(lg.Substring(Math.Max(0, lg.Length - 3000)));
-        o.WriteLine("ERR " + GameTest.errors.ToString());
+        Assert.Equal("arenatest1", SceneManager.GetActiveScene().name);
+        Assert.Single(QuestManager.nextFightTaskInstance.rounds);
+        GameTest.Run("BackQuote", "wait 30", "type d 2 9999", "Return", "BackQuote", "wait 200", "click Button 2", "wait 60", "J");
+        Assert.Equal("Town", SceneManager.GetActiveScene().name);
+        Assert.Contains("Title: The Arena Trial - Current State ID: 2", GamePlayer.Screen());
+        Assert.Contains("State ID: 1 Win a fight", GamePlayer.Screen());
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void ItemTaskFailsWithoutTheRingAndTakesItToCompleteTheQuest()
+    {
+        GameTest.Boot("Town");
+        TakeQuestAndTalk();
+        GameTest.Run("click Fight Modal Button", "click Quest Fight Line(Clone)");
+        QuestManager.UpdateFightTask(1);
+        GameTest.Run("click Trainer", "wait 5", "Alpha1");
+        Assert.Contains("NPC Text: You have no copper ring.", GamePlayer.Screen());
+        Assert.Contains("Item: copper ring not found for quest task.", GamePlayer.Screen());
+        GameTest.Run("Alpha1");
+        Assert.Null(Icon());
+        GameObject ring = GiveRing();
+        TownManager.UpdateAllNPCQuestIcons();
+        Assert.Equal(TownManager.manager.questionMark, Icon());
+        GameTest.Run("click Trainer", "wait 5", "Alpha1");
+        Assert.Contains("NPC Text: Thank you. You have done well.", GamePlayer.Screen());
+        Assert.Contains("QUEST COMPLETE: The Arena Trial", GamePlayer.Screen());
+        Assert.True(QuestManager.CheckForCompletedQuest("arenatrial"));
+        Assert.False(ring);
+        Task talk = ((QuestGraph.QuestStateNode)Trial().nodes[0]).instancedTasks[0];
+        talk.requiredCurrency = new Currency(200000, 0, 0);
+        Assert.False(talk.RequirementsCheck());
+        Assert.False(talk.UpdateProgress(1));
+        Assert.Equal(0, talk.currentProgress);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void QuestStateStepsOnOnlyWhenAllItsTasksAreComplete()
+    {
+        GameTest.Boot("Town");
+        Quest quest = Trial();
+        quest.StartQuest();
+        Assert.False(quest.CheckQuestStateCompletion());
+        Assert.Equal(0, quest.currentQuestState.id);
+        quest.currentQuestState.instancedTasks[0].UpdateProgress(1);
+        Assert.False(quest.CheckQuestStateCompletion());
+        Assert.Equal(1, quest.currentQuestState.id);
+        Assert.Same(quest, quest.currentQuestState.graph);
+        Assert.Same(quest.currentQuestState.instancedTasks[0], quest.currentQuestState.taskDataList[0].task);
+        quest.currentQuestState.instancedTasks[0].UpdateProgress(1);
+        Assert.False(quest.CheckQuestStateCompletion());
+        GiveRing();
+        Assert.True(quest.currentQuestState.instancedTasks[0].UpdateProgress(1));
+        Assert.True(quest.CheckQuestStateCompletion());
     }
 }

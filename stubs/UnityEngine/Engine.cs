@@ -760,6 +760,7 @@ namespace UnityEngine
             RunCoroutines("Update");
             RunInvokes();
             CallAll("LateUpdate");
+            ParticleSystem.Advance();
             RunCoroutines("End");
             foreach (KeyValuePair<Object, float> entry in new List<KeyValuePair<Object, float>>(pendingDestroy))
             {

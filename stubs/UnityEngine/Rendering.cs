@@ -1,10 +1,18 @@
 // Stand-in for the Unity engine's renderers, camera, animator and particle systems, written from the game's
-// calls: they keep their values and draw nothing.
+// calls: they keep their values and draw nothing; a particle system that does not loop stops after its time.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    public enum ParticleSystemStopAction
+    {
+        None,
+        Disable,
+        Destroy,
+        Callback
+    }
+
     public enum ParticleSystemShapeType
     {
         Sphere,
@@ -167,6 +175,13 @@ namespace UnityEngine
         internal SkinnedMeshRenderer shapeMesh;
         internal bool shapeMeshColors = true;
         public int particleCount;
+        public float duration = 5f;
+        public float startLifetime = 5f;
+        public bool loop = true;
+        public bool playOnAwake = true;
+        public ParticleSystemStopAction stopAction;
+        float stopTime;
+        static readonly List<ParticleSystem> playing = new List<ParticleSystem>();
 
         public struct Particle
         {
@@ -288,9 +303,46 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
 
+        void Awake()
+        {
+            if (playOnAwake)
+            {
+                Play();
+            }
+        }
+
         public void Play()
         {
             isPlaying = true;
+            stopTime = Time.time + duration + startLifetime;
+            if (!playing.Contains(this))
+            {
+                playing.Add(this);
+            }
+        }
+
+        // A system that does not loop stops once its duration and its last particles' lifetime are over; with the
+        // Callback stop action its object gets OnParticleSystemStopped.
+        internal static void Advance()
+        {
+            foreach (ParticleSystem system in new List<ParticleSystem>(playing))
+            {
+                if (!system || !system.isPlaying)
+                {
+                    playing.Remove(system);
+                    continue;
+                }
+                if (system.loop || Time.time < system.stopTime || !system.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                playing.Remove(system);
+                system.isPlaying = false;
+                if (system.stopAction == ParticleSystemStopAction.Callback)
+                {
+                    Engine.SendMessageToObject(system.gameObject, "OnParticleSystemStopped");
+                }
+            }
         }
 
         public void Stop()

@@ -106,8 +106,9 @@ public class ConsoleHudTests
         GameTest.Run("click Battle Log X Button", "P");
         Assert.Equal(0f, log.alpha);
         Assert.False(GamePlayer.Find("NPC Stat Display").GetComponent<CanvasGroup>().interactable);
-        GameTest.Run("click End Turn Button", "wait 100");
-        Assert.True(GamePlayer.Find("Current Actions").transform.childCount > 0);
+        Assert.Null(GameObject.Find("Current Movement Count"));
+        GameTest.Run("click End Turn Button", "wait 60");
+        Assert.True(GameObject.Find("Current Movement Count"));
         GameTest.Run("click Term Button(Clone)");
         Assert.StartsWith("Town: ", GamePlayer.Find("Description").GetComponent<Text>().text);
         GameTest.AssertNoErrors();

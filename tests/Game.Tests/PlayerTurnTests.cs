@@ -3,7 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // The player's turn in the arena, driven by hotkeys and clicks on the grid cells. The player starts on
-// cell 3 and the opponent on cell 7; slot 0 holds Walk (key 1), the other slots are filled as the picker does.
+// cell 3 and the opponent on cell 7; slot 0 holds Walk (key 1), the other slots are filled as the picker does
+// (slot 9 answers key 0).
 [Collection("engine")]
 public class PlayerTurnTests
 {
@@ -36,19 +37,20 @@ public class PlayerTurnTests
     [Fact]
     public void TurnMovesHitsBuffsSummonsAndHandsOver()
     {
-        UserController player = Start("Trickshot", "Invigorate", "Summon Firebomb", "Meteor");
+        UserController player = Start("Fireball", "Summon Firebomb", "Meteor");
+        player.skillManager.ReplaceSkill(9, "Invigorate");
         UserController opponent = GameManager.manager.playerController_2;
         GameTest.Run("Alpha1", "click Cell 5", "wait 150");
         Assert.Equal(5, player.CellIndex);
         GameTest.Run("Alpha2", "click Cell 7", "wait 100");
-        Assert.True(Value(opponent, ResourceType.Life) < opponent.resourceDictionary[ResourceType.Life].maxValue);
-        Assert.Contains("using Trickshot", Log());
-        GameTest.Run("Alpha3", "wait 60");
+        // A hit lowers the opponent's life, unless the battle log tells that it dodged.
+        Assert.True(Value(opponent, ResourceType.Life) < opponent.resourceDictionary[ResourceType.Life].maxValue || Log().Contains("dodges</color> hit from Player's Fireball"));
+        GameTest.Run("Alpha0", "wait 60");
         Assert.NotNull(player.CheckForStatusEffect("Invigorated"));
-        GameTest.Run("Alpha4", "click Cell 4", "wait 60");
-        Assert.Contains(player, GameManager.manager.characterList.FindAll(x => x.isSummon).ConvertAll(x => ((SummonController)x).summonerUserController));
+        GameTest.Run("Alpha3", "click Cell 4", "wait 60");
+        Assert.Contains(GameManager.manager.characterList, x => x is SummonController summon && summon.summonerUserController == player);
         Assert.Equal(1, HUDManager.manager.leftSummonsDisplay.childCount);
-        GameTest.Run("Alpha5", "click Cell 7", "wait 60");
+        GameTest.Run("Alpha4", "click Cell 7", "wait 60");
         Assert.Single(GameManager.manager.timedEntities);
 
         GameTest.Run("Space", "wait 1500");

@@ -41,8 +41,8 @@ public class TownQuestTests
         GameTest.Run("click Walkable Area", "wait 100");
         Assert.DoesNotContain("NPC Text", GamePlayer.Screen());
         Assert.Equal(0f, GameManager.manager.playerController_1.transform.position.x, 1);
-        GameTest.Run("Alpha1", "wait 2");
-        GameTest.Run("click Stash", "wait 100");
+        // A number key after the talk was left takes no option of it.
+        GameTest.Run("Alpha1", "click Stash", "wait 100");
         Assert.True(GamePlayer.Find("Stash Tab").activeSelf);
         GameTest.AssertNoErrors();
     }

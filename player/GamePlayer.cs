@@ -39,6 +39,7 @@ public static class GamePlayer
         // Quests are static too: a new start has none taken and no fight chosen.
         typeof(QuestManager).GetField("activeQuestInstancesDict", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         QuestManager.nextFightTaskInstance = null;
+        GameManager.isEndOfGame = false;
         Application.persistentDataPath = persistentPath;
         Directory.CreateDirectory(persistentPath);
         Engine.sceneBuilder = Scenes.Build;

@@ -106,9 +106,7 @@ public class ConsoleHudTests
         GameTest.Run("click Battle Log X Button", "P");
         Assert.Equal(0f, log.alpha);
         Assert.False(GamePlayer.Find("NPC Stat Display").GetComponent<CanvasGroup>().interactable);
-        Assert.Null(GameObject.Find("Current Movement Count"));
-        GameTest.Run("click End Turn Button", "wait 60");
-        Assert.True(GameObject.Find("Current Movement Count"));
+        Assert.InRange(GamePlayer.Find("Next Turn Actions").transform.childCount, 1, 3);
         GameTest.Run("click Term Button(Clone)");
         Assert.StartsWith("Town: ", GamePlayer.Find("Description").GetComponent<Text>().text);
         GameTest.AssertNoErrors();

@@ -12,14 +12,14 @@ public static class GameTest
     public static StringWriter log = new StringWriter();
     public static string dataFolder;
 
-    public static void Boot(string scene, int frames = 30)
+    public static void Boot(string scene, int frames = 30, bool aiVsAi = false)
     {
         errors = new StringWriter();
         log = new StringWriter();
         Console.SetError(errors);
         Console.SetOut(log);
         dataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        GamePlayer.aiVsAi = false;
+        GamePlayer.aiVsAi = aiVsAi;
         GamePlayer.Boot(GamePlayer.FindAssets(), dataFolder, scene);
         GamePlayer.Frames(frames);
     }

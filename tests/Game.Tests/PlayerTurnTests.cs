@@ -3,8 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 
 // The player's turn in the arena, driven by hotkeys and clicks on the grid cells. The player starts on
-// cell 3 and the opponent on cell 7; slot 0 holds Walk (key 1), the other slots are filled as the picker does
-// (slot 9 answers key 0).
+// cell 3 and the opponent on cell 7; slot 0 holds Walk (key 1), the other slots are filled through the
+// skill picker (slot 9 answers key 0).
 [Collection("engine")]
 public class PlayerTurnTests
 {
@@ -14,7 +14,7 @@ public class PlayerTurnTests
         UserController player = GameManager.manager.playerController_1;
         for (int i = 0; i < skills.Length; i++)
         {
-            player.skillManager.ReplaceSkill(i + 1, skills[i]);
+            GameTest.Run("hover Skill Button(Clone)#" + (i + 2), "Mouse1", "type " + skills[i], "Tab", "wait 2");
         }
         return player;
     }
@@ -38,7 +38,7 @@ public class PlayerTurnTests
     public void TurnMovesHitsBuffsSummonsAndHandsOver()
     {
         UserController player = Start("Fireball", "Summon Firebomb", "Meteor");
-        player.skillManager.ReplaceSkill(9, "Invigorate");
+        GameTest.Run("hover Skill Button(Clone)#10", "Mouse1", "type invigorate", "Tab", "wait 2");
         UserController opponent = GameManager.manager.playerController_2;
         GameTest.Run("Alpha1", "click Cell 5", "wait 150");
         Assert.Equal(5, player.CellIndex);

@@ -1,0 +1,103 @@
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class ArenaFightTests
+{
+    static float Life(UserController user)
+    {
+        return user.resourceDictionary[ResourceType.Life].currentValue;
+    }
+
+    // Leaves the opponent one life point through the console, as the developer would.
+    static void WoundOpponent()
+    {
+        GameTest.Run("BackQuote", "wait 30", "type d 2 " + (Life(GameManager.manager.playerController_2) - 1), "Return", "BackQuote");
+    }
+
+    [Fact]
+    public void AiVsAiFightEndsInVictoryThroughTheTurnLoop()
+    {
+        GameTest.Boot("arenatest1", 30, true);
+        UserController fighter = GameManager.manager.playerController_1;
+        UserController opponent = GameManager.manager.playerController_2;
+        Assert.NotNull(fighter.aiInstance);
+        WoundOpponent();
+        for (int i = 0; i < 60 && !GameManager.isEndOfGame; i++)
+        {
+            GameTest.Run("wait 100");
+        }
+        Assert.False(opponent);
+        Assert.True(fighter);
+        Assert.True(GameManager.manager.turnCount > 1);
+        Assert.Contains("Title: Victory!", GamePlayer.Screen());
+        Assert.Contains("Begin Turn 1: ", GamePlayer.Screen());
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void FightTaskOfTwoRoundsBringsInTheSecondOpponent()
+    {
+        GameTest.Boot("arenatest1");
+        FightTask task = ScriptableObject.CreateInstance<FightTask>();
+        task.rounds = new FightTask.RoundData[2];
+        for (int i = 0; i < 2; i++)
+        {
+            task.rounds[i] = new FightTask.RoundData { opponentData = new[] { new FightTask.OpponentData { opponentType = FightTask.OpponentType.RANDOM } } };
+        }
+        QuestManager.nextFightTaskInstance = task;
+        GameTest.Run("BackQuote", "wait 30", "type reset", "Return", "wait 60");
+        UserController first = GameManager.manager.playerController_2;
+        GameTest.Run("BackQuote", "wait 30", "type d 2 9999", "Return", "BackQuote", "wait 150");
+        UserController second = GameManager.manager.playerController_2;
+        Assert.False(first);
+        Assert.True(second && second.gameObject.activeInHierarchy);
+        Assert.Equal(GameManager.manager.playerController_1, second.aiInstance.targetController);
+        Assert.False(GameManager.isEndOfGame);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void HitTypesMitigationAndStatusEffectsFollowTheRules()
+    {
+        GameTest.Boot("arenatest1");
+        UserController player = GameManager.manager.playerController_1;
+        UserController npc = GameManager.manager.playerController_2;
+        Skill punch = SkillDatabase.GetSkillInstance("Punch");
+        punch.CalculateSkillData(player);
+        punch.adjustedSkillAccuracyPercent = 100;
+        punch.adjustedPercentCritChance = 100;
+        // No dodge: a sure critical hits for the top of the range times the multiplier.
+        punch.targetDodgeEffectiveness = 0;
+        float life = Life(npc);
+        punch.ShotgunCheckAndApplySkill(null, player, npc, false);
+        Assert.Equal(punch.maxAdjustedDamage * punch.adjustedPercentCritDamage, life - Life(npc));
+        // A missed accuracy roll glances for half a roll.
+        punch.adjustedSkillAccuracyPercent = 0;
+        life = Life(npc);
+        punch.ShotgunCheckAndApplySkill(null, player, npc, false);
+        Assert.InRange(life - Life(npc), Mathf.RoundToInt(punch.minAdjustedDamage * 0.5f), Mathf.RoundToInt(punch.maxAdjustedDamage * 0.5f));
+        // A dodge takes nothing.
+        punch.targetDodgeEffectiveness = 1000000;
+        life = Life(npc);
+        punch.ShotgunCheckAndApplySkill(null, player, npc, false);
+        Assert.Equal(life, Life(npc));
+        // Resistance of a tag: percent first, then flat.
+        npc.characterStatController.ApplyPassive(punch.tags[0], StatModifierType.resistancePercent, 50);
+        npc.characterStatController.ApplyPassive(punch.tags[0], StatModifierType.resistanceFlat, 3);
+        Assert.Equal(7, npc.characterStatController.CalculateDamageMitigation(punch.tags, 20));
+
+        // Stacks add up to the cap; a one-turn effect goes after a turn's begin and end.
+        StatBase.StatusEffectEntry bleed = new StatBase.StatusEffectEntry { statusEffect = StatusEffectDatabase.GetStatusEffectRef("Bleed"), stacksPerApplication = 4, duration = 1 };
+        npc.AddActiveEffect(bleed, punch);
+        npc.AddActiveEffect(bleed, punch);
+        Assert.Equal(6, npc.CheckForStatusEffect("Bleed").currentStackCount);
+        npc.ApplyEffectTimings(StatBase.TurnTiming.TurnBegin);
+        GameTest.Run("wait 2");
+        Assert.NotNull(npc.CheckForStatusEffect("Bleed"));
+        npc.ApplyEffectTimings(StatBase.TurnTiming.EndOfTurn);
+        GameTest.Run("wait 2");
+        Assert.Null(npc.CheckForStatusEffect("Bleed"));
+        GameTest.AssertNoErrors();
+    }
+}

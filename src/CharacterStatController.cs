@@ -268,7 +268,7 @@ public class CharacterStatController : MonoBehaviour
         {
             foreach (Stat tag in tags)
             {
-                if (tag is DamageStat damageStat)
+                if (GetCurrentStat(tag.id) is DamageStat damageStat)
                 {
                     percentModifier += damageStat._resistancePercent;
                     flatModifier+= damageStat._resistanceFlat;

@@ -22,6 +22,13 @@ public class ArenaFightTests
         UserController fighter = GameManager.manager.playerController_1;
         UserController opponent = GameManager.manager.playerController_2;
         Assert.NotNull(fighter.aiInstance);
+        // The experience bar half a point short of the next level, as a loaded profile sets it.
+        AttributeStat level = fighter.characterStatController.GetCurrentAttributeStat("Level");
+        float startLevel = level.attributeValue;
+        UnityEngine.UI.Slider xpBar = HUDManager.manager.XPBar.GetComponent<UnityEngine.UI.Slider>();
+        xpBar.maxValue = GameManager.manager.levelExperience.GetExperienceRequired(startLevel + 1);
+        xpBar.value = xpBar.maxValue - 0.5f;
+        float startXp = xpBar.value;
         WoundOpponent();
         for (int i = 0; i < 60 && !GameManager.isEndOfGame; i++)
         {
@@ -29,9 +36,18 @@ public class ArenaFightTests
         }
         Assert.False(opponent);
         Assert.True(fighter);
-        Assert.True(GameManager.manager.turnCount > 1);
         Assert.Contains("Title: Victory!", GamePlayer.Screen());
-        Assert.Contains("Begin Turn 1: ", GamePlayer.Screen());
+        GameTest.Run("wait 60");
+        int xp = int.Parse(System.Text.RegularExpressions.Regex.Match(GamePlayer.Screen(), "Prompt: (\\d+) XP rewarded").Groups[1].Value);
+        Assert.Equal(startXp + xp, fighter.characterStatController.GetCurrentAttributeStat("Experience").attributeValue);
+        Assert.Equal(startLevel + (xp > 0 ? 1 : 0), level.attributeValue);
+        string battleLog = "";
+        foreach (TextLineController line in Object.FindObjectsOfType<TextLineController>())
+        {
+            battleLog += line.lineText.text;
+        }
+        Assert.Contains("Begin Turn 1: ", battleLog);
+        Assert.Matches(" deals [^\\n]* using \\w", battleLog);
         GameTest.AssertNoErrors();
     }
 

@@ -66,7 +66,8 @@ public class PlayerTurnTests
     public void CostRangeEmptyCellAndLockRules()
     {
         UserController player = Start("Fire Blast", "Summon Firebomb");
-        player.DebugToggleFreeSkillCosts();
+        GameTest.Run("BackQuote", "wait 30", "type free 1", "Return", "BackQuote", "wait 30");
+        Assert.False(player.freeSkillCost);
         SkillButtonHandler fireBlast = HUDManager.LeftSkillBarList[1];
         Text error = TextDisplayManager.manager.errorText;
 

@@ -117,21 +117,10 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
-        public bool allowSceneActivation = true;
-        public event Action<AsyncOperation> completed;
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0.9f; }
-        }
 
         internal void Finish()
         {
             isDone = true;
-            if (completed != null)
-            {
-                completed(this);
-            }
         }
     }
 }

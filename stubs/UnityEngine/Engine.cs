@@ -276,11 +276,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasMessage(Component component, string method)
-        {
-            return FindMethod(component.GetType(), method) != null;
-        }
-
         public static object CallMessage(Component component, string method, object argument = null)
         {
             MethodInfo m = FindMethod(component.GetType(), method);

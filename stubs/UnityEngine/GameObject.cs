@@ -163,12 +163,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
@@ -262,23 +256,6 @@ namespace UnityEngine
             foreach (Object o in Engine.FindObjects(typeof(GameObject)))
             {
                 if (o.name == name)
-                {
-                    return (GameObject)o;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (Object o in Engine.FindObjects(typeof(GameObject)))
-            {
-                if (((GameObject)o).tag == tag)
                 {
                     return (GameObject)o;
                 }

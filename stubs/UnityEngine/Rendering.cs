@@ -432,12 +432,6 @@ namespace UnityEngine
             parameters[name] = value;
         }
 
-        public bool GetBool(string name)
-        {
-            object value;
-            return parameters.TryGetValue(name, out value) && (bool)value;
-        }
-
         public void SetFloat(string name, float value)
         {
             parameters[name] = value;

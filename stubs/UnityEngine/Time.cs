@@ -42,8 +42,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild = true;
-
         public static void Log(object message)
         {
             Console.Out.WriteLine(message);
@@ -93,25 +91,13 @@ namespace UnityEngine
         {
             Console.Error.WriteLine("Exception: " + exception);
         }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
     }
 
     public static class Application
     {
         public static string dataPath = "Assets";
         public static string persistentDataPath = "";
-        public static string version = "0.1";
-        public static bool isPlaying = true;
-        public static bool isEditor = false;
         public static bool quitRequested;
-        public static int targetFrameRate = -1;
 
         public static void Quit()
         {

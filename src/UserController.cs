@@ -415,7 +415,7 @@ using UnityEngine.UI;
                 else
                 {
                     int skillIndex = skillManager.skillBar.IndexOf(skillID);
-                    UpdateSkillUse(skillID, skillManager.skillBarCooldowns[skillIndex] - 1);
+                    UpdateSkillUse(skillID, skillManager.skillBarCooldowns[skillIndex] - 1, false, true);
                 }
             }
         }
@@ -1812,6 +1812,7 @@ using UnityEngine.UI;
             }
             if (isPlayer)
             {
+                UpdateAllCooldowns(1);
                 SetInteractableButtons(1);
             }
             else

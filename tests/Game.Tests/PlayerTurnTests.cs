@@ -103,4 +103,21 @@ public class PlayerTurnTests
         Assert.Equal(Color.white, fireBlast.GetComponent<Image>().color);
         GameTest.AssertNoErrors();
     }
+
+    [Fact]
+    public void CooldownCountsDownAtEachTurnBegin()
+    {
+        UserController player = Start("Fire Blast");
+        GameManager.manager.b_devMode = false;
+        SkillButtonHandler fireBlast = HUDManager.LeftSkillBarList[1];
+        GameTest.Run("Alpha2", "click Cell 7", "wait 80");
+        Assert.True(fireBlast.cooldownLocked);
+        GameTest.Run("Space", "wait 1500");
+        Assert.True(player.myTurn);
+        Assert.Equal("1", fireBlast.coolDownText.text);
+        GameTest.Run("Space", "wait 1500");
+        Assert.True(player.myTurn);
+        Assert.False(fireBlast.cooldownLocked);
+        GameTest.AssertNoErrors();
+    }
 }

@@ -70,7 +70,7 @@ public class AIMoveDisplayController : MonoBehaviour
     public void RemoveCurrentActionIcon()
     {
         if(transform.GetChild(0).childCount > 0)
-            Destroy(current_ActionsDisplay.GetChild(0).gameObject);
+            DestroyImmediate(current_ActionsDisplay.GetChild(0).gameObject);
     }
     public void UpdateAIToNextTurn(AI ai)
     {

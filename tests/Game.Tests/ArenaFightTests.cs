@@ -116,4 +116,43 @@ public class ArenaFightTests
         Assert.Null(npc.CheckForStatusEffect("Bleed"));
         GameTest.AssertNoErrors();
     }
+
+    [Fact]
+    public void OpponentTakesShownActionsThenEndsTurn()
+    {
+        GameTest.Boot("arenatest1");
+        UserController npc = GameManager.manager.playerController_2;
+        AI ai = npc.InitializeUserAI(CreatureDatabase.GetHumanoidAIInstance("Duelist"));
+        Transform next = GameObject.Find("Next Turn Actions").transform;
+        AIMoveDisplayController display = next.parent.GetComponent<AIMoveDisplayController>();
+        GameTest.Run("wait 1");
+        int shown = next.childCount;
+        GameTest.Run("Space");
+        for (int i = 0; i < 300 && GameManager.currentTurnUser != npc; i++)
+        {
+            GameTest.Run("wait 1");
+        }
+        Assert.Equal(shown, ai.currentActionCount);
+        for (int i = 0; i < 60 && !ai.targetController.myTurn; i++)
+        {
+            GameTest.Run("wait 50");
+        }
+        Assert.Equal(0, ai.currentActionCount);
+        // Two spent in one frame take two icons.
+        display.AddActionIcon(0);
+        display.AddActionIcon(0);
+        display.RemoveCurrentActionIcon();
+        display.RemoveCurrentActionIcon();
+        Assert.Equal(0, next.parent.GetChild(0).childCount);
+        // Rolls give 1 to 3 actions, the limits.
+        int rolled = 0;
+        for (int i = 0; i < 40; i++)
+        {
+            display.GenerateNextTurnLimits(ai);
+            GameTest.Run("wait 1");
+            rolled |= 1 << next.childCount;
+        }
+        Assert.Equal(0b1110, rolled);
+        GameTest.AssertNoErrors();
+    }
 }

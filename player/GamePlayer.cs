@@ -210,14 +210,9 @@ public static class GamePlayer
     {
         GameObject selected = UnityEngine.EventSystems.EventSystem.current == null ? null : UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
         UnityEngine.UI.InputField field = selected == null ? null : selected.GetComponent<UnityEngine.UI.InputField>();
-        TMPro.TMP_InputField tmpField = selected == null ? null : selected.GetComponent<TMPro.TMP_InputField>();
         if (field != null)
         {
             field.text += text;
-        }
-        else if (tmpField != null)
-        {
-            tmpField.text += text;
         }
         else
         {

@@ -31,12 +31,7 @@ public static class Hud
 
     public static GameObject Ui(string name, Transform parent, params Type[] components)
     {
-        GameObject go = new GameObject(name);
-        go.AddComponent<RectTransform>();
-        if (parent != null)
-        {
-            go.transform.SetParent(parent, false);
-        }
+        GameObject go = Node(name, parent, typeof(RectTransform));
         foreach (Type type in components)
         {
             go.AddComponent(type);

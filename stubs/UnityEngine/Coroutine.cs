@@ -69,12 +69,10 @@ namespace UnityEngine
 
     public sealed class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        internal readonly float seconds;
         readonly float until;
 
         public WaitForSecondsRealtime(float seconds)
         {
-            this.seconds = seconds;
             until = Time.realtimeSinceStartup + seconds;
         }
 

@@ -162,7 +162,8 @@ namespace UnityEngine
             }
         }
 
-        static void ChangeTree(GameObject go, bool wasActive)
+        // A tree whose active state in the hierarchy changed (SetActive, a new parent) wakes or sleeps.
+        internal static void ActiveChanged(GameObject go, bool wasActive)
         {
             bool isActive = go.activeInHierarchy;
             if (wasActive == isActive)
@@ -170,7 +171,7 @@ namespace UnityEngine
                 return;
             }
             List<Component> components = new List<Component>();
-            CollectActiveChanged(go, components, isActive);
+            CollectActive(go, components);
             foreach (Component component in components)
             {
                 if (component.destroyed)
@@ -179,14 +180,7 @@ namespace UnityEngine
                 }
                 if (isActive)
                 {
-                    if (deferredWake != null)
-                    {
-                        deferredWake.Add(component);
-                    }
-                    else if (component.gameObject.activeInHierarchy)
-                    {
-                        Wake(component);
-                    }
+                    ComponentAdded(component);
                 }
                 else
                 {
@@ -195,26 +189,16 @@ namespace UnityEngine
             }
         }
 
-        static void CollectActiveChanged(GameObject go, List<Component> into, bool becameActive)
+        static void CollectActive(GameObject go, List<Component> into)
         {
             into.AddRange(go.components);
             foreach (Transform child in new List<Transform>(go.transform.children))
             {
                 if (child.gameObject.active)
                 {
-                    CollectActiveChanged(child.gameObject, into, becameActive);
+                    CollectActive(child.gameObject, into);
                 }
             }
-        }
-
-        internal static void ActiveChanged(GameObject go, bool wasActive)
-        {
-            ChangeTree(go, wasActive);
-        }
-
-        internal static void ParentChanged(GameObject go, bool wasActive)
-        {
-            ChangeTree(go, wasActive);
         }
 
         internal static void EnabledChanged(Behaviour behaviour)
@@ -225,11 +209,7 @@ namespace UnityEngine
             }
             if (behaviour.enabledFlag)
             {
-                CallMessage(behaviour, "OnEnable");
-                if (!started.Contains(behaviour) && !pendingStart.Contains(behaviour))
-                {
-                    pendingStart.Add(behaviour);
-                }
+                Wake(behaviour);
             }
             else
             {
@@ -379,10 +359,6 @@ namespace UnityEngine
             {
                 return phase != "Update" || Time.time < c.waitUntilTime;
             }
-            if (wait is WaitForSecondsRealtime)
-            {
-                return phase != "Update" || Time.realtimeSinceStartup < c.waitUntilTime;
-            }
             if (wait is WaitForFixedUpdate)
             {
                 return phase != "Fixed";
@@ -448,10 +424,6 @@ namespace UnityEngine
                 if (current is WaitForSeconds)
                 {
                     c.waitUntilTime = Time.time + ((WaitForSeconds)current).seconds;
-                }
-                else if (current is WaitForSecondsRealtime)
-                {
-                    c.waitUntilTime = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)current).seconds;
                 }
                 else if (current is CustomYieldInstruction && !((CustomYieldInstruction)current).keepWaiting)
                 {
@@ -697,11 +669,6 @@ namespace UnityEngine
         }
 
         // Scenes
-        public static Scene activeSceneValue
-        {
-            get { return activeScene; }
-        }
-
         internal static AsyncOperation RequestScene(int buildIndex)
         {
             pendingScene = buildIndex;

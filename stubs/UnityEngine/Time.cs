@@ -11,9 +11,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime = step;
-        public static int frameCount { get; private set; }
 
         public static float realtimeSinceStartup
         {
@@ -25,18 +23,14 @@ namespace UnityEngine
             time = 0f;
             unscaledTime = 0f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
-            frameCount = 0;
             timeScale = 1f;
         }
 
         internal static void Advance()
         {
-            unscaledDeltaTime = step;
             deltaTime = step * timeScale;
             time += deltaTime;
             unscaledTime += step;
-            frameCount++;
         }
     }
 

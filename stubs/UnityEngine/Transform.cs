@@ -74,7 +74,7 @@ namespace UnityEngine
                 Vector3 parentScale = newParent == null ? Vector3.one : newParent.lossyScale;
                 localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
-            Engine.ParentChanged(gameObject, wasActive);
+            Engine.ActiveChanged(gameObject, wasActive);
         }
 
         static float Divide(float a, float b)

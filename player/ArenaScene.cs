@@ -53,6 +53,7 @@ public static class ArenaScene
 
         CinemachineVirtualCamera virtualCamera = Hud.Node("Arena Virtual Camera", null).AddComponent<CinemachineVirtualCamera>();
         virtualCamera.m_Lens.OrthographicSize = 10f;
+        virtualCamera.Follow = group.transform;
 
         GameObject confiner = Hud.Node("Camera Confiner", null);
         confiner.AddComponent<BoxCollider2D>().size = new Vector2(48f, 30f);

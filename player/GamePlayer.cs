@@ -8,6 +8,7 @@ using UnityEngine;
 public static class GamePlayer
 {
     public static bool aiVsAi;
+    public static bool demoMode;
     public static bool quit;
     public static int frameLimit = 3000;
 
@@ -121,7 +122,7 @@ public static class GamePlayer
                 Frames(1);
                 return;
             case "drag":
-                string[] names = argument.Split(new[] { ' ' }, 2);
+                string[] names = argument.Split(new[] { argument.Contains(" > ") ? " > " : " " }, 2, StringSplitOptions.None);
                 Drag(names[0], names.Length > 1 ? names[1] : names[0]);
                 return;
             case "type":
@@ -233,15 +234,35 @@ public static class GamePlayer
             UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();
             if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && !Hidden(go))
             {
-                lines.Add(go.name + ": " + text.text);
+                lines.Add(go.name + ": " + text.text + ClickName(go));
             }
             TMPro.TMP_Text tmpText = go.GetComponent<TMPro.TMP_Text>();
             if (tmpText != null && tmpText.enabled && !string.IsNullOrEmpty(tmpText.text) && !Hidden(go))
             {
-                lines.Add(go.name + ": " + tmpText.text);
+                lines.Add(go.name + ": " + tmpText.text + ClickName(go));
             }
         }
         return string.Join(Environment.NewLine, lines);
+    }
+
+    // The name that `click` takes for the clickable object that a label sits on (NAME#N for the N-th copy).
+    static string ClickName(GameObject label)
+    {
+        Component clickable = label.GetComponentInParent<UnityEngine.EventSystems.IPointerClickHandler>() as Component;
+        if (clickable == null)
+        {
+            return "";
+        }
+        int copies = 1;
+        foreach (GameObject go in Engine.AllObjects)
+        {
+            if (go == clickable.gameObject)
+            {
+                break;
+            }
+            copies += go.name == clickable.name && go.activeInHierarchy ? 1 : 0;
+        }
+        return "  [click " + clickable.name + (copies > 1 ? "#" + copies : "") + "]";
     }
 
     // A text below a canvas group that is faded out is not on the screen.

@@ -111,6 +111,7 @@ public static class Hud
         gameManager = Node("GameManager", null).AddComponent<GameManager>();
         gameManager.b_AIvsAI = GamePlayer.aiVsAi;
         gameManager.b_devMode = true;
+        gameManager.b_demoMode = GamePlayer.demoMode;
         gameManager.levelExperience = AssetAt<Experience>("Data/Experience");
         gameManager.mixer = new UnityEngine.Audio.AudioMixer();
         Set(gameManager, "testStatGenerator", AssetAt<StatGenerator>("Data/StatGenerator"));

@@ -23,6 +23,10 @@ public static class Program
             {
                 GamePlayer.aiVsAi = true;
             }
+            else if (args[i] == "--demo")
+            {
+                GamePlayer.demoMode = true;
+            }
         }
         GamePlayer.Boot(GamePlayer.FindAssets(), data, scene);
         string line;

@@ -1,5 +1,5 @@
-// Stand-in for the Cinemachine package (virtual camera and lens), written from the game's calls: the lens is
-// kept; no camera is driven.
+// Stand-in for the Cinemachine package (virtual camera and lens), written from the game's calls: after each frame
+// it puts the main camera on the follow target (x and y) and gives it the lens' orthographic size.
 using System;
 using UnityEngine;
 
@@ -19,5 +19,21 @@ namespace Cinemachine
     public class CinemachineVirtualCamera : MonoBehaviour
     {
         public LensSettings m_Lens = new LensSettings { OrthographicSize = 10f };
+        public Transform Follow;
+
+        void LateUpdate()
+        {
+            Camera camera = Camera.main;
+            if (camera == null)
+            {
+                return;
+            }
+            camera.orthographicSize = m_Lens.OrthographicSize;
+            if (Follow != null)
+            {
+                Vector3 target = Follow.position;
+                camera.transform.position = new Vector3(target.x, target.y, camera.transform.position.z);
+            }
+        }
     }
 }

@@ -86,9 +86,12 @@ public class ConsoleHudTests
         Assert.Equal(8f, lens.m_Lens.OrthographicSize);
         Transform follow = GamePlayer.Find("Camera Target Group").transform;
         float x = follow.position.x;
-        GameTest.Run("click Auto Camera Button", "drag Player Cell 9");
+        GameTest.Run("click Auto Camera Button", "drag Cell 6 > Cell 7");
         Assert.False(ArenaCameraController.isAutoCameraMode);
-        Assert.True(follow.position.x < x - 5f);
+        float moved = follow.position.x - x;
+        GameTest.Run("drag Cell 6 > Cell 7");
+        Assert.True(Mathf.Abs(moved) > 1f);
+        Assert.Equal(x + 2f * moved, follow.position.x, 2);
         Console("k 1", "res");
         GameTest.Run("wait 20", "click Auto Camera Button");
         Assert.False(ArenaCameraController.isAutoCameraMode);

@@ -63,8 +63,8 @@ public class GridElement : MonoBehaviour, IPointerDownHandler, IBeginDragHandler
     }
     public void OnPointerDown(PointerEventData eventData)
     {
-        // Unowned shop items cannot be picked up or moved here.
-        if (!isOwned)
+        // Unowned shop items cannot be picked up or moved here, nor any item while another is held.
+        if (!isOwned || Inventory.manager.cursorItem)
         {
             return;
         }

@@ -283,6 +283,7 @@ public class Inventory : MonoBehaviour
             return;
         }
         cursorHoveredItem = null;
+        isBlockedByMultiple = false;
         // Pops cells in reverse push order, reverting each cell's highlight until the stack is
         // empty.
         while (highlightedStack.Count != 0)

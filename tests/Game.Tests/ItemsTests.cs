@@ -63,6 +63,10 @@ public class ItemsTests
         GameTest.Run("X", "click leather vest", "click User Storage 0,3");
         Assert.Equal("leather vest", Inventory.manager.cursorItem.gameObject.name);
         Assert.Equal("0,3 1,3", Cells("dagger"));
+        GameTest.Run("click Body");
+        Assert.Null(Inventory.manager.cursorItem);
+        GameTest.Run("click Body", "click short sword");
+        Assert.Equal("leather vest", Inventory.manager.cursorItem.gameObject.name);
         GameTest.Run("click User Storage 1,5");
         Assert.Equal("0,4 1,4 2,4 0,5 1,5 2,5", Cells("leather vest"));
 

@@ -68,6 +68,12 @@ public class GridElement : MonoBehaviour, IPointerDownHandler, IBeginDragHandler
         {
             return;
         }
+        // An equipped item is taken through its slot, which also takes off its stats.
+        if (equippedAt)
+        {
+            equippedAt.GetComponent<EquipmentContainerBase>().OnPointerDownBase();
+            return;
+        }
 
         if (KeyBinder.GetKey(KeyCode.LeftShift))
         {

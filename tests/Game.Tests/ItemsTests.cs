@@ -84,14 +84,16 @@ public class ItemsTests
     public void EquipmentChangesStatsPanelPartsAndHands()
     {
         GameTest.Boot("Town");
-        Load(StorageID.UserStorage, "leather vest:0:0", "dagger:0:3", "spear:0:4");
+        Load(StorageID.Body, "leather vest");
+        Load(StorageID.UserStorage, "dagger:0:3", "spear:0:4");
         var parts = GameManager.manager.playerController_1.GetComponent<CharacterPartController>().characterRendererDictionary;
-        GameTest.Run("X", "click leather vest", "click Body");
+        GameTest.Run("X");
         Assert.Equal(117, Stats.GetCurrentAttributeStat("Life").attributeValue);
         Assert.Contains("Life max value: 117", GamePlayer.Screen());
         CharacterPartBase vestPart = parts[HumanoidBodyPart.UPPERTORSO].currentChildEquipmentPart;
 
-        GameTest.Run("click Body", "click User Storage 1,0");
+        GameTest.Run("click leather vest", "click User Storage 1,0");
+        Assert.Null(((EquipmentContainerBase)Grid(StorageID.Body)).equippedItem);
         Assert.Equal(100, Stats.GetCurrentAttributeStat("Life").attributeValue);
         Assert.NotSame(vestPart, parts[HumanoidBodyPart.UPPERTORSO].currentChildEquipmentPart);
 

@@ -105,11 +105,20 @@ public class ItemsTests
     {
         GameTest.Boot("arenatest1");
         Load(StorageID.Potion, "healing potion");
+        ResourceControllerBase life = GameManager.manager.playerController_1.resourceDictionary[ResourceType.Life];
+        life.ChangeValue(-30);
         GameTest.Run("X", "click Potion");
         Assert.Equal("healing draught", GameManager.manager.playerController_1.currentSkill.skillID);
         GameTest.Run("wait 30");
         GameTest.AssertNoErrors();
         Assert.Equal(1, GameManager.manager.playerController_1.numberOfActionsThisTurn);
+        Assert.Equal(life.maxValue - 10, life.currentValue);
+
+        Load(StorageID.Potion, "stamina potion");
+        ResourceControllerBase stamina = GameManager.manager.playerController_1.resourceDictionary[ResourceType.Stamina];
+        stamina.ChangeValue(-30);
+        GameTest.Run("click Potion", "wait 30");
+        Assert.Equal(stamina.maxValue, stamina.currentValue);
     }
 
     [Fact]

@@ -32,6 +32,7 @@ public class SavesTests
         Assert.DoesNotContain("Warrior", Player.skillManager.availableSkillTrees);
         Assert.Equal(2, Player.characterStatController.GetCurrentAttributeStat("Level").attributeValue);
         Assert.Equal(600, Player.characterStatController.GetCurrentAttributeStat("Experience").attributeValue);
+        Assert.Equal(600, HUDManager.manager.XPBar.GetComponent<UnityEngine.UI.Slider>().value);
         Assert.Equal(1, Player.characterStatController.GetCurrentAttributeStat("Skill Point").attributeValue);
     }
 

@@ -243,6 +243,13 @@ using UnityEngine.UI;
                 Debug.Log("DEVMODE: free skill costs enabled");
                 freeSkillCost = true;
             }
+
+            // ReplaceSkill above locked the Walk slot while the resources were still empty, so the
+            // locks are checked again now that they are filled.
+            if (isPlayer)
+            {
+                HUDManager.manager.UpdateSkillBarResourceLocks();
+            }
             
             // The hitbox z is pinned to 1. FaceCell applies the same pinning after every turn to
             // face a direction.

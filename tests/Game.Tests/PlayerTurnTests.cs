@@ -37,7 +37,7 @@ public class PlayerTurnTests
     [Fact]
     public void TurnMovesHitsBuffsSummonsAndHandsOver()
     {
-        UserController player = Start("Fireball", "Summon Firebomb", "Meteor");
+        UserController player = Start("Fireball", "Summon Turret", "Meteor", "Fire Blast");
         GameTest.Run("hover Skill Button(Clone)#10", "Mouse1", "type invigorate", "Tab", "wait 2");
         UserController opponent = GameManager.manager.playerController_2;
         GameTest.Run("Alpha1", "click Cell 5", "wait 150");
@@ -50,10 +50,22 @@ public class PlayerTurnTests
         GameTest.Run("Alpha3", "click Cell 4", "wait 60");
         Assert.Contains(GameManager.manager.characterList, x => x is SummonController summon && summon.summonerUserController == player);
         Assert.Equal(1, HUDManager.manager.leftSummonsDisplay.childCount);
-        GameTest.Run("Alpha4", "click Cell 7", "wait 60");
+        // The summon leaves the skill buttons to the player: Walk still shows its tooltip.
+        GameTest.Run("hover Skill Button(Clone)#1", "wait 2");
+        Assert.Contains("Title: <b>Walk</b>", GamePlayer.Screen());
+        GameTest.Run("Alpha4", "click Cell 8", "wait 60");
         Assert.Single(GameManager.manager.timedEntities);
+        // Fire Blast on an empty cell leaves Burning Ground, which fires on the opponent pushed onto it.
+        GameTest.Run("Alpha5", "click Cell 8", "wait 80");
+        Cell burning = GridSystem.manager.GetCellFromIndex(8);
+        Assert.NotNull(burning.floorEffect);
+        opponent.GetComponent<GridInterface>().KnockbackTrigger(1, 8, player.CellIndex);
 
-        GameTest.Run("Space", "wait 1500");
+        // At the turn's end the turret shoots, and Burning Ground fires as the player's turns count down.
+        GameTest.Run("wait 60", "Space", "wait 1500");
+        Assert.Contains("Turret Shoot", Log());
+        Assert.Contains("Burning Ground", Log());
+        Assert.Null(burning.floorEffect);
         Assert.Contains("Meteor", Log());
         Assert.Contains("Begin Turn 2: " + opponent.CharacterName, Log());
         Assert.True(player.myTurn);
@@ -65,7 +77,7 @@ public class PlayerTurnTests
     [Fact]
     public void CostRangeEmptyCellAndLockRules()
     {
-        UserController player = Start("Fire Blast", "Summon Firebomb");
+        UserController player = Start("Fire Blast", "Summon Icewall");
         GameTest.Run("BackQuote", "wait 30", "type free 1", "Return", "BackQuote", "wait 30");
         Assert.False(player.freeSkillCost);
         SkillButtonHandler fireBlast = HUDManager.LeftSkillBarList[1];

@@ -212,11 +212,6 @@ using UnityEngine.UI;
                 // Summons use their own world-space sliders instead.
                 InitializeResourceSliders(this == GameManager.manager.playerController_1 ? 
                     HUDManager.manager.leftStatusDisplay : HUDManager.manager.rightStatusDisplay);
-
-                if (isPlayer)
-                {
-                    GameManager.manager.playerController_1.skillManager.ReplaceSkill(0, "Walk");
-                }
             }
             else
             {
@@ -244,11 +239,10 @@ using UnityEngine.UI;
                 freeSkillCost = true;
             }
 
-            // ReplaceSkill above locked the Walk slot while the resources were still empty, so the
-            // locks are checked again now that they are filled.
+            // Walk goes on the bar once the resources are filled, so its cost check does not lock it.
             if (isPlayer)
             {
-                HUDManager.manager.UpdateSkillBarResourceLocks();
+                GameManager.manager.playerController_1.skillManager.ReplaceSkill(0, "Walk");
             }
             
             // The hitbox z is pinned to 1. FaceCell applies the same pinning after every turn to

@@ -180,7 +180,7 @@ public class DataManager : MonoBehaviour
         }
         finally{
             file.Close();
-            UnityEngine.Debug.Log(GetCurrentSettingsFileName(currentProfile) + " Saved.");
+            UnityEngine.Debug.Log(GetCurrentDataFileName(currentProfile) + " Saved.");
             HUDManager.manager.DisplayTextPrompt("Profile: " + currentProfile + " Saved." ,color: ColorSelector.colors.UIAlert);
         }
     }

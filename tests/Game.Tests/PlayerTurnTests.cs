@@ -37,7 +37,7 @@ public class PlayerTurnTests
     [Fact]
     public void TurnMovesHitsBuffsSummonsAndHandsOver()
     {
-        UserController player = Start("Fireball", "Summon Turret", "Meteor", "Fire Blast");
+        UserController player = Start("Fireball", "Summon Turret", "Meteor", "Fire Blast", "Summon Blood Fountain");
         GameTest.Run("hover Skill Button(Clone)#10", "Mouse1", "type invigorate", "Tab", "wait 2");
         UserController opponent = GameManager.manager.playerController_2;
         GameTest.Run("Alpha1", "click Cell 5", "wait 150");
@@ -50,6 +50,11 @@ public class PlayerTurnTests
         GameTest.Run("Alpha3", "click Cell 4", "wait 60");
         Assert.Contains(GameManager.manager.characterList, x => x is SummonController summon && summon.summonerUserController == player);
         Assert.Equal(1, HUDManager.manager.leftSummonsDisplay.childCount);
+        // A status effect on a summon puts its icon on the summon's own canvas.
+        UserController turret = GameManager.manager.characterList.Find(x => x is SummonController);
+        Skill fireball = Resources.Load<Skill>("Skills/Fireball");
+        turret.AddActiveEffect(fireball.statusEffects[0], fireball);
+        Assert.True(turret.CheckForStatusEffect("Ignite").UIEffectIcon.transform.IsChildOf(turret.characterCanvas.transform));
         // The summon leaves the skill buttons to the player: Walk still shows its tooltip.
         GameTest.Run("hover Skill Button(Clone)#1", "wait 2");
         Assert.Contains("Title: <b>Walk</b>", GamePlayer.Screen());
@@ -60,10 +65,12 @@ public class PlayerTurnTests
         Cell burning = GridSystem.manager.GetCellFromIndex(8);
         Assert.NotNull(burning.floorEffect);
         opponent.GetComponent<GridInterface>().KnockbackTrigger(1, 8, player.CellIndex);
+        GameTest.Run("Alpha6", "click Cell 6", "wait 60");
 
-        // At the turn's end the turret shoots, and Burning Ground fires as the player's turns count down.
+        // At the turn's end the turret shoots, the Blood Fountain siphons, and Burning Ground fires as the player's turns count down.
         GameTest.Run("wait 60", "Space", "wait 1500");
         Assert.Contains("Turret Shoot", Log());
+        Assert.Contains("Blood Fountain Siphon", Log());
         Assert.Contains("Burning Ground", Log());
         Assert.Null(burning.floorEffect);
         Assert.Contains("Meteor", Log());

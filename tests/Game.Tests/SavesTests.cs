@@ -23,7 +23,7 @@ public class SavesTests
         GameTest.Run("click Teleport Button", "wait 5", "Escape", "click Profile Button(Clone)", "click Switch Profile Button", "click Return To Town Button", "wait 10");
         GameTest.AssertNoErrors();
         Assert.Equal("Player", DataManager.currentProfile);
-        Assert.Equal(new[] { "slash", "kick", "dodge back" }, Player.skillManager.skillBar.GetRange(0, 3));
+        Assert.Equal(new[] { "walk", "slash", "kick", "dodge back" }, Player.skillManager.skillBar.GetRange(0, 4));
         Assert.Equal("Short Sword", ((EquipmentContainerBase)Inventory.storageGrids[StorageID.MainHand]).equippedItem.gameObject.name);
         Assert.Equal(2, Inventory.storageGrids[StorageID.UserStorage].itemList.Count);
         LocalSkillTreeReference tree = SkillTreeSlotManager.SlotList[0].GetComponent<SkillTreeSlot>().chosenTree.GetComponent<LocalSkillTreeReference>();

@@ -202,7 +202,17 @@ public static class GamePlayer
         Input.KeyDown(KeyCode.Mouse0);
         Frames(1);
         Point(target);
-        Frames(2);
+        Frames(1);
+        // The pointer is held over the target until a camera that follows the drag has settled (at most 300 frames).
+        for (int i = 0; i < 300; i++)
+        {
+            Vector3 before = Camera.main == null ? Vector3.zero : Camera.main.transform.position;
+            Frames(1);
+            if (Camera.main == null || Vector3.Distance(before, Camera.main.transform.position) < 0.0001f)
+            {
+                break;
+            }
+        }
         Input.KeyUp(KeyCode.Mouse0);
         Frames(1);
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Cinemachine package (virtual camera and lens), written from the game's calls: after each frame
-// it puts the main camera on the follow target (x and y) and gives it the lens' orthographic size.
+// it moves the main camera toward the follow target (x and y) with damping and gives it the lens' orthographic size.
 using System;
 using UnityEngine;
 
@@ -20,6 +20,8 @@ namespace Cinemachine
     {
         public LensSettings m_Lens = new LensSettings { OrthographicSize = 10f };
         public Transform Follow;
+        // The share of the way to the follow target that is left after each frame (0 puts the camera on the target).
+        public float damping = 0.8f;
 
         void LateUpdate()
         {
@@ -32,7 +34,8 @@ namespace Cinemachine
             if (Follow != null)
             {
                 Vector3 target = Follow.position;
-                camera.transform.position = new Vector3(target.x, target.y, camera.transform.position.z);
+                Vector3 position = camera.transform.position;
+                camera.transform.position = new Vector3(Mathf.Lerp(target.x, position.x, damping), Mathf.Lerp(target.y, position.y, damping), position.z);
             }
         }
     }

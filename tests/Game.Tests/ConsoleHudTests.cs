@@ -90,7 +90,7 @@ public class ConsoleHudTests
         Assert.False(ArenaCameraController.isAutoCameraMode);
         float moved = follow.position.x - x;
         GameTest.Run("drag Cell 6 > Cell 7");
-        Assert.True(Mathf.Abs(moved) > 1f);
+        Assert.True(moved < -1f);
         Assert.Equal(x + 2f * moved, follow.position.x, 2);
         Console("k 1", "res");
         GameTest.Run("wait 20", "click Auto Camera Button");

@@ -20,14 +20,6 @@ public class DialogueTree : NodeGraph
 
     public void ChangeCurrentNodeFromPrompt(DialogueGraph.DialogueNode nextNode)
     {
-        //Add quests if the given quest array is set
-        if (nextNode.giveQuests != null)
-        {
-            foreach (Quest q in nextNode.giveQuests)
-            {
-                QuestManager.AddQuest(q.id);
-            }
-        }
         if (nextNode.taskToCompleteData.questState)
         {
             //if the requirements fail, return to sender
@@ -36,6 +28,14 @@ public class DialogueTree : NodeGraph
                 DialogueManager.manager.SetTerminalDialogueNode(nextNode.taskToCompleteData.task.failureDialogueText);
                 // Returns before currentNode changes, so the previous node stays current.
                 return;
+            }
+        }
+        //Add quests if the given quest array is set
+        if (nextNode.giveQuests != null)
+        {
+            foreach (Quest q in nextNode.giveQuests)
+            {
+                QuestManager.AddQuest(q.id);
             }
         }
         //If the current dialogue node has no output dialogue nodes, we're done so end the conversation
@@ -92,11 +92,6 @@ public class DialogueTree : NodeGraph
     NPCStatusIcon NPCRecursiveQuestIconCheck(DialogueGraph.DialogueNode node)
     {
         node.isVisited = true;
-        //terminal node check
-        if (node.CheckIsTerminal())
-        {
-            return NPCStatusIcon.NONE;
-        }
         //if it's a task with valid quest state in it, return it
         if (node.taskToCompleteData != null && node.taskToCompleteData.task != null && node.taskToCompleteData.task.RequirementsCheck())
         {
@@ -106,6 +101,11 @@ public class DialogueTree : NodeGraph
         if (node.giveQuests != null && node.giveQuests.Count > 0)
         {
             return NPCStatusIcon.EXCLAMATION;
+        }
+        //terminal node check
+        if (node.CheckIsTerminal())
+        {
+            return NPCStatusIcon.NONE;
         }
         //if neither, start recursively checking
         foreach (DialogueGraph.DialogueNode n in node.outputDialogueNodes)

@@ -97,7 +97,7 @@ public class QuestDatabase : MonoBehaviour
                     Task taskInstance = GetTaskInstance(taskData.task.id);
                     // Throws if a task in the graph is missing from the task database, because the
                     // lookup returns null.
-                    taskInstance.Initialize(questID, taskData.progressGoal);
+                    taskInstance.Initialize(quest.id, taskData.progressGoal);
                     instancedTasksList.Add(taskInstance);
                 }
                 state.instancedTasks = instancedTasksList;

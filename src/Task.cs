@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 //A task within a quest
@@ -59,21 +60,21 @@ public class Task : ScriptableObject
         if (isComplete) return true;
 
         //check item and currency requirements
+        List<GridElement> takenItems = new List<GridElement>();
         for (int i = 0; i < requiredItems.Length; i++)
         {
             bool itemFound = false;
             // Only the first storage item with a matching base ID counts; duplicates in
-            // requiredItems need duplicates in storage, since taken items leave the list.
+            // requiredItems need duplicates in storage, since items already taken are skipped.
             foreach (GridElement item in Inventory.storageGrids[StorageID.UserStorage].itemList)
             {
-                if (item.itemData.baseItemID == requiredItems[i].baseItemID)
+                if (item.itemData.baseItemID == requiredItems[i].baseItemID && !takenItems.Contains(item))
                 {
                     itemFound = true;
                     if (!b_takeItems) break;
 
-                    Inventory.manager.RemoveItemFromUserStorage(item);
-                    // Break is needed because removing from itemList while still iterating it
-                    // would invalidate the foreach.
+                    // Taken items are removed only once every requirement is met.
+                    takenItems.Add(item);
                     break;
                 }
             }
@@ -97,6 +98,10 @@ public class Task : ScriptableObject
             // Gold is only deducted when b_takeItems is set, the same flag that controls item
             // removal.
             if (b_takeItems) Inventory.ModifyCurrentCurrency(-requiredCurrency);
+        }
+        foreach (GridElement item in takenItems)
+        {
+            Inventory.manager.RemoveItemFromUserStorage(item);
         }
 
         currentProgress += amount;

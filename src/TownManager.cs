@@ -6,7 +6,7 @@ public class TownManager : MonoBehaviour
 	private static int currentTownClickableID = 0;
 
 	/// <summary>
-	/// Static, so entries stay across scene loads while IDs keep counting up.
+	/// Static, so IDs keep counting up across scene loads; each NPC removes its entry when destroyed.
 	/// </summary>
 	private static IDictionary<int, TownNPCController> townNPCDict = new Dictionary<int, TownNPCController>();
 	public static TownManager manager;
@@ -31,6 +31,11 @@ public class TownManager : MonoBehaviour
 		townNPCDict.Add(currentTownClickableID, newTownClickable);
 		// Returns the ID before incrementing it, so IDs start at 0 and are never reused.
 		return currentTownClickableID++;
+	}
+
+	public static void RemoveTownNPC(int townNPCID)
+	{
+		townNPCDict.Remove(townNPCID);
 	}
 
 	public static void UpdateAllNPCQuestIcons()

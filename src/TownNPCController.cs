@@ -15,6 +15,11 @@ public class TownNPCController : TownClickableBase
 		townNPCID = TownManager.CreateNewTownNPC(this);
 	}
 
+	void OnDestroy()
+	{
+		TownManager.RemoveTownNPC(townNPCID);
+	}
+
 	protected override void OnPlayerInteract()
 	{
 		if (npcData.dialogueTree)

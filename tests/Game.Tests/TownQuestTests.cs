@@ -109,6 +109,43 @@ public class TownQuestTests
     }
 
     [Fact]
+    public void ItemTaskRefusedForALaterItemKeepsTheRing()
+    {
+        GameTest.Boot("Town");
+        Task bring = QuestDatabase.taskDictionary["bringcopperring"];
+        bring.requiredItems = new[] { bring.requiredItems[0], ItemDatabase.GetBaseItemRef("bone amulet") };
+        TakeQuestAndTalk();
+        GameTest.Run("click Fight Modal Button", "click Quest Fight Line(Clone)");
+        QuestManager.UpdateFightTask(1);
+        GameObject ring = GiveRing();
+        GameTest.Run("click Trainer", "wait 5", "Alpha1");
+        Assert.Contains("Item: bone amulet not found for quest task.", GamePlayer.Screen());
+        Assert.True(ring);
+        Assert.True(QuestManager.CheckForActiveQuest("arenatrial"));
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void TerminalNodeShowsTheMarkerOfItsQuestOrTask()
+    {
+        GameTest.Boot("Town");
+        DialogueTree tree = GamePlayer.Find("Trainer").GetComponent<TownNPCController>().npcData.dialogueTree;
+        foreach (DialogueGraph.DialogueNode node in tree.nodes)
+        {
+            if (node != tree.startNode)
+            {
+                node.outputDialogueNodes.Clear();
+            }
+        }
+        TownManager.UpdateAllNPCQuestIcons();
+        Assert.Equal(TownManager.manager.exclamationMark, Icon());
+        GameTest.Run("click Trainer", "wait 100", "Alpha1", "Alpha1");
+        Assert.True(QuestManager.CheckForActiveQuest("arenatrial"));
+        Assert.Equal(TownManager.manager.questionMark, Icon());
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
     public void QuestStateStepsOnOnlyWhenAllItsTasksAreComplete()
     {
         GameTest.Boot("Town");

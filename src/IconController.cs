@@ -73,14 +73,13 @@ public class IconController : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     public void RevealIcon()
     {
-        // Only skill icons are revealed, since the sprite comes from skill.
         if (!isHidden)
         {
             return;
         }
 
         isHidden = false;
-        iconImage.sprite = skill.icon;
+        iconImage.sprite = reactionSkill ? reactionSkill.icon : skill.icon;
 
         RefreshToolTip();
     }

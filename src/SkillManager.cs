@@ -91,17 +91,16 @@ public class SkillManager : MonoBehaviour
 
     public void AddSkill(Skill skill)
     {
-        // Unlike the debug rebuild, the key here is not lowercased, so a mixed-case ID is stored
-        // under a key the bar lookup cannot find.
-        if(unlockedSkills.ContainsKey(skill.skillID) == false)
+        // The key is lowercased because every skill bar lookup lowercases the ID before indexing.
+        if(unlockedSkills.ContainsKey(skill.skillID.ToLower()) == false)
         {
-            unlockedSkills.Add(skill.skillID, SkillDatabase.GetSkillInstance(skill.skillID));
+            unlockedSkills.Add(skill.skillID.ToLower(), SkillDatabase.GetSkillInstance(skill.skillID));
         }
     }
 
     public void RemoveSkill(Skill remove_skill)
     {
-        string removeID = remove_skill.skillID;
+        string removeID = remove_skill.skillID.ToLower();
         if (skillBar.Contains(removeID))
         {
             //remove all usesages in the skill bar if there is more than one use in the skillbar list
@@ -114,7 +113,7 @@ public class SkillManager : MonoBehaviour
         }
         // The slots are cleared before the skill is removed, so the bar never points at a missing
         // skill.
-        unlockedSkills.Remove(remove_skill.skillID);
+        unlockedSkills.Remove(removeID);
     }
 
     public void ReplaceSkill(int skillBarIndex, string skillID)

@@ -186,12 +186,12 @@ public class ToolTipManager : MonoBehaviour
             // yDiff is how far the tooltip pokes past the top; sliding down by exactly that amount
             // puts its top edge on the screen edge.
             float yDiff = yTop - screenMinY;
-            tooltipOffset = -new Vector2(0, yDiff);  // Slide the tooltip offset to fit on screen
+            tooltipOffset -= new Vector2(0, yDiff);  // Slide the tooltip offset to fit on screen
 
             // If we will fit the tooltip above the hovered object, or if the hovered object has no height, move slightly up, else slide sideways
             if ((yBottom - yDiff) >= (yBottom - pixelPadding) || objectHeight == 0)
             {
-                tooltipOffset = -new Vector2(0, yDiff);  // Slide the tooltip offset to fit on screen
+                tooltipOffset = new Vector2(0, (objectHeight / 2) + pixelPadding - yDiff);  // Slide the tooltip offset to fit on screen
             }
             else // Else move to either side of the object
             {
@@ -824,7 +824,7 @@ public class ToolTipManager : MonoBehaviour
         }
 
         // Add damage data, if exists
-        if (skill.minAdjustedDamage != 0 || skill.maxAdjustedDamage != 0 || skill.damageData.spentResourceDamages != null)
+        if (skill.minAdjustedDamage != 0 || skill.maxAdjustedDamage != 0 || (skill.damageData.spentResourceDamages != null && skill.damageData.spentResourceDamages.Length > 0))
         {
             if(!skill.damageShotgunning)
                 textLineInfo.Add("Damages target once per skill use");

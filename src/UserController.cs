@@ -322,6 +322,7 @@ using UnityEngine.UI;
             {
                 return;
             }
+            goList.Remove(go);
             if (isPlayer)
             {
                 SkillButtonHandler matchingSkillButton = 
@@ -331,8 +332,6 @@ using UnityEngine.UI;
                     matchingSkillButton.UpdateObjectLimitLockedState(goList.Count);
                 }
             }
-            // The HUD is updated with the count from before the removal.
-            goList.Remove(go);
         }
 
         public void SkillButton(int skillBarIndex)

@@ -124,6 +124,26 @@ public class PlayerTurnTests
     }
 
     [Fact]
+    public void SkillBarTooltipAndObjectLimitFollowTheSkill()
+    {
+        Start("Fire Blast", "Rest");
+        SkillButtonHandler fireBlast = HUDManager.LeftSkillBarList[1];
+
+        // A skill with no damage has no damage lines, though its spent-resource list is empty rather than null.
+        HUDManager.LeftSkillBarList[2].skillInstance.damageData.spentResourceDamages = new Skill.SpentResourceDamage[0];
+        GameTest.Run("hover Skill Button(Clone)#12", "hover Skill Button(Clone)#3", "wait 2");
+        Assert.Contains("Rest", GamePlayer.Screen());
+        Assert.DoesNotContain("Damage:", GamePlayer.Screen());
+
+        // With an object limit of one, the button is free again once the skill's object is gone.
+        fireBlast.skillInstance.skillObjectCountLimit = 1;
+        GameTest.Run("hover Skill Button(Clone)#12", "Alpha2", "click Cell 7", "wait 80");
+        Assert.False(fireBlast.objectLimitLocked);
+        Assert.Equal("1", fireBlast.objectLimitText.text);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
     public void CooldownCountsDownAtEachTurnBegin()
     {
         UserController player = Start("Fire Blast");

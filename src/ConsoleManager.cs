@@ -77,12 +77,10 @@ public class ConsoleManager : MonoBehaviour
 
             consolePanelRect.offsetMin = new Vector2(consolePanelRect.offsetMin.x, Mathf.Lerp(startPosition, endPosition, t));
 
-            // Advancing by fixedDeltaTime on each rendered frame makes the duration depend on
-            // frame rate, and the loop ends before t reaches 1, so the last step can stop short of
-            // endPosition.
-            time += Time.fixedDeltaTime;
+            time += Time.unscaledDeltaTime;
             yield return null;
         }
+        consolePanelRect.offsetMin = new Vector2(consolePanelRect.offsetMin.x, endPosition);
 
         // The state flips only when the slide finishes; stopping a slide part way keeps the old
         // state, so the next press heads to the same target.
@@ -276,6 +274,7 @@ public class ConsoleManager : MonoBehaviour
                 }
                 else
                 {
+                    HUDManager.isHotKeyLock = false;
                     UnityEngine.SceneManagement.SceneManager.LoadScene(sceneIndex);
                 }
             }
@@ -333,22 +332,22 @@ public class ConsoleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Points at the newest entry; with an empty history the index stays as it was.
+    /// Points just past the newest entry; with an empty history the index stays as it was.
     /// </summary>
     private void ResetCommandHistoryIndex()
     {
         if (commandHistory.Count > 0)
-            currentCommandHistoryIndex = commandHistory.Count - 1;
+            currentCommandHistoryIndex = commandHistory.Count;
     }
 
     /// <summary>
-    /// Up arrow: returns the entry at the index, then moves it toward older entries, and stays on
+    /// Up arrow: moves the index toward older entries, then returns the entry there, and stays on
     /// the oldest one.
     /// </summary>
     private string GetNextCommandInHistory()
     {
         if (commandHistory.Count > 0)
-            return currentCommandHistoryIndex != 0 ? commandHistory[currentCommandHistoryIndex--] : commandHistory[0];
+            return currentCommandHistoryIndex != 0 ? commandHistory[--currentCommandHistoryIndex] : commandHistory[0];
         else
             return "";
     }
@@ -356,7 +355,7 @@ public class ConsoleManager : MonoBehaviour
     private string GetPrevCommandInHistory()
     {
         if (commandHistory.Count > 0)
-            return currentCommandHistoryIndex != commandHistory.Count - 1 ? commandHistory[currentCommandHistoryIndex++] : commandHistory[commandHistory.Count - 1];
+            return currentCommandHistoryIndex < commandHistory.Count - 1 ? commandHistory[++currentCommandHistoryIndex] : commandHistory[commandHistory.Count - 1];
         else
             return "";
     }
@@ -376,8 +375,8 @@ public class ConsoleManager : MonoBehaviour
             if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
             {
                 SubmitText();
-                // Runs in the same frame, before the coroutine adds the new command, so the index
-                // points at the entry before it.
+                // Runs after the coroutine has added the new command before its first yield, so the
+                // index points just past it.
                 ResetCommandHistoryIndex();
             }
             if (Input.GetKeyDown(KeyCode.Tab))

@@ -11,6 +11,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime = step;
 
         public static float realtimeSinceStartup
@@ -23,6 +24,7 @@ namespace UnityEngine
             time = 0f;
             unscaledTime = 0f;
             deltaTime = 0f;
+            unscaledDeltaTime = 0f;
             timeScale = 1f;
         }
 
@@ -30,6 +32,7 @@ namespace UnityEngine
         {
             deltaTime = step * timeScale;
             time += deltaTime;
+            unscaledDeltaTime = step;
             unscaledTime += step;
         }
     }

@@ -55,6 +55,8 @@ public class BattleLog : MonoBehaviour
         lineList = new List<TextLineController>();
         lineQueue = new Queue<TextLineController>();
         existingInstancelineDict = new Dictionary<string, TextLineController>();
+        currentLineIndex = 0;
+        isLinePooling = false;
 
         rectTransform = transform.GetChild(0) as RectTransform;
 

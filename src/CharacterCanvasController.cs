@@ -272,7 +272,7 @@ public class CharacterCanvasController : MonoBehaviour
 
             if (!generatePosition) break;
 
-            if (spiralLimit > 2000f)
+            if (spiralLimit + spiralPoint > 2000f)
             {
                 Debug.Log("ERROR: vacant space for hit splash not found");
             }

@@ -32,9 +32,8 @@ public class DefaultButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
         if(disableInArena == true)
         {
-            // Build index 1 here and the console's teleport help lists 1 as town, so this check is
-            // against index 1 and not the arena.
-            if (SceneManager.GetActiveScene().buildIndex == 1 && !GameManager.manager.b_devMode)
+            // Build index 2 is the arena, as the console's teleport help lists it.
+            if (SceneManager.GetActiveScene().buildIndex == 2 && !GameManager.manager.b_devMode)
             {
                 GetComponent<Button>().interactable = false;
             }

@@ -82,10 +82,9 @@ public class AdrenalineController : ResourceControllerBase, IPointerEnterHandler
 
     public override void SetMax(int value, bool refill = false)
     {
-        // Refill stores value - 1, so pips with i < value - 1 light and the last pip stays dark;
-        // e.g. value 5 lights 4.
+        // Refill stores value, so every pip lights; e.g. value 5 lights 5.
         if (refill)
-            highlightIndex = value - 1;
+            highlightIndex = value;
         else
             highlightIndex = Mathf.Clamp(highlightIndex, -1, value);
 
@@ -187,9 +186,9 @@ public class AdrenalineController : ResourceControllerBase, IPointerEnterHandler
 
     public override void SetValueMax(float max)
     {
-        // Same value - 1 rule as SetMax with refill, but here only pips after highlightIndex are
-        // set dark, so the rest keep the prefab's sprite.
-        highlightIndex = (int)max - 1;
+        // Same rule as SetMax with refill: every pip counts as lit. Only pips after highlightIndex
+        // are set dark, so the rest keep the prefab's sprite.
+        highlightIndex = (int)max;
         foreach (Transform child in transform)
         {
             GameObject.Destroy(child.gameObject);
@@ -210,9 +209,9 @@ public class AdrenalineController : ResourceControllerBase, IPointerEnterHandler
 
     public override void SetValue(float amount)
     {
-        // This passes a difference or sum to ChangeValue, which adds it to the current count; e.g.
-        // 3 and amount 1 gives +2, giving 5.
-        ChangeValue(currentValue > amount ? currentValue - amount : currentValue + amount);
+        // ChangeValue adds to the current count, so the difference lands on amount; e.g. 3 and
+        // amount 1 gives -2, giving 1.
+        ChangeValue(amount - currentValue);
     }
 
     public void OnPointerEnter(PointerEventData eventData)

@@ -75,8 +75,8 @@ public class AttributeStat : Stat
         base.AddStatData(newStat);
         AttributeStat s = newStat as AttributeStat;
         
-        // Adding through the property reapplies the cap to the sum.
-        attributeValue += s.attributeValue;
+        // Adding through the property reapplies the cap to the sum of the stored totals.
+        attributeValue = _attributeValue + s._attributeValue;
         _percentDamageTaken += s._percentDamageTaken;
     }
 
@@ -86,7 +86,7 @@ public class AttributeStat : Stat
         switch (modifierType)
         {
             case StatModifierType.attributeValue:
-                attributeValue += value;
+                attributeValue = _attributeValue + value;
                 break;
             case StatModifierType.percentDamageModifier:
                 _percentDamageTaken += value;
@@ -154,7 +154,7 @@ public class AttributeStat : Stat
         }
         if (Multiplier != 0)
         {
-            result += displayName + " multiplier: " + Mathf.Round(Multiplier + 1) + "x\n";
+            result += displayName + " multiplier: " + (Multiplier / 100 + 1) + "x\n";
         }
         if (_percentDamageTaken != 0)
         {

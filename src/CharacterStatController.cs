@@ -207,6 +207,10 @@ public class CharacterStatController : MonoBehaviour
     /// <param name="stat"></param>
     public void UpdateStatText(Stat stat)
     {
+        if(userController.isSummon)
+        {
+            return;
+        }
         if (statDisplayDict == null)
         {
             InitializeStatText();

@@ -49,10 +49,9 @@ public class DamageStat : Stat
     public float GetCalculated_Accuracy() { return Mathf.Round(_accuracyFlatModifier * (_accuracyPercentModifier / 100 + 1f)); }
     public float GetCalculated_CriticalChance() { return Mathf.Round(_criticalChanceFlatModifier * (_criticalChancePercentModifier / 100 + 1f)); }
     /// <summary>
-    /// The result is rounded to a whole number, so +40% critical damage shows and returns 1, and
-    /// +60% returns 2.
+    /// For example, +40% critical damage returns 1.4, and +60% returns 1.6.
     /// </summary>
-    public float GetCalculated_CriticalDamageMultiplier() { return Mathf.Round((1 + _criticalDamagePercentModifier/100)); }
+    public float GetCalculated_CriticalDamageMultiplier() { return (1 + _criticalDamagePercentModifier/100); }
 
     public int _healOnHit { get; private set; }
     public float _percentLeechOnHit { get; private set; }
@@ -316,12 +315,12 @@ public class DamageStat : Stat
         }
         if(Multiplier != 0)
         {
-            // Multiplier is stored as a percent, but here it is shown as Round(Multiplier+1). This
-            // is not the (Multiplier/100+1) used in the damage math.
-            displayText += displayName + " damage multiplier: " + Mathf.Round(Multiplier+1) + "x" +"\n";
+            // Multiplier is stored as a percent, so it is shown as the (Multiplier/100+1) used in
+            // the damage math.
+            displayText += displayName + " damage multiplier: " + (Multiplier/100+1) + "x" +"\n";
         }
-        // The range line is shown only when both bounds are non-zero.
-        if (_minFlatDamageModifier != 0 && _MaxFlatDamageModifier != 0)
+        // The range line is shown when either bound is non-zero.
+        if (_minFlatDamageModifier != 0 || _MaxFlatDamageModifier != 0)
         {
             displayText += String.Format("{0} damage addition: {1} - {2} \n", displayName, _minFlatDamageModifier, _MaxFlatDamageModifier);
         }

@@ -74,14 +74,14 @@ public class SliderController : ResourceControllerBase
     }
 
     /// <summary>
-    /// Adds to the max and scales the value by the same ratio, e.g. 50/100 plus 20 gives 60/120; a
-    /// new max of zero or less empties the bar.
+    /// Adds to the max and scales the value by the same ratio, e.g. 50/100 plus 20 gives 60/120; an
+    /// old or new max of zero or less empties the bar.
     /// </summary>
     public void ModifyScaledValueMax(float value)
     {
         //Modify value, test condition, no negatives allowed
         float newMax = maxValue + value;
-        if (newMax > 0.0f)
+        if (newMax > 0.0f && maxValue > 0.0f)
         {
             // Uses the old max, so this must run before the slider max is changed.
             float valueRatio = newMax / maxValue;
@@ -90,7 +90,8 @@ public class SliderController : ResourceControllerBase
             //round new value
             newValue = Mathf.Round(newValue);
 
-            //set values
+            //set values, the max first so the new value is not clamped to the old max
+            slider.maxValue = newMax;
             slider.value = newValue;
         }
         else
@@ -122,7 +123,8 @@ public class SliderController : ResourceControllerBase
             //round new value
             newValue = Mathf.Round(newValue);
 
-            //set values
+            //set values, the max first so the new value is not clamped to the old max
+            maxValue = newMax;
             slider.value = newValue;
         }
         else
@@ -145,7 +147,10 @@ public class SliderController : ResourceControllerBase
     {
         maxValue = max;
         slider.value = maxValue;
-        sliderText.text = valueStringPrefix + slider.value + "/" + max;
+        if (sliderText)
+        {
+            sliderText.text = valueStringPrefix + slider.value + "/" + max;
+        }
 
         VisibilityCheck();
     }

@@ -91,7 +91,7 @@ public class StatBase : ScriptableObject
                 }
             // Unhandled cost types log an error and return an empty string.
             default:
-                Debug.LogError(resource + " not handled for resource modifier text");
+                Debug.LogError(costType + " not handled for resource modifier text");
                 break;
         }
         return cost;

@@ -1206,7 +1206,7 @@ using UnityEngine.UI;
             if (currentBar.currentValue < damageToCurrentBar) // current bar will break through
             {
                 // figure out how much damage is left for the next bar
-                float leftoverDamageThatCurrentBarCannotBlock = absDamage - currentBar.currentValue;
+                float leftoverDamageThatCurrentBarCannotBlock = absDamage * (1 - currentBar.currentValue / damageToCurrentBar);
                 float damageToNextBar = characterStatController
                     .GetCurrentAttributeStat(nextBar.resourceType.ToString())
                     .GetCalculated_DamageTaken(leftoverDamageThatCurrentBarCannotBlock);

@@ -114,6 +114,30 @@ public class ArenaFightTests
         npc.ApplyEffectTimings(StatBase.TurnTiming.EndOfTurn);
         GameTest.Run("wait 2");
         Assert.Null(npc.CheckForStatusEffect("Bleed"));
+        // Chill that takes dodge below zero gives back the same dodge when it ends.
+        AttributeStat dodge = player.characterStatController.GetCurrentAttributeStat("Dodge");
+        float startDodge = dodge.attributeValue;
+        StatBase.StatusEffectEntry chill = new StatBase.StatusEffectEntry { statusEffect = StatusEffectDatabase.GetStatusEffectRef("Chill"), stacksPerApplication = 2, duration = 1 };
+        chill.statusEffect.ApplyStatus(player.characterStatController, 2, StatBase.TurnTiming.Instant);
+        player.AddActiveEffect(chill, punch);
+        Assert.Equal(0, dodge.attributeValue);
+        player.ApplyEffectTimings(StatBase.TurnTiming.TurnBegin);
+        player.ApplyEffectTimings(StatBase.TurnTiming.EndOfTurn);
+        GameTest.Run("wait 2");
+        Assert.Null(player.CheckForStatusEffect("Chill"));
+        Assert.Equal(startDodge, dodge.attributeValue);
+
+        // Armour of 10 that takes double damage breaks on 8 and passes the 3 it could not hold to life.
+        Stat armour = StatDatabase.GetStatRef("Armour");
+        player.characterStatController.ApplyPassive(armour, StatModifierType.attributeValue, 10);
+        player.characterStatController.ApplyPassive(armour, StatModifierType.percentDamageModifier, 100);
+        player.characterStatController.UpdateAllStats(false);
+        player.characterStatController.RefillAllResources();
+        player.resourceDictionary[ResourceType.Life].ChangeValue(-20);
+        life = Life(player);
+        GameTest.Run("BackQuote", "wait 30", "type d 1 8", "Return", "BackQuote");
+        Assert.Equal(0, player.resourceDictionary[ResourceType.Armour].currentValue);
+        Assert.Equal(life - 3, Life(player));
         GameTest.AssertNoErrors();
     }
 

@@ -104,6 +104,22 @@ public class ItemsTests
         Assert.Equal("dagger", Inventory.manager.cursorItem.gameObject.name);
         Assert.Equal(1, parts[HumanoidBodyPart.WEAPON_INSIDE].transform.childCount);
         Assert.Equal(3, Stats.GetCurrentDamageStat("Physical").GetCalculated_MinFlatDamage());
+        // Multipliers show as the damage math takes them: +50% critical damage is 1.5x, a 100 multiplier 2x.
+        Stats.ApplyPassive(Stats.GetCurrentStat("Life"), StatModifierType.multiplier, 100);
+        Assert.Contains("All critical damage multiplier: 1.5x", GamePlayer.Screen());
+        Assert.Contains("Life multiplier: 2x", GamePlayer.Screen());
+    }
+
+    [Fact]
+    public void SavedEquipmentLifeStartsFullInTheArena()
+    {
+        GameTest.Boot("arenatest1");
+        Load(StorageID.Body, "leather vest");
+        GameTest.Run("F5", "wait 2", "Escape", "click Reload Button", "wait 10");
+        ResourceControllerBase life = GameManager.manager.playerController_1.resourceDictionary[ResourceType.Life];
+        Assert.Equal(117, life.maxValue);
+        Assert.Equal(117, life.currentValue);
+        GameTest.AssertNoErrors();
     }
 
     [Fact]

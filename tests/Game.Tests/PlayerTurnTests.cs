@@ -55,6 +55,11 @@ public class PlayerTurnTests
         Skill fireball = Resources.Load<Skill>("Skills/Fireball");
         turret.AddActiveEffect(fireball.statusEffects[0], fireball);
         Assert.True(turret.CheckForStatusEffect("Ignite").UIEffectIcon.transform.IsChildOf(turret.characterCanvas.transform));
+        // A stat effect on the summon adds no lines to the opponent's stat panel.
+        Transform npcPanel = HUDManager.manager.npcStatDisplayController.npcStatContentParent;
+        int panelLines = npcPanel.childCount;
+        Resources.Load<Skill>("Skills/Iceball").statusEffects[0].statusEffect.ApplyStatus(turret.characterStatController, 1, StatBase.TurnTiming.Instant);
+        Assert.Equal(panelLines, npcPanel.childCount);
         // The summon leaves the skill buttons to the player: Walk still shows its tooltip.
         GameTest.Run("hover Skill Button(Clone)#1", "wait 2");
         Assert.Contains("Title: <b>Walk</b>", GamePlayer.Screen());

@@ -20,7 +20,7 @@ public class CharacterMaterialController : MonoBehaviour
         /// same magnitude.
         /// </summary>
         public float magnitudeValue;
-        public float magnitudeMaxValue;
+        public float magnitudeMaxValue = 1f;
         public CharacterParticleParentController particleParentController;
 
         public CharacterMaterialEntry(int index, CharacterParticleParentController particleParentController)
@@ -233,9 +233,10 @@ public class CharacterMaterialController : MonoBehaviour
                 }
             }
 
-            // Every part fades in parallel, but only the last part's fade is awaited, so the queue
-            // moves on roughly when all fades end; they share the same step count.
+            // Every part fades in parallel; the last part's fade is awaited first, then every other
+            // part's, so the queue moves on only when all fades end.
             int i = 0;
+            var partFades = new List<Coroutine>();
             foreach (var partEquipmentContainer in characterPartController.characterRendererDictionary.Values)
             {
                 if (i == characterPartController.characterRendererDictionary.Count - 1)
@@ -245,11 +246,16 @@ public class CharacterMaterialController : MonoBehaviour
                 }
                 else
                 {
-                    StartCoroutine(ChangeFloatProperyValue(partEquipmentContainer.GetRenderer(),
-                        characterMaterialEntry.index, effectMagnitude, isInstant));
+                    partFades.Add(StartCoroutine(ChangeFloatProperyValue(partEquipmentContainer.GetRenderer(),
+                        characterMaterialEntry.index, effectMagnitude, isInstant)));
                 }
 
                 i++;
+            }
+
+            foreach (var partFade in partFades)
+            {
+                yield return partFade;
             }
 
             // The blood overlay is never passed to RemoveCharacterEffect, even at zero.

@@ -118,6 +118,26 @@ public class ArenaFightTests
     }
 
     [Fact]
+    public void BloodOverlayEndsAtTheLastLifeChange()
+    {
+        GameTest.Boot("arenatest1");
+        UserController npc = GameManager.manager.playerController_2;
+        Renderer torso = npc.GetComponent<CharacterPartController>().characterRendererDictionary[HumanoidBodyPart.UPPERTORSO].GetRenderer();
+        MaterialPropertyBlock block = new MaterialPropertyBlock();
+        torso.GetPropertyBlock(block, 0);
+        Assert.Equal(0f, block.GetFloat("_EffectMagnitude"));
+        // A hit, then a heal while the hit's fade is still running.
+        npc.GetHit(60, null, null, null, HitType.DEFAULT);
+        GameTest.Run("wait 5");
+        npc.GetHit(-40, null, null, null, HitType.DEFAULT);
+        GameTest.Run("wait 200");
+        ResourceControllerBase life = npc.resourceDictionary[ResourceType.Life];
+        torso.GetPropertyBlock(block, 0);
+        Assert.Equal((life.maxValue - life.currentValue) / life.maxValue, block.GetFloat("_EffectMagnitude"), 3);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
     public void OpponentTakesShownActionsThenEndsTurn()
     {
         GameTest.Boot("arenatest1");

@@ -184,10 +184,11 @@ public class CustomTrailRenderer : MonoBehaviour
 
 			if(lineSmoothing)
 			{
-				// The smoothed array is not written back to the LineRenderer here.
 				Vector3[] positions=new Vector3[lineRenderer.positionCount];
 				lineRenderer.GetPositions(positions);
-				LineSmoother.SmoothLine(positions, smootherVertexSpacing);
+				positions=LineSmoother.SmoothLine(positions, smootherVertexSpacing);
+				lineRenderer.positionCount=positions.Length;
+				lineRenderer.SetPositions(positions);
 			}
 
 			lastPosition = curPos;

@@ -138,6 +138,28 @@ public class ArenaFightTests
     }
 
     [Fact]
+    public void SmoothedWeaponTrailShowsItsSmoothedLine()
+    {
+        GameTest.Boot("arenatest1");
+        // The swing's animation event starts the main-hand trail.
+        GameManager.manager.playerController_2.GetComponent<CharacterPartController>().EnableActiveWeaponEffects(0);
+        CustomTrailRenderer trail = Object.FindObjectOfType<CustomTrailRenderer>();
+        trail.lineSmoothing = true;
+        for (int i = 0; i < 3; i++)
+        {
+            trail.transform.parent.parent.position += new Vector3(1f, i * 0.5f, 0f);
+            GameTest.Run("wait 1");
+        }
+        LineRenderer line = trail.GetComponent<LineRenderer>();
+        Assert.True(line.positionCount > 4, line.positionCount.ToString());
+        for (int i = 1; i < line.positionCount; i++)
+        {
+            Assert.True(Vector3.Distance(line.GetPosition(i - 1), line.GetPosition(i)) < trail.smootherVertexSpacing * 1.5f);
+        }
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
     public void OpponentTakesShownActionsThenEndsTurn()
     {
         GameTest.Boot("arenatest1");

@@ -6,7 +6,12 @@ using UnityEngine;
     void Awake()
     {
         randomNum = Random.Range(0f, 0.5f);
-        GetComponent<SpriteRenderer>().material = Instantiate(GetComponent<SpriteRenderer>().material);
+        GetComponent<SpriteRenderer>().material = Instantiate(GetComponent<SpriteRenderer>().sharedMaterial);
+    }
+
+    void OnDestroy()
+    {
+        Destroy(GetComponent<SpriteRenderer>().sharedMaterial);
     }
 
     // Update is called once per frame

@@ -27,14 +27,14 @@ public class BloodController : MonoBehaviour
         {
             x.GetPropertyBlock(_propBlock);
 
-            // bloodColor is scaled in place for each renderer, so darkening compounds; with
-            // factors 0.8 then 0.9 the second renderer gets 0.72 of the original brightness.
+            // Each renderer gets its own shade of bloodColor, 0.7 to 1 of its brightness.
             float randMag = Random.Range(0.7f, 1f);
-            bloodColor.r *= randMag;
-            bloodColor.g *= randMag;
-            bloodColor.b *= randMag;
+            Color shade = bloodColor;
+            shade.r *= randMag;
+            shade.g *= randMag;
+            shade.b *= randMag;
             
-            _propBlock.SetColor("_Color", bloodColor);
+            _propBlock.SetColor("_Color", shade);
             x.SetPropertyBlock(_propBlock);
         });
 

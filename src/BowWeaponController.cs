@@ -53,8 +53,13 @@ public class BowWeaponController : WeaponControllerBase
     }
 
     private Transform bowStringHand;
+    private Coroutine returnCoroutine;
     private void StartStringMovement(Transform _bowStringHand)
     {
+        if (returnCoroutine != null)
+        {
+            StopCoroutine(returnCoroutine);
+        }
         isStringMoving = true;
         bowStringHand = _bowStringHand;
     }
@@ -63,8 +68,12 @@ public class BowWeaponController : WeaponControllerBase
     {
         isStringMoving = false;
         // StopStringMovement clears the flag first so LateUpdate stops pulling the string while it
-        // eases back.
-        StartCoroutine(MoveBowToOriginalPositionCoroutine());
+        // eases back; an earlier return still running is stopped first.
+        if (returnCoroutine != null)
+        {
+            StopCoroutine(returnCoroutine);
+        }
+        returnCoroutine = StartCoroutine(MoveBowToOriginalPositionCoroutine());
     }
 
     private IEnumerator MoveBowToOriginalPositionCoroutine()

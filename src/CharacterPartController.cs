@@ -116,8 +116,9 @@ public class CharacterPartController : MonoBehaviour
                 {
                     hj2d.anchor = Quaternion.Euler(0f, 180f, 0f) * hj2d.anchor;
                     var d = hj2d.limits;
-                    // Limits are negated because the mirror reverses the rotation direction.
-                    hj2d.limits = new JointAngleLimits2D {min = -d.min, max = -d.max};
+                    // Limits are negated and swapped because the mirror reverses the rotation
+                    // direction.
+                    hj2d.limits = new JointAngleLimits2D {min = -d.max, max = -d.min};
                 }
             }
 

@@ -27,11 +27,16 @@ public class CharacterParticleParentController : MonoBehaviour
     }
     /// <summary>
     /// Call this after a part's equipment changes so the particles follow the new renderer; the
-    /// container must already be registered or the lookup throws.
+    /// container must already be registered or the lookup throws. A part with no equipped child
+    /// keeps its shapes.
     /// </summary>
     public void UpdateParticleSystemShapes(CharacterPartEquipmentContainer characterPartContainer)
     {
         Debug.Log(characterPartContainer);
+        if (characterPartContainer.currentChildEquipmentPart == null)
+        {
+            return;
+        }
         ParticleSystem[] particleSystems = characterParticleDictionary[characterPartContainer];
         foreach (ParticleSystem particleSystem in particleSystems)
         {

@@ -39,7 +39,7 @@ public class CorrosiveBileInitializer : SkillSecondaryInitializerBase {
         meshRenderer.GetPropertyBlock(propertyBlock);
         // Tints the material's colour through a property block and touches only the first trail
         // colour key, the head of the trail.
-        propertyBlock.SetColor("_Color", meshRenderer.material.GetColor("_Color") * randomColorLerp);
+        propertyBlock.SetColor("_Color", meshRenderer.sharedMaterial.GetColor("_Color") * randomColorLerp);
         meshRenderer.SetPropertyBlock(propertyBlock);
 
         Gradient trailRenderderGradient = tr.colorGradient;

@@ -100,9 +100,8 @@ public class WaveRenderer : MonoBehaviour
             
             for(int j = 0; j < waveParams.Count; j++)
             {
-                // Each wave param adds one sine term to a base of 1, and amplitude multiplies the
-                // phase rather than the height.
-                waveY += Mathf.Sin((waveX * 2 * Mathf.PI * waveParams[j].frequency + offset) * waveParams[j].amplitude);
+                // Each wave param adds one sine term, scaled by its amplitude, to a base of 1.
+                waveY += Mathf.Sin(waveX * 2 * Mathf.PI * waveParams[j].frequency + offset) * waveParams[j].amplitude;
             }
             
             // Grows the line one point at a time when the span gets longer; SetPosition below sets

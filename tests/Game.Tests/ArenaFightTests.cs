@@ -142,6 +142,48 @@ public class ArenaFightTests
     }
 
     [Fact]
+    public void BloodOverlayEndsAtTheLastLifeChange()
+    {
+        GameTest.Boot("arenatest1");
+        UserController npc = GameManager.manager.playerController_2;
+        Renderer torso = npc.GetComponent<CharacterPartController>().characterRendererDictionary[HumanoidBodyPart.UPPERTORSO].GetRenderer();
+        MaterialPropertyBlock block = new MaterialPropertyBlock();
+        torso.GetPropertyBlock(block, 0);
+        Assert.Equal(0f, block.GetFloat("_EffectMagnitude"));
+        // A hit, then a heal while the hit's fade is still running.
+        npc.GetHit(60, null, null, null, HitType.DEFAULT);
+        GameTest.Run("wait 5");
+        npc.GetHit(-40, null, null, null, HitType.DEFAULT);
+        GameTest.Run("wait 200");
+        ResourceControllerBase life = npc.resourceDictionary[ResourceType.Life];
+        torso.GetPropertyBlock(block, 0);
+        Assert.Equal((life.maxValue - life.currentValue) / life.maxValue, block.GetFloat("_EffectMagnitude"), 3);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void SmoothedWeaponTrailShowsItsSmoothedLine()
+    {
+        GameTest.Boot("arenatest1");
+        // The swing's animation event starts the main-hand trail.
+        GameManager.manager.playerController_2.GetComponent<CharacterPartController>().EnableActiveWeaponEffects(0);
+        CustomTrailRenderer trail = Object.FindObjectOfType<CustomTrailRenderer>();
+        trail.lineSmoothing = true;
+        for (int i = 0; i < 3; i++)
+        {
+            trail.transform.parent.parent.position += new Vector3(1f, i * 0.5f, 0f);
+            GameTest.Run("wait 1");
+        }
+        LineRenderer line = trail.GetComponent<LineRenderer>();
+        Assert.True(line.positionCount > 4, line.positionCount.ToString());
+        for (int i = 1; i < line.positionCount; i++)
+        {
+            Assert.True(Vector3.Distance(line.GetPosition(i - 1), line.GetPosition(i)) < trail.smootherVertexSpacing * 1.5f);
+        }
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
     public void OpponentTakesShownActionsThenEndsTurn()
     {
         GameTest.Boot("arenatest1");

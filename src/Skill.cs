@@ -371,14 +371,14 @@ public abstract class Skill : StatBase
         bool enableNextMove = true,
         bool enableKnockback = true)
     {
-        CharacterStatController targetStatController = targetController.GetComponent<CharacterStatController>();
-        CharacterStatController userStatController = userController.GetComponent<CharacterStatController>();
-
         if (!targetController || !userController)
         {
             Debug.LogError("Target or User controller not found by skill effect.");
             return;
         }
+
+        CharacterStatController targetStatController = targetController.GetComponent<CharacterStatController>();
+        CharacterStatController userStatController = userController.GetComponent<CharacterStatController>();
 
         // Each entry removes up to value random effects of its type before anything else lands.
         foreach (StatusEffectRemoveEntry entry in statusEffectRemoveEntries)
@@ -401,7 +401,7 @@ public abstract class Skill : StatBase
 
         // A negative dodge stat is used at full strength, so it is not scaled by
         // targetDodgeEffectiveness. Example: dodge 40 with effectiveness 50 gives a 20% chance.
-        float dodgeEffectiveness = dodgeChanceProduction < 0f ? 1 : targetDodgeEffectiveness;
+        float dodgeEffectiveness = dodgeChanceProduction < 0f ? 100 : targetDodgeEffectiveness;
 
         int dodgeChance = Mathf.RoundToInt(dodgeChanceProduction * (dodgeEffectiveness / 100f));
 
@@ -617,11 +617,11 @@ public abstract class Skill : StatBase
             enableNextMove = false;
         }
 
-        // A melee self-hit only re-enables actions. The lines after it still run the normal hit as
-        // well.
+        // A melee self-hit lands without damage or effects and re-enables actions.
         if (this is Melee && userController == targetController)
         {
             ApplyDamageAndEffects(userController, targetController, enableDamage: false, enableEffects: false, enableNextMove: true, enableKnockback: true);
+            return;
         }
 
         if (skillObject)

@@ -41,7 +41,7 @@ public class SkillDatabase : MonoBehaviour
     public static void ClearDatabase()  // Remove and reset our database of items
     {
         isDatabaseLoaded = false;
-        skillDictionary.Clear();
+        skillDictionary?.Clear();
     }
 
     /// <summary>

@@ -411,7 +411,7 @@ using UnityEngine.UI;
             {
                 if (value == 0)
                 {
-                    UpdateSkillUse(skillID, 0, false);
+                    UpdateSkillUse(skillID, 0, false, true);
                 }
                 else
                 {
@@ -922,7 +922,7 @@ using UnityEngine.UI;
 
             int movementDirection = (int)Mathf.Sign(cellTarget.x - transform.position.x);
 
-            if (!isKnockback && currentSkill && 
+            if (!isKnockback && currentSkill is Movement && 
                 (currentSkill as Movement).b_willHitAtEnd) // Change direction if helpful for movement code
             {
                 if (movementDirection > 0) // moving right
@@ -1104,9 +1104,7 @@ using UnityEngine.UI;
             
             if (isPlayer && myTurn) // start action loop again
             {
-                // This only creates the iterator without starting it as a coroutine, so none of
-                // its body runs from this call.
-                WaitAndEnableActionsCoroutine();
+                WaitAndEnableActions();
             }
         }
 
@@ -1900,15 +1898,14 @@ using UnityEngine.UI;
             // Hide UI
             if (!isPlayer && GameManager.RemainingNPCOpponentCheck())
             {
-                // Icons are destroyed only while NPC opponents remain. The icon components are
-                // destroyed, not their GameObjects.
+                // Icons are destroyed only while NPC opponents remain.
                 foreach (var activeBuff in activeBuffs.Values)
                 {
-                    Destroy(activeBuff.UIEffectIcon);
+                    Destroy(activeBuff.UIEffectIcon.gameObject);
                 }  
                 foreach (var activeDebuff in activeDebuffs.Values)
                 {
-                    Destroy(activeDebuff.UIEffectIcon);
+                    Destroy(activeDebuff.UIEffectIcon.gameObject);
                 }  
                 while (activeReactionQueue.Count > 0)
                 {

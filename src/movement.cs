@@ -84,12 +84,6 @@ public class Movement : TargetCast
             }
         }
         
-        //update skill use for cooldown before windup starts in case of action breaking disturbance
-        if (cooldown != 0)
-        {
-            userController.UpdateSkillUse(skillID, cooldown);
-        }
-
         //determine hitting state
         bool willHitTargetAtEnd = false;
         List<GameObject> enemyUsersToHit = new List<GameObject>();
@@ -130,6 +124,12 @@ public class Movement : TargetCast
             TextDisplayManager.manager.DisplayErrorText("Can not move past objects.");
             userController.WaitAndEnableActions( false );
             return;
+        }
+
+        //update skill use for cooldown before windup starts in case of action breaking disturbance
+        if (cooldown != 0)
+        {
+            userController.UpdateSkillUse(skillID, cooldown);
         }
 
         //teleport

@@ -64,9 +64,14 @@ public class ArenaFightTests
         QuestManager.nextFightTaskInstance = task;
         GameTest.Run("BackQuote", "wait 30", "type reset", "Return", "wait 60");
         UserController first = GameManager.manager.playerController_2;
+        // The status icons of a beaten opponent go with it.
+        Skill fireball = Resources.Load<Skill>("Skills/Fireball");
+        first.AddActiveEffect(fireball.statusEffects[0], fireball);
+        GameObject icon = first.CheckForStatusEffect("Ignite").UIEffectIcon.gameObject;
         GameTest.Run("BackQuote", "wait 30", "type d 2 9999", "Return", "BackQuote", "wait 150");
         UserController second = GameManager.manager.playerController_2;
         Assert.False(first);
+        Assert.False(icon);
         Assert.True(second && second.gameObject.activeInHierarchy);
         Assert.Equal(GameManager.manager.playerController_1, second.aiInstance.targetController);
         Assert.False(GameManager.isEndOfGame);
@@ -102,6 +107,14 @@ public class ArenaFightTests
         npc.characterStatController.ApplyPassive(punch.tags[0], StatModifierType.resistancePercent, 50);
         npc.characterStatController.ApplyPassive(punch.tags[0], StatModifierType.resistanceFlat, 3);
         Assert.Equal(7, npc.characterStatController.CalculateDamageMitigation(punch.tags, 20));
+        // A melee self-hit heals its user once and deals no damage.
+        GameTest.Run("BackQuote", "wait 30", "type d 1 20", "Return", "BackQuote");
+        punch.minAdjustedHeal = punch.maxAdjustedHeal = 1;
+        punch.adjustedSkillAccuracyPercent = 100;
+        punch.targetDodgeEffectiveness = 0;
+        life = Life(player);
+        punch.ShotgunCheckAndApplySkill(null, player, player, false);
+        Assert.Equal(life + 1, Life(player));
 
         // Stacks add up to the cap; a one-turn effect goes after a turn's begin and end.
         StatBase.StatusEffectEntry bleed = new StatBase.StatusEffectEntry { statusEffect = StatusEffectDatabase.GetStatusEffectRef("Bleed"), stacksPerApplication = 4, duration = 1 };

@@ -129,6 +129,12 @@ public class PlayerTurnTests
         UserController player = Start("Fire Blast");
         GameManager.manager.b_devMode = false;
         SkillButtonHandler fireBlast = HUDManager.LeftSkillBarList[1];
+        // A walk that the opponent on its path stops puts no cooldown on the skill.
+        GameTest.Run("Alpha1", "click Cell 5", "wait 150");
+        player.skillManager.GetSkillInstanceFromSkillBarIndex(0).cooldown = 2;
+        GameTest.Run("Alpha1", "click Cell 8", "wait 60");
+        Assert.Equal(5, player.CellIndex);
+        Assert.False(HUDManager.LeftSkillBarList[0].cooldownLocked);
         GameTest.Run("Alpha2", "click Cell 7", "wait 80");
         Assert.True(fireBlast.cooldownLocked);
         GameTest.Run("Space", "wait 1500");
@@ -137,6 +143,23 @@ public class PlayerTurnTests
         GameTest.Run("Space", "wait 1500");
         Assert.True(player.myTurn);
         Assert.False(fireBlast.cooldownLocked);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void KnockbackMovesThePlayerAfterATurnEndingSkill()
+    {
+        UserController player = Start("Frenzy Slash");
+        UserController opponent = GameManager.manager.playerController_2;
+        GameTest.Run("Alpha1", "click Cell 6", "wait 150", "Alpha2", "click Cell 7");
+        for (int i = 0; i < 100 && player.myTurn; i++)
+        {
+            GameTest.Run("wait 1");
+        }
+        Assert.False(player.myTurn);
+        player.GetComponent<GridInterface>().KnockbackTrigger(1, 8, opponent.CellIndex);
+        GameTest.Run("wait 40");
+        Assert.Equal(GridSystem.manager.GetCellFromIndex(5).transform.position.x, player.transform.position.x);
         GameTest.AssertNoErrors();
     }
 }

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using Cinemachine;
 using TMPro;
 using UnityEngine.UI;
@@ -225,6 +226,7 @@ public class DataManager : MonoBehaviour
             PlayerData data = null;
 
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveBinder();
             FileStream file = File.Open(Application.persistentDataPath + GetCurrentDataFileName(currentProfile), FileMode.Open);
 
             try {
@@ -315,6 +317,7 @@ public class DataManager : MonoBehaviour
             PlayerSettings data = null;
 
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveBinder();
             FileStream file = File.Open(Application.persistentDataPath + GetCurrentSettingsFileName(currentProfile), FileMode.Open);
 
             try {
@@ -553,4 +556,27 @@ class PlayerData{
     public List<TreeLink> savedTreeLinks;
     public List<ItemData> savedGlobalItemList;
 
+}
+
+//admits only the types that save and settings files hold; any other type in a file fails the load
+class SaveBinder : SerializationBinder {
+
+    static readonly Type[] saveTypes = {
+        typeof(PlayerData), typeof(PlayerSettings), typeof(ItemData), typeof(AffixEntry), typeof(TreeLink),
+        typeof(ItemGenerator.Rarity), typeof(StorageID), typeof(KeyCode),
+        typeof(List<string>), typeof(List<int>), typeof(List<List<int>>), typeof(List<TreeLink>),
+        typeof(List<ItemData>), typeof(List<AffixEntry>), typeof(List<KeyCode>)
+    };
+
+    public override Type BindToType(string assemblyName, string typeName) {
+
+        //names compared without assembly parts, as generic arguments name mscorlib in files
+        string name = Regex.Replace(typeName, @", [^\[\]]*", "");
+        foreach (var type in saveTypes) {
+            if (Regex.Replace(type.FullName, @", [^\[\]]*", "") == name) {
+                return type;
+            }
+        }
+        throw new SerializationException("Type " + typeName + " is not allowed in a save.");
+    }
 }

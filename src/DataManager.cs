@@ -91,8 +91,6 @@ public class DataManager : MonoBehaviour
             return;
         }
 
-        FileStream file = File.Create(Application.persistentDataPath + GetCurrentDataFileName(currentProfile));
-
         //save items in loot collection
         data.savedGlobalItemList = new List<ItemData>();
         foreach(StorageGrid storageGridRef in Inventory.storageGrids.Values) {
@@ -169,6 +167,8 @@ public class DataManager : MonoBehaviour
         //level and xp
         data.playerLevel = (int)gameManager.playerController_1.characterStatController.GetCurrentStat("Level").GetValueWithMultipliers();
         data.experience = (int)gameManager.playerController_1.characterStatController.GetCurrentStat("Experience").GetValueWithMultipliers();
+
+        FileStream file = File.Create(Application.persistentDataPath + GetCurrentDataFileName(currentProfile));
 
          SaveSettings();
 
@@ -283,7 +283,9 @@ public class DataManager : MonoBehaviour
             // load unlocked skill trees
             gm.playerController_1.skillManager.availableSkillTrees = new HashSet<string>(data.savedUnlockedSkillTrees);
 
-            DataManager.GameVersion = data.gameVersion;
+            if (data.gameVersion != DataManager.GameVersion) {
+                Debug.Log("WARNING: " + GetCurrentDataFileName(currentProfile) + " was saved by version " + data.gameVersion + ".");
+            }
 
             gm.ModifySkillPointCount(data.skillPointCount);
 

@@ -26,7 +26,7 @@ public class RNGTest : MonoBehaviour
         double testCNT = 0;
         double testDNS = 0;
 
-        Debug.Log("Odds: " + 1f / maxI + 1f + "% chance");
+        Debug.Log("Odds: " + 100f / maxI + "% chance");
 
         float successCNT = 0;
         float successDNS = 0;

@@ -379,6 +379,9 @@ public class Inventory : MonoBehaviour
                 // Correct global variables from base case indices
                 x_highlighted = j_base; 
                 y_highlighted = i_base;
+                // The found cells are free, so the refusal or swap left by the cursor's last
+                // highlight does not apply.
+                ResetHighlighted();
                 // If not broken out upon, we can place the item
                 PlaceItem(oppositeSideStorage, itemObject);
                 // UN-highlight items of old location

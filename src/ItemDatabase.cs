@@ -71,9 +71,10 @@ public class ItemDatabase : MonoBehaviour
     }
     public static void ClearDatabase()  // Remove and reset our database of items
     {
-        // Only the name dictionary is emptied; the type lists and the key list keep their entries.
         isDatabaseLoaded = false;
         itemDictionary.Clear();
+        itemTypeDictionary.Clear();
+        fullItemKeyList.Clear();
     }
 
     public static Item GetBaseItemRef(string id) // This returns the reference to an item in the database, this is used to create a build code for loadouts
@@ -107,19 +108,22 @@ public class ItemDatabase : MonoBehaviour
         return itemList;
     }
     /// <summary>
-    /// Does not load the database first, and throws when no items match, because index 0 of an
-    /// empty list is read.
+    /// Throws when no items match, because index 0 of an empty list is read.
     /// </summary>
     public static Item GetRandomItemRef(params Item.ItemType[] requestedItemTypes) // This returns the reference to an item in from the database that is of a requested type
     {
+        ValidateDatabase();
+
         List<Item> requestedItemsList = GetRandomItemList(requestedItemTypes);
         return requestedItemsList[Random.Range(0, requestedItemsList.Count)];
     }
     /// <summary>
-    /// Does not load the database first. ITEMCLASS_NUM leaves the list empty and throws.
+    /// ITEMCLASS_NUM leaves the list empty and throws.
     /// </summary>
     public static Item GetRandomItemRef(ItemClass requestedItemClass) // This returns the reference to a random item from the database
     {
+        ValidateDatabase();
+
         List<Item> requestedItemsList = new List<Item>();
         switch (requestedItemClass)
         {

@@ -74,10 +74,10 @@ public class ItemGenerator : MonoBehaviour
 			for (int j = 0; j < affixCounts[i]; j++)
 			{
 				string affixGroupID = affixGroupIDLists[i][UnityEngine.Random.Range(0, affixGroupIDLists[i].Count)];
-				// Re-rolls duplicate IDs. The Count check compares the item's total affixes
-				// against this pool's size, which keeps the loop from spinning forever once no
+				// Re-rolls duplicate IDs. The Count check compares the item's affixes from this
+				// pool against this pool's size, which keeps the loop from spinning forever once no
 				// unused IDs can remain.
-				while (itemComponent.itemData.affixes.Exists((x) => (x.affixID == affixGroupID)) && itemComponent.itemData.affixes.Count != affixGroupIDLists[i].Count)
+				while (itemComponent.itemData.affixes.Exists((x) => (x.affixID == affixGroupID)) && itemComponent.itemData.affixes.FindAll((x) => (x.affixGroup == i)).Count != affixGroupIDLists[i].Count)
 				{
 					affixGroupID = affixGroupIDLists[i][UnityEngine.Random.Range(0, affixGroupIDLists[i].Count)];
 				}

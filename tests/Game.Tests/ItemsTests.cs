@@ -138,6 +138,39 @@ public class ItemsTests
             Assert.Equal(5, data.affixes.Select(a => a.affixID).Distinct().Count());
             Assert.All(data.affixes, a => Assert.Equal((Affix.AffixGroup)a.affixGroup, a.GetAffixRef().group));
         }
+        // A later pool asked for more affixes than it holds gives all it has.
+        System.Threading.Tasks.Task<GameObject> more = System.Threading.Tasks.Task.Run(() => ItemGenerator.instance.GenerateItem(new[] { 1, 3 }, StorageID.UserStorage));
+        Assert.True(more.Wait(10000));
+        Assert.Equal(new[] { 0, 1, 1 }, more.Result.GetComponent<GridElement>().itemData.affixes.Select(a => a.affixGroup));
+    }
+
+    [Fact]
+    public void ItemDatabaseClearedByANewStartPicksOnlyReloadedItems()
+    {
+        // A second start, as the start program clears the databases for a new start.
+        GameTest.Boot("Town", 1);
+        GameTest.Boot("Town", 1);
+        ItemDatabase.ClearDatabase();
+        Assert.NotNull(ItemDatabase.GetRandomItemRef(ItemDatabase.ItemClass.ANY));
+        for (int n = 0; n < 20; n++)
+        {
+            Item body = ItemDatabase.GetRandomItemRef(Item.ItemType.BODY);
+            Assert.Same(ItemDatabase.GetBaseItemRef(body.baseItemID), body);
+        }
+    }
+
+    [Fact]
+    public void ShiftClickMovesAnItemToTheStashAfterABlockedItemWasDestroyed()
+    {
+        GameTest.Boot("Town");
+        Load(StorageID.UserStorage, "dagger:0:0", "short sword:0:1", "leather vest:0:4");
+        GameTest.Run("X", "click Stash", "wait 300", "click leather vest", "hover User Storage 0,0", "hover dagger", "click Destroy Item Button", "click Button 1");
+        Input.KeyDown(KeyCode.LeftShift);
+        GameTest.Run("click short sword");
+        Input.KeyUp(KeyCode.LeftShift);
+        GameTest.AssertNoErrors();
+        Assert.Equal("short sword", Grid(StorageID.Stash).itemList.Single().gameObject.name);
+        Assert.Equal("0,0 1,0 2,0", Cells("short sword"));
     }
 
     [Fact]

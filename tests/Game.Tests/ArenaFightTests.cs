@@ -108,7 +108,7 @@ public class ArenaFightTests
         npc.characterStatController.ApplyPassive(punch.tags[0], StatModifierType.resistanceFlat, 3);
         Assert.Equal(7, npc.characterStatController.CalculateDamageMitigation(punch.tags, 20));
         // A melee self-hit heals its user once and deals no damage.
-        GameTest.Run("BackQuote", "wait 30", "type d 1 20", "Return", "BackQuote");
+        GameTest.Run("BackQuote", "wait 30", "type d 1 20", "Return", "BackQuote", "wait 30");
         punch.minAdjustedHeal = punch.maxAdjustedHeal = 1;
         punch.adjustedSkillAccuracyPercent = 100;
         punch.targetDodgeEffectiveness = 0;

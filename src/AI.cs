@@ -457,10 +457,11 @@ public abstract class AI : ScriptableObject
         AIPause = true;
 
         // Pending reactions on the target are applied first unless the skill ignores them.
-        if (targetController.activeReactionQueue.Count > 0 && !skill.ignoreReactions)
+        if (targetController && targetController.activeReactionQueue.Count > 0 && !skill.ignoreReactions)
             targetController.ApplyNextReaction();
 
-        yield return targetController.WaitAndEnableActionsCoroutine(false);
+        if (targetController)
+            yield return targetController.WaitAndEnableActionsCoroutine(false);
         aiMoveDisplayController.ShowSkillName(skill.displayName);
         userController.ActivateSkill(skill);
         if(!userController.isSummon && userController != GameManager.manager.playerController_1)
@@ -599,6 +600,7 @@ public abstract class AI : ScriptableObject
                     Debug.Log("AI Movement: " + userController.gameObject.name + ": No valid cell found for movement.");
                     yield break;
                 }
+                moveToCell = GridSystem.manager.GetCellFromIndex(moveToIndex);
             }
         }
 

@@ -58,10 +58,11 @@ public class BloodSiphonInitializer : SkillSecondaryInitializerBase {
 
         for (int i = 0; i < projectileCount; i++) {
 
-            // If the target is destroyed mid-launch the coroutine stops, and actions are never
-            // handed back here.
+            // If the target is destroyed mid-launch no more projectiles start, and the wait below
+            // counts only those already launched.
             if (!targetController) {
-                yield break;
+                projectileCount = i;
+                break;
             }
 
             GameObject projectile = Instantiate(bloodSiphonProjectilePrefab);

@@ -142,9 +142,7 @@ using UnityEngine;
 
         //logic for floor effect
         if (other.GetComponent<UserHitbox>() && floorEffect && floorEffect.isPersistant) {
-            foreach (var userController in cellObjectUserControllers) {
-                floorEffect.RemoveFloorStatusEffects(userController);
-            }
+            floorEffect.RemoveFloorStatusEffects(other.GetComponent<UserHitbox>().userController);
         }
     }
 

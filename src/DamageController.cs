@@ -302,8 +302,8 @@ public class DamageController : MonoBehaviour
         var AllParticle = new ParticleSystem.Particle[_particleSystem.particleCount];
         _particleSystem.GetParticles(AllParticle);
 
-        // Reads the first live particle; needs at least one particle to exist.
-        return AllParticle[0].position.y;
+        // Reads the first live particle; with none left there is no offset.
+        return AllParticle.Length > 0 ? AllParticle[0].position.y : 0;
     }
 
 

@@ -88,10 +88,10 @@ public class GameManager : MonoBehaviour
         //character system
         teamDictionary = new Dictionary<int, List<GameObject>>();
         // Initialize player controllers
-        if (player1FirstTurn && playerController_1 && !IsInTown && !b_AIvsAI)
+        if (player1FirstTurn && playerController_1 && !IsInTown && (!b_AIvsAI || QuestManager.nextFightTaskInstance is not null))
         {
-            // With AI vs AI the first turn is instead given after the replacement player is built
-            // in Start.
+            // With AI vs AI and no fight task the first turn is instead given after the
+            // replacement player is built in Start.
             playerController_1.myTurn = true;
             currentTurnUser = playerController_1;
         }

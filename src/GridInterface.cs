@@ -28,15 +28,15 @@ public class GridInterface : MonoBehaviour
 
         int displacement = Mathf.Clamp(user.CellIndex + knockbackValue * direction, 0, GridSystem.manager.gridSize - 1);
         bool collision = false;
-        // Walks cell by cell from the current cell toward the target. On a blocking occupant the
-        // target becomes the cell just before it, on the user's side.
-        for (int i = user.CellIndex; i != displacement;)
+        // Walks cell by cell from the current cell up to and including the target. On a blocking
+        // occupant the target becomes the cell just before it, on the user's side.
+        for (int i = user.CellIndex; i != displacement + direction;)
         {
             foreach (var tile in GridSystem.manager.GetCellFromIndex(i).cellObjectUserControllers)
             {
                 if(!tile.canBePassed && tile != user)
                 {
-                    displacement = (i < displacement) ? i - 1 : i + 1;
+                    displacement = i - direction;
                     collision = true;
                     break;
                 }
@@ -46,7 +46,7 @@ public class GridInterface : MonoBehaviour
             {
                 break;
             }
-            else if (i < displacement)
+            else if (direction > 0)
             {
                 ++i;
             }

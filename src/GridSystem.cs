@@ -172,8 +172,8 @@ public class GridSystem : MonoBehaviour
 
 	/// <summary>
 	/// Walks away from the caster one cell at a time, and the caster's own cell is never
-	/// highlighted. The skill pattern is indexed by step, so it must have at least range entries
-	/// when it is not empty.
+	/// highlighted. The skill pattern is indexed by step and repeats from its start when it is
+	/// shorter than the range.
 	/// </summary>
 	public void SourceHighlight(int cellPosition, Skill skill, UserController.Direction charDirection, bool showTargetCellOnly = false)
 	{
@@ -202,7 +202,7 @@ public class GridSystem : MonoBehaviour
 			Skill.PatternNode node = Skill.PatternNode.Target;
 			if (skill.skillPattern.Length != 0)
 			{
-				node = skill.skillPattern[patternIndexer];
+				node = skill.skillPattern[patternIndexer % skill.skillPattern.Length];
 			}
 			if (start < end)
 			{
@@ -220,6 +220,7 @@ public class GridSystem : MonoBehaviour
 				{
 					if (!(skill is Movement) || (skill as Movement).b_canMoveThroughEntities)
 					{
+						patternIndexer++;
 						continue;
 					}
 					break;

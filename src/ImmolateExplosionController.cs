@@ -12,7 +12,7 @@ public class ImmolateExplosionController : MonoBehaviour
     public void OnTriggerEnter2D(Collider2D other)
     {
         var userHitbox = other.GetComponent<UserHitbox>();
-        if (!ReferenceEquals(userHitbox, null))
+        if (userHitbox)
         {
             // Applies to every hitbox touched before destruction 0.5 s later, so several targets
             // can be hit.

@@ -36,7 +36,7 @@ public class ProjectileDamageController : DamageController {
     public override void SkillObjectCollision(GameObject other) {
        
         // The last cell touched is remembered so a ground hit knows where to place a floor effect;
-        // a ground hit before any cell leaves currentCell null.
+        // a ground hit before any cell places none.
         Cell otherCell = other.GetComponent<Cell>();
         if (otherCell) {
             // if hit cell, set current cell to it
@@ -50,7 +50,7 @@ public class ProjectileDamageController : DamageController {
             lockVelocityRotation = true;
             rigidbody.velocity = Vector2.zero;
 
-            if (sourceProjectileSkill.bCreateFloorEffectOnGroundHit) {
+            if (sourceProjectileSkill.bCreateFloorEffectOnGroundHit && currentCell) {
                 // spawn additional skill object over current cell here
                 GridSystem.manager.AddFloorEffect(sourceSkill, currentCell.cellIndex, userController);
             }

@@ -68,11 +68,7 @@ public class RangeSpellAI : AI {
 
             if (RNG.PercentChanceRoll(50) && CheckIfMoreRoomBehindTarget()) {
                 chosenSkill = phase;
-            }
-
-            // This roll always assigns chosenSkill, so it replaces any result from the phase
-            // branch above.
-            if (RNG.PercentChanceRoll(80)) {
+            } else if (RNG.PercentChanceRoll(80)) {
                 chosenSkill = RandomSkill(summonIcewall, summonFirebomb, fireball, iceball, phase);
             } else {
                 chosenSkill = RandomSkill(dodgeBack, dodgeForward, invigorate, bloodSiphon);

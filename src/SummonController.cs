@@ -16,6 +16,7 @@ public class SummonController : UserController
     public bool isWaitingForAI;
 
     private bool isInitialized;
+    private bool isKilled;
     private bool useTurnDuration;
     private int remainingTurnDuration;
 
@@ -109,7 +110,7 @@ public class SummonController : UserController
 
     public override void OnHitBoxCollide(UserHitbox otherHitbox)
     {
-        if (summonSkill.destroyAndApplyEffectsOnCollision == false)
+        if (summonSkill.destroyAndApplyEffectsOnCollision == false || isKilled)
             return;
 
         if (otherHitbox.userController)
@@ -127,6 +128,9 @@ public class SummonController : UserController
 
     public override void KillMe()
     {
+        if (isKilled)
+            return;
+        isKilled = true;
         StartCoroutine(KillMeCoroutine());
     }
 

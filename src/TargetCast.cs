@@ -260,9 +260,8 @@ public class TargetCast : Skill
             //check for skill object(a default object or a special pattern)
             if (skillPattern.Length != 0)
             {
-                // Indexed by step, so the pattern needs at least range entries or this read runs
-                // past its end.
-                _patternNode = skillPattern[_skillPatternIndex];               
+                // Indexed by step; a pattern shorter than the range repeats from its start.
+                _patternNode = skillPattern[_skillPatternIndex % skillPattern.Length];               
             }
 
 
@@ -275,7 +274,7 @@ public class TargetCast : Skill
                 {
                     SpawnSkillObject(userController, _forwardCell, _patternNode, false, _guid);
                     _objectCount++;
-                    if (isCascadeBothSides && _backwardCell.CellTraversableCheck(this))
+                    if (isCascadeBothSides && _objectCount != maxCascadeSkillObjectCount && _backwardCell.CellTraversableCheck(this))
                     {
                         SpawnSkillObject(userController, _backwardCell, _patternNode, false, _guid);
                         _objectCount++;
@@ -289,7 +288,7 @@ public class TargetCast : Skill
             {
                 SpawnSkillObject(userController, _forwardCell, _patternNode, false, _guid);
                 _objectCount++;
-                if (isCascadeBothSides)
+                if (isCascadeBothSides && _objectCount != maxCascadeSkillObjectCount)
                 {
                     SpawnSkillObject(userController, _backwardCell, _patternNode, false, _guid);
                     _objectCount++;

@@ -113,9 +113,8 @@ public class Projectile : Skill
                 // Gravity matches Rigidbody2D by scaling 9.81 by the body's gravity scale.
                 if (SolveBallisticArc(projSpawnLocation.position, speed, arcTarget, 9.81f * gravityScale, out Vector3 s0, out Vector3 s1) > 0)
                 {
-                    // If only one solution exists, s1 stays zero and the direction falls back to
-                    // zero.
-                    direction = s1; //return s1 as the higher arc
+                    // If only one solution exists, s1 stays zero and the single arc s0 is used.
+                    direction = s1 == Vector3.zero ? s0 : s1; //return s1 as the higher arc
                 }
                 else
                 {

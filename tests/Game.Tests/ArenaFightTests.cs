@@ -155,4 +155,49 @@ public class ArenaFightTests
         Assert.Equal(0b1110, rolled);
         GameTest.AssertNoErrors();
     }
+    [Fact]
+    public void OpponentWithoutATargetStillRestsAndEndsItsTurns()
+    {
+        GameTest.Boot("arenatest1");
+        UserController player = GameManager.manager.playerController_1;
+        UserController npc = GameManager.manager.playerController_2;
+        AI ai = npc.InitializeUserAI(CreatureDatabase.GetHumanoidAIInstance("Duelist"));
+        ai.SetTurnLimits(new Vector2Int(3, 3), new Vector2Int(1, 1));
+        GameObject.Find("Next Turn Actions").transform.parent.GetComponent<AIMoveDisplayController>().GenerateNextTurnLimits(ai);
+        // Below 60 percent life and with no target, the duelist only rests or dodges back.
+        GameTest.Run("BackQuote", "wait 30", "type d 2 " + Mathf.CeilToInt(Life(npc) / 2 + 1), "Return", "BackQuote");
+        ai.SetDefaultTarget(null);
+        for (int turn = 0; turn < 2; turn++)
+        {
+            GameTest.Run("Space", "wait 30");
+            for (int i = 0; i < 60 && !player.myTurn; i++)
+            {
+                GameTest.Run("wait 50");
+            }
+            Assert.True(player.myTurn);
+        }
+        GameTest.AssertNoErrors();
+    }
+    [Fact]
+    public void OpponentWalksToTheNextFreeCellPastItsOwnSummon()
+    {
+        GameTest.Boot("arenatest1");
+        UserController npc = GameManager.manager.playerController_2;
+        AI ai = npc.InitializeUserAI(CreatureDatabase.GetHumanoidAIInstance("Duelist"));
+        ai.SetTurnLimits(new Vector2Int(3, 3), new Vector2Int(2, 2));
+        GameObject.Find("Next Turn Actions").transform.parent.GetComponent<AIMoveDisplayController>().GenerateNextTurnLimits(ai);
+        // The opponent's own ice wall stands on cell 5, where its two moves would end.
+        SkillDatabase.GetSkillInstance("Summon Icewall").SpawnSkillObject(npc, GridSystem.manager.GetCellFromIndex(5));
+        GameTest.Run("wait 10", "Space");
+        for (int i = 0; i < 300 && GameManager.currentTurnUser != npc; i++)
+        {
+            GameTest.Run("wait 1");
+        }
+        for (int i = 0; i < 60 && !GameManager.manager.playerController_1.myTurn; i++)
+        {
+            GameTest.Run("wait 50");
+        }
+        Assert.Equal(6, npc.CellIndex);
+        GameTest.AssertNoErrors();
+    }
 }

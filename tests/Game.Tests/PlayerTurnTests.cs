@@ -139,4 +139,36 @@ public class PlayerTurnTests
         Assert.False(fireBlast.cooldownLocked);
         GameTest.AssertNoErrors();
     }
+    [Fact]
+    public void CascadeRepeatsAShortPatternAndKeepsToItsObjectCap()
+    {
+        UserController player = Start("Ground Spike");
+        Skill groundSpike = HUDManager.LeftSkillBarList[1].skillInstance;
+        groundSpike.skillPattern = new[] { Skill.PatternNode.Target };
+        groundSpike.isCascadeBothSides = true;
+        groundSpike.maxCascadeSkillObjectCount = 3;
+        var spawned = new System.Collections.Generic.HashSet<DamageController>();
+        GameTest.Run("Alpha2", "click Cell 6");
+        for (int i = 0; i < 120; i++)
+        {
+            spawned.UnionWith(System.Array.FindAll(Object.FindObjectsOfType<DamageController>(), x => x.sourceSkill == groundSpike));
+            GameTest.Run("wait 1");
+        }
+        Assert.Equal(3, spawned.Count);
+        Assert.True(GameManager.manager.buttonInteractableState);
+        GameTest.AssertNoErrors();
+    }
+
+    [Fact]
+    public void KnockbackStopsShortOfAnOccupiedTargetCell()
+    {
+        UserController player = Start();
+        UserController opponent = GameManager.manager.playerController_2;
+        GameTest.Run("Alpha1", "click Cell 5", "wait 150");
+        // A push of two from the right would land on the player's cell, so it ends one cell short.
+        opponent.GetComponent<GridInterface>().KnockbackTrigger(2, 8, 8);
+        GameTest.Run("wait 60");
+        Assert.Equal(6, opponent.CellIndex);
+        GameTest.AssertNoErrors();
+    }
 }

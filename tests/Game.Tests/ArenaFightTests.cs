@@ -234,6 +234,7 @@ public class ArenaFightTests
         Assert.Equal(0b1110, rolled);
         GameTest.AssertNoErrors();
     }
+
     [Fact]
     public void OpponentWithoutATargetStillRestsAndEndsItsTurns()
     {
@@ -257,6 +258,7 @@ public class ArenaFightTests
         }
         GameTest.AssertNoErrors();
     }
+
     [Fact]
     public void OpponentWalksToTheNextFreeCellPastItsOwnSummon()
     {

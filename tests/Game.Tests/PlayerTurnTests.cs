@@ -168,6 +168,10 @@ public class PlayerTurnTests
         GameTest.Run("Space", "wait 1500");
         Assert.True(player.myTurn);
         Assert.False(fireBlast.cooldownLocked);
+        // The console's cooldown refresh gives a skill its uses for the turn back instead of spending one.
+        fireBlast.skillInstance.usesPerTurn = 2;
+        GameTest.Run("BackQuote", "wait 30", "type c", "Return", "BackQuote", "wait 30");
+        Assert.Equal(2, fireBlast.currentUseCount);
         GameTest.AssertNoErrors();
     }
 

@@ -15,6 +15,23 @@ public class ArenaFightTests
         GameTest.Run("BackQuote", "wait 30", "type d 2 " + (Life(GameManager.manager.playerController_2) - 1), "Return", "BackQuote");
     }
 
+    // The opponent as a duelist with three actions and the given moves a turn, shown on the HUD.
+    static AI Duelist(UserController npc, int moves)
+    {
+        AI ai = npc.InitializeUserAI(CreatureDatabase.GetHumanoidAIInstance("Duelist"));
+        ai.SetTurnLimits(new Vector2Int(3, 3), new Vector2Int(moves, moves));
+        GameObject.Find("Next Turn Actions").transform.parent.GetComponent<AIMoveDisplayController>().GenerateNextTurnLimits(ai);
+        return ai;
+    }
+
+    static void WaitForTurn(UserController user)
+    {
+        for (int i = 0; i < 60 && !user.myTurn; i++)
+        {
+            GameTest.Run("wait 50");
+        }
+    }
+
     [Fact]
     public void AiVsAiFightEndsInVictoryThroughTheTurnLoop()
     {
@@ -212,10 +229,7 @@ public class ArenaFightTests
             GameTest.Run("wait 1");
         }
         Assert.Equal(shown, ai.currentActionCount);
-        for (int i = 0; i < 60 && !ai.targetController.myTurn; i++)
-        {
-            GameTest.Run("wait 50");
-        }
+        WaitForTurn(ai.targetController);
         Assert.Equal(0, ai.currentActionCount);
         // Two spent in one frame take two icons.
         display.AddActionIcon(0);
@@ -241,19 +255,14 @@ public class ArenaFightTests
         GameTest.Boot("arenatest1");
         UserController player = GameManager.manager.playerController_1;
         UserController npc = GameManager.manager.playerController_2;
-        AI ai = npc.InitializeUserAI(CreatureDatabase.GetHumanoidAIInstance("Duelist"));
-        ai.SetTurnLimits(new Vector2Int(3, 3), new Vector2Int(1, 1));
-        GameObject.Find("Next Turn Actions").transform.parent.GetComponent<AIMoveDisplayController>().GenerateNextTurnLimits(ai);
+        AI ai = Duelist(npc, 1);
         // Below 60 percent life and with no target, the duelist only rests or dodges back.
         GameTest.Run("BackQuote", "wait 30", "type d 2 " + Mathf.CeilToInt(Life(npc) / 2 + 1), "Return", "BackQuote");
         ai.SetDefaultTarget(null);
         for (int turn = 0; turn < 2; turn++)
         {
             GameTest.Run("Space", "wait 30");
-            for (int i = 0; i < 60 && !player.myTurn; i++)
-            {
-                GameTest.Run("wait 50");
-            }
+            WaitForTurn(player);
             Assert.True(player.myTurn);
         }
         GameTest.AssertNoErrors();
@@ -264,9 +273,7 @@ public class ArenaFightTests
     {
         GameTest.Boot("arenatest1");
         UserController npc = GameManager.manager.playerController_2;
-        AI ai = npc.InitializeUserAI(CreatureDatabase.GetHumanoidAIInstance("Duelist"));
-        ai.SetTurnLimits(new Vector2Int(3, 3), new Vector2Int(2, 2));
-        GameObject.Find("Next Turn Actions").transform.parent.GetComponent<AIMoveDisplayController>().GenerateNextTurnLimits(ai);
+        Duelist(npc, 2);
         // The opponent's own ice wall stands on cell 5, where its two moves would end.
         SkillDatabase.GetSkillInstance("Summon Icewall").SpawnSkillObject(npc, GridSystem.manager.GetCellFromIndex(5));
         GameTest.Run("wait 10", "Space");
@@ -274,10 +281,7 @@ public class ArenaFightTests
         {
             GameTest.Run("wait 1");
         }
-        for (int i = 0; i < 60 && !GameManager.manager.playerController_1.myTurn; i++)
-        {
-            GameTest.Run("wait 50");
-        }
+        WaitForTurn(GameManager.manager.playerController_1);
         Assert.Equal(6, npc.CellIndex);
         GameTest.AssertNoErrors();
     }

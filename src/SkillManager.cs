@@ -119,11 +119,11 @@ public class SkillManager : MonoBehaviour
     public void ReplaceSkill(int skillBarIndex, string skillID)
     {
         skillID = skillID.ToLower();
-        // The error is logged but execution continues, so a missing ID leads to an exception
-        // further down.
+        // A missing ID is logged and the slot keeps its skill.
         if(unlockedSkills.TryGetValue(skillID, out Skill instance) == false)
         {
             Debug.LogError("ERROR: Could not find skill " + skillID + " in unlocked skill pool");
+            return;
         }
         skillBar[skillBarIndex] = skillID;
         HUDManager.LeftSkillBarList[skillBarIndex].InitializeButtonData(instance);

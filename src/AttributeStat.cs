@@ -97,7 +97,7 @@ public class AttributeStat : Stat
                 if (modifierType != StatModifierType.resourceCostAdditionModifier
                     && modifierType != StatModifierType.resourceCostPercentModifier
                     && modifierType != StatModifierType.multiplier
-                    && (int)modifierType != 0)
+                    && modifierType != StatModifierType.percentModifier)
                 {
                     Debug.LogFormat("WARNING: \"{0}\" is an unrecognized modifier type on {1} base stat", modifierType, name);
                 }

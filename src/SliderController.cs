@@ -103,8 +103,7 @@ public class SliderController : ResourceControllerBase
 
         if (sliderText)
         {
-            string newText = valueStringPrefix + slider.value + "/" + maxValue;
-            sliderText.text = newText;
+            sliderText.text = valueStringPrefix + slider.value + "/" + maxValue;
         }
 
         VisibilityCheck();
@@ -136,8 +135,7 @@ public class SliderController : ResourceControllerBase
 
         if (sliderText)
         {
-            string newText = valueStringPrefix + slider.value + "/" + maxValue;
-            sliderText.text = newText;
+            sliderText.text = valueStringPrefix + slider.value + "/" + maxValue;
         }
 
         VisibilityCheck();
@@ -169,8 +167,7 @@ public class SliderController : ResourceControllerBase
         
         if (sliderText)
         {
-            string newText = valueStringPrefix + newValue + "/" + maxValue;
-            sliderText.text = newText;
+            sliderText.text = valueStringPrefix + newValue + "/" + maxValue;
         }
         VisibilityCheck();
     }
@@ -188,8 +185,7 @@ public class SliderController : ResourceControllerBase
 
         if (sliderText)
         {
-            string newText = valueStringPrefix + newValue + "/" + maxValue;
-            sliderText.text = newText;
+            sliderText.text = valueStringPrefix + newValue + "/" + maxValue;
         }
         VisibilityCheck();
     }
@@ -208,8 +204,7 @@ public class SliderController : ResourceControllerBase
         slider.value = maxValue;
         if (sliderText)
         {
-            string newText = valueStringPrefix + maxValue + "/" + maxValue;
-            sliderText.text = newText;
+            sliderText.text = valueStringPrefix + maxValue + "/" + maxValue;
         }
 
         VisibilityCheck();
@@ -253,8 +248,7 @@ public class SliderController : ResourceControllerBase
 
         if (sliderText)
         {
-            string newText = valueStringPrefix + newValue + "/" + maxValue;
-            sliderText.text = newText;
+            sliderText.text = valueStringPrefix + newValue + "/" + maxValue;
         }
 
         VisibilityCheck();

@@ -31,8 +31,7 @@ public class CharacterStatController : MonoBehaviour
         // initialize a stat dictionary
         foreach (string statID in StatDatabase.statDictionary.Keys)
         {
-            Stat new_stat = StatDatabase.GetStatInstance(statID);
-            statsInstance.Add(statID, new_stat);
+            statsInstance.Add(statID, StatDatabase.GetStatInstance(statID));
         }
         // Overrides must run after the dictionary is filled because they index into it by stat ID.
         ApplyStatOverrides();

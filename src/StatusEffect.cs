@@ -74,15 +74,13 @@ public class StatusEffect : StatBase
         //apply passives
         //if apply status is triggered at the beginning or end of turn, these will be skipped since the turn timing does not match after a turn
 
-        int _stacks = stacks;
-
         if(effectTiming == TurnTiming.Passive)
         {
             foreach (EffectData effect in statEffects)
             {
                 // The stored value is the base value times stacks, e.g. 5 with 3 stacks applies
                 // 15.
-                userStatController.ApplyPassive(effect.stat, effect.statModifierType, effect.baseValue * _stacks);
+                userStatController.ApplyPassive(effect.stat, effect.statModifierType, effect.baseValue * stacks);
             }
         }
 
@@ -91,7 +89,7 @@ public class StatusEffect : StatBase
         {
             if (resource.effectTiming == effectTiming)
             {
-                userStatController.ApplyResourceModifier(resource.resource, resource.statModifierType, resource.baseValue * _stacks, this);
+                userStatController.ApplyResourceModifier(resource.resource, resource.statModifierType, resource.baseValue * stacks, this);
             }
         }
     }

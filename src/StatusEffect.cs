@@ -118,8 +118,7 @@ public class StatusEffect : StatBase
             EffectData e = statEffects[i];
             // Values are rounded for display only; the applied value is not rounded.
             float _value = Mathf.Round(e.baseValue * stacks);
-            string _result = e.stat.GetStatModifierText(e.statModifierType, _value, toolTipMode);
-            _statusText += _result;
+            _statusText += e.stat.GetStatModifierText(e.statModifierType, _value, toolTipMode);
 
             if(i != statEffects.Count - 1)
             {

@@ -14,8 +14,8 @@ public abstract class EquipmentContainerBase : StorageGrid
     public GridElement equippedItem;
 
     protected Inventory inventory { get => Inventory.manager; }
-    protected Image i;
-    protected Color c;
+    protected Image image;
+    protected Color defaultColor;
     protected bool isLocked;
 
     protected UserController playerController;
@@ -44,8 +44,8 @@ public abstract class EquipmentContainerBase : StorageGrid
     protected void InitializeEquipmentContainer()
     {
         playerController = GameManager.manager.playerController_1;
-        i = GetComponent<Image>();
-        c = i.color;
+        image = GetComponent<Image>();
+        defaultColor = image.color;
     }
 
     /// <summary>
@@ -67,12 +67,12 @@ public abstract class EquipmentContainerBase : StorageGrid
 
     public void HighlightCell(Color color)
     {
-        i.color = color;
+        image.color = color;
     }
 
     public void RevertHighlight()
     {
-        i.color = c;
+        image.color = defaultColor;
     }
 
     /// <summary>

@@ -13,8 +13,8 @@ public class GridContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHandl
     [HideInInspector] public StorageGrid storage;
 
 
-    private Image i;
-    private Color c;
+    private Image image;
+    private Color defaultColor;
 
 
     /// <summary>
@@ -37,8 +37,8 @@ public class GridContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHandl
     {
         occupiedBy = null;
         inventory = Inventory.manager;
-        i = GetComponent<Image>();
-        c = i.color;
+        image = GetComponent<Image>();
+        defaultColor = image.color;
     }
 
     public void OnBeginDrag(PointerEventData eventData)
@@ -161,17 +161,17 @@ public class GridContainer : MonoBehaviour, IPointerDownHandler, IBeginDragHandl
 
     public void HighlightCell()
     {
-        i.color = highlightColor;
+        image.color = highlightColor;
     }
 
     public void HighlightInvalidCell()
     {
-        i.color = invalidHighlightColor;
+        image.color = invalidHighlightColor;
     }
 
     public void RevertHighlight()
     {
-        i.color = c;
+        image.color = defaultColor;
     }
 
     /// <summary>

@@ -8,8 +8,8 @@ public class ItemAffixDatabase : MonoBehaviour
     /// There is one dictionary and one loaded flag per AffixGroup, indexed by (int)group, so the
     /// group enum must have no more than 5 values.
     /// </summary>
-    public static Dictionary<string, Affix>[] affixGroupDictionaries = new Dictionary<string, Affix>[5];
-    public static bool[] dictionaryLoadedStates = new bool[5];
+    public static Dictionary<string, Affix>[] affixGroupDictionaries = new Dictionary<string, Affix>[(int)Affix.AffixGroup.NUM_AFFIXGROUP];
+    public static bool[] dictionaryLoadedStates = new bool[(int)Affix.AffixGroup.NUM_AFFIXGROUP];
 
     private static void ValidateDatabase(Affix.AffixGroup group) // Load the database if needed
     {

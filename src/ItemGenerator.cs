@@ -31,7 +31,7 @@ public class ItemGenerator : MonoBehaviour
 	public Color rarity4;
 	[HideInInspector] public Color[] rarityColors;
 
-	private List<string>[] affixGroupIDLists = new List<string>[5];
+	private List<string>[] affixGroupIDLists = new List<string>[(int)Affix.AffixGroup.NUM_AFFIXGROUP];
 
 	private void Awake()
 	{
@@ -41,7 +41,7 @@ public class ItemGenerator : MonoBehaviour
 		}
 		else if (instance != null)
 			Destroy(gameObject);
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < (int)Affix.AffixGroup.NUM_AFFIXGROUP; i++)
 		{
 			affixGroupIDLists[i] = new List<string>(ItemAffixDatabase.affixGroupDictionaries[i].Keys);
 		}

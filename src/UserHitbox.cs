@@ -25,11 +25,11 @@ public class UserHitbox : MonoBehaviour
 
 		if(userController.isSummon)
 		{
-			UserHitbox summonController = other.GetComponent<UserHitbox>();
+			UserHitbox otherHitbox = other.GetComponent<UserHitbox>();
 
-			if(summonController)
+			if(otherHitbox)
 			{
-				(userController as SummonController).OnHitBoxCollide(summonController);
+				(userController as SummonController).OnHitBoxCollide(otherHitbox);
 			}
 		}
     }

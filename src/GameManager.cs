@@ -437,16 +437,16 @@ public class GameManager : MonoBehaviour
         ModalData modal = new ModalData();
         if (playerWon)
         {
-            string well = "";
+            string xpRewardText = "";
             if (playerController_1 != null)
             {
                 // The reward is random, so the shown XP and the amount added always match.
-                float tempwell = Random.Range(0, 50);
-                ModifyXP(tempwell);
-                well = tempwell.ToString();
+                float xpReward = Random.Range(0, 50);
+                ModifyXP(xpReward);
+                xpRewardText = xpReward.ToString();
             }
             modal.title = "Victory!";
-            modal.prompt = well + " XP rewarded." + "\n Restart Match?";
+            modal.prompt = xpRewardText + " XP rewarded." + "\n Restart Match?";
         }
         else
         {

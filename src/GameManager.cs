@@ -149,10 +149,10 @@ public class GameManager : MonoBehaviour
                 if (b_AIvsAI)
                 {
                     Destroy(playerController_1.gameObject);
-                    var originalPlayer = Instantiate(CreatureDatabase.GetCreaturePrefabRef("NPC_humanoid_blank"));
-                    playerController_1 = originalPlayer.GetComponent<UserController>();
-                    CreatureGenerator.GenerateRandom_Humanoid(originalPlayer, testStatGenerator);
-                    originalPlayer.GetComponent<UserController>().teamID = 0;
+                    var replacementPlayer = Instantiate(CreatureDatabase.GetCreaturePrefabRef("NPC_humanoid_blank"));
+                    playerController_1 = replacementPlayer.GetComponent<UserController>();
+                    CreatureGenerator.GenerateRandom_Humanoid(replacementPlayer, testStatGenerator);
+                    replacementPlayer.GetComponent<UserController>().teamID = 0;
                     playerController_1.myTurn = true;
                     currentTurnUser = playerController_1;
                     AddCharacter(playerController_1.gameObject, 0);

@@ -1048,7 +1048,7 @@ using UnityEngine.UI;
                     (adrenalineResourceController as AdrenalineController).UpdateAdrenaline(characterStatController, true, damage);
                 }
                 
-                var bloodSplayRadius = (Vector2)UnityEngine.Random.insideUnitCircle *
+                var bloodSplayRadius = UnityEngine.Random.insideUnitCircle *
                                        Mathf.Abs(transform.localScale.x) / 2f;
                 var bloodSplayChange = new Vector3(bloodSplayRadius.x, bloodSplayRadius.y);
                 // The upper bound is re-rolled on every check, so the number of blood objects

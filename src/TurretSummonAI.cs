@@ -23,9 +23,7 @@ public class TurretSummonAI : AI {
 
         targetController = FindClosestEntity(CellIndex, turretShoot.range, -1, teamID, true);
 
-        // The skill range is cast to int, so a fractional range is cut short. For example, 4.7
-        // becomes 4.
-        userController.GetComponent<SummonTurretController>().Initialize(this, (int)turretShoot.range);
+        userController.GetComponent<SummonTurretController>().Initialize(this, turretShoot.range);
     }
 
     protected override void CreateSkillInstances() {

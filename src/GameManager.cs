@@ -149,10 +149,10 @@ public class GameManager : MonoBehaviour
                 if (b_AIvsAI)
                 {
                     Destroy(playerController_1.gameObject);
-                    var originalPlayer = Instantiate(CreatureDatabase.GetCreaturePrefabRef("NPC_humanoid_blank"));
-                    playerController_1 = originalPlayer.GetComponent<UserController>();
-                    CreatureGenerator.GenerateRandom_Humanoid(originalPlayer, testStatGenerator);
-                    originalPlayer.GetComponent<UserController>().teamID = 0;
+                    var replacementPlayer = Instantiate(CreatureDatabase.GetCreaturePrefabRef("NPC_humanoid_blank"));
+                    playerController_1 = replacementPlayer.GetComponent<UserController>();
+                    CreatureGenerator.GenerateRandom_Humanoid(replacementPlayer, testStatGenerator);
+                    replacementPlayer.GetComponent<UserController>().teamID = 0;
                     playerController_1.myTurn = true;
                     currentTurnUser = playerController_1;
                     AddCharacter(playerController_1.gameObject, 0);
@@ -437,16 +437,16 @@ public class GameManager : MonoBehaviour
         ModalData modal = new ModalData();
         if (playerWon)
         {
-            string well = "";
+            string xpRewardText = "";
             if (playerController_1 != null)
             {
                 // The reward is random, so the shown XP and the amount added always match.
-                float tempwell = Random.Range(0, 50);
-                ModifyXP(tempwell);
-                well = tempwell.ToString();
+                float xpReward = Random.Range(0, 50);
+                ModifyXP(xpReward);
+                xpRewardText = xpReward.ToString();
             }
             modal.title = "Victory!";
-            modal.prompt = well + " XP rewarded." + "\n Restart Match?";
+            modal.prompt = xpRewardText + " XP rewarded." + "\n Restart Match?";
         }
         else
         {

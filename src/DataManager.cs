@@ -143,13 +143,13 @@ public class DataManager : MonoBehaviour
 
             }
 
-            List<int> temp = new List<int>();
+            List<int> allocatedNodeIDs = new List<int>();
 
             foreach (var node in SkillTreeSlotManager.SlotList[i].GetComponent<SkillTreeSlot>().chosenTree.GetComponent<LocalSkillTreeReference>().allocatedNodes){
-                temp.Add(node.GetComponent<GUINodeController>().nodeRef.ID);
+                allocatedNodeIDs.Add(node.GetComponent<GUINodeController>().nodeRef.ID);
             }
 
-            chosenTreeAllocatedNodes.Add(temp);
+            chosenTreeAllocatedNodes.Add(allocatedNodeIDs);
         }
 
         data.savedTreeAllocatedNodes = new List<List<int>>(chosenTreeAllocatedNodes);
@@ -251,14 +251,14 @@ public class DataManager : MonoBehaviour
 
             //for loading them if i want to use them
             List<string> chosenTrees = new List<string>(data.savedChosenTrees);
-            List<List<int>> list = new List<List<int>>(data.savedTreeAllocatedNodes);
+            List<List<int>> treeAllocatedNodes = new List<List<int>>(data.savedTreeAllocatedNodes);
 
             //load skill trees from save
             for (int i = 0; i < 4; i++) {
                  if (chosenTrees[i] != null) {
                     SkillTreeSlotManager.SlotList[i].GetComponent<SkillTreeSlot>().SetTree(chosenTrees[i]);
                     GameManager.manager.playerController_1.skillManager.availableSkillTrees.Remove(chosenTrees[i]); //remove it from the list in available sill trees;
-                    foreach (var node in list[i]) {
+                    foreach (var node in treeAllocatedNodes[i]) {
                         SkillTreeSlotManager.SlotList[i].GetComponent<SkillTreeSlot>().chosenTree.GetComponent<LocalSkillTreeReference>().TreeSetNodeState(node, true);
                     }
                 }

@@ -1220,7 +1220,7 @@ public class ToolTipManager : MonoBehaviour
     /// </summary>
     public void CloseToolTip()
     {
-        if (!(bool)toolTipParent)
+        if (!toolTipParent)
             return;
 
         toolTipParent.GetComponent<CanvasGroup>().alpha = 0;

@@ -167,9 +167,9 @@ public class ToolTipManager : MonoBehaviour
         float hudScale = 1 / tooltipRect.lossyScale.y;
 
         hoveredObjectPosition *= hudScale;  // Hovered object position will be in screen space, convert to tooltip space for calculations
-        // Despite the name this is the top edge of the screen in tooltip space; yTop is compared
+        // This is the top edge of the screen in tooltip space; yTop is compared
         // against it to detect overflow above.
-        float screenMinY = Screen.height * hudScale;
+        float screenMaxY = Screen.height * hudScale;
         float screenMaxX = Screen.width * hudScale;
 
 
@@ -181,11 +181,11 @@ public class ToolTipManager : MonoBehaviour
         float xMax = hoveredObjectPosition.x + tooltipWidth / 2;
 
         // Vertical Slide
-        if (yTop > screenMinY)
+        if (yTop > screenMaxY)
         {
             // yDiff is how far the tooltip pokes past the top; sliding down by exactly that amount
             // puts its top edge on the screen edge.
-            float yDiff = yTop - screenMinY;
+            float yDiff = yTop - screenMaxY;
             tooltipOffset -= new Vector2(0, yDiff);  // Slide the tooltip offset to fit on screen
 
             // If we will fit the tooltip above the hovered object, or if the hovered object has no height, move slightly up, else slide sideways

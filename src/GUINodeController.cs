@@ -211,18 +211,18 @@ public class GUINodeController : MonoBehaviour, IPointerClickHandler, IPointerEn
                     // ..or if the other node is the only one with dots highlighted
 
                     // checks if this node has any path at all out of itself
-                    bool noPath = false;
+                    bool hasPath = false;
                     // An enabled outline means a highlighted line to an allocated neighbour.
                     foreach (GameObject link in lines)
                     {
                         if (link.GetComponent<Outline>().enabled)
                         {
-                            noPath = true;
+                            hasPath = true;
                             break;
                         }
                     }
                     // if it has no path, unlink both transitions and turn off any dots
-                    if (noPath == false)
+                    if (hasPath == false)
                     {
                         // unlink both transition nodes
                         UnlinkTransition(tNode, otherNode);

@@ -24,15 +24,15 @@ public class SkillTreeDatabase : MonoBehaviour
     {
         ValidateDatabase();
 
-        foreach (var skill in Resources.LoadAll<SkillTree>("SkillTrees"))
+        foreach (var skillTree in Resources.LoadAll<SkillTree>("SkillTrees"))
         {
-            string id = skill.name;
+            string id = skillTree.name;
             // The id is the exact asset name; lookups do not lowercase it.
-            skill.id = skill.name; // Should always already be lower case
+            skillTree.id = skillTree.name; // Should always already be lower case
 
             if (!skillTreeDictionary.ContainsKey(id))
             {
-                skillTreeDictionary.Add(id, skill);
+                skillTreeDictionary.Add(id, skillTree);
             }
         }
     }

@@ -29,7 +29,7 @@ public class CorrosiveBileInitializer : SkillSecondaryInitializerBase {
         // Random size 0.5x to 2x, a random starting angle, and a per-frame spin of up to plus or
         // minus angularVelocityRange degrees.
         transform.localScale *= Random.Range(0.5f, 2f);
-        meshRendererTransform.rotation *= Quaternion.Euler(0f, 0f, (float)Random.Range(0, 360));
+        meshRendererTransform.rotation *= Quaternion.Euler(0f, 0f, Random.Range(0, 360));
         angularVelocity = Random.Range(-angularVelocityRange, angularVelocityRange);
 
         // change color on debris and strip of trail renderer

@@ -19,7 +19,7 @@ public class FanTheFlamesInitializer : SkillSecondaryInitializerBase {
         int xSign = (damageController.userController.charDirection == UserController.Direction.RIGHT) ? 0 : 1; // 0 or 1 for rotation (0 for right)
         transform.rotation = Quaternion.Euler(0, xSign * 180, 0);
 
-        Vector3 xSignVector = new Vector3((float)xSign, 0, 0);
+        Vector3 xSignVector = new Vector3(xSign, 0, 0);
         Vector3 particlePivotOffset = new Vector3((damageController.userController.charDirection == UserController.Direction.RIGHT) ? -0.4f : 0.4f, 0.5f);
 
         flameWave.flip = xSignVector;

@@ -132,8 +132,8 @@ public class GridSystem : MonoBehaviour
 		int yCount = Mathf.RoundToInt(position.y / groundHeight);
 
 		Vector3 result = new Vector3(
-			(float)xCount * cellSize,
-			(float)yCount * groundHeight,
+			xCount * cellSize,
+			yCount * groundHeight,
 			1);
 
 		result += transform.position;

@@ -7,19 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
-    }
-
     public class Object
     {
         static int nextInstanceId = 1;
@@ -44,8 +31,6 @@ namespace UnityEngine
                 objectName = value ?? "";
             }
         }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID()
         {

@@ -24,22 +24,6 @@ namespace UnityEngine
         public Bounds bounds;
     }
 
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
-    }
-
-    public class Mesh : Object
-    {
-    }
-
-    public class Shader : Object
-    {
-    }
-
     public class Material : Object
     {
         public Color color = Color.white;
@@ -95,7 +79,6 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips = new AnimationClip[0];
         public string defaultState;
     }
 }

@@ -162,12 +162,6 @@ namespace UnityEngine
             set { localRotation = parentTransform == null ? value : Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
@@ -189,11 +183,6 @@ namespace UnityEngine
         {
             get { return rotation * new Vector3(0f, 1f, 0f); }
             set { rotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(-value.x, value.y) * Mathf.Rad2Deg); }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * new Vector3(0f, 0f, 1f); }
         }
 
         public void Rotate(Vector3 eulers)
@@ -223,12 +212,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
-
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
@@ -260,22 +243,6 @@ namespace UnityEngine
                 sizeDelta = sizeDelta - change;
                 anchoredPosition = anchoredPosition + new Vector2(change.x * (1f - pivot.x), change.y * (1f - pivot.y));
             }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + new Vector2(sizeDelta.x * (1f - pivot.x), sizeDelta.y * (1f - pivot.y)); }
-            set
-            {
-                Vector2 change = value - offsetMax;
-                sizeDelta = sizeDelta + change;
-                anchoredPosition = anchoredPosition + new Vector2(change.x * pivot.x, change.y * pivot.y);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
         }
 
         public void GetWorldCorners(Vector3[] corners)

@@ -41,10 +41,6 @@ namespace UnityEngine
 
     public sealed class TextAreaAttribute : PropertyAttribute
     {
-        public TextAreaAttribute()
-        {
-        }
-
         public TextAreaAttribute(int minLines, int maxLines)
         {
         }
@@ -52,10 +48,6 @@ namespace UnityEngine
 
     public sealed class SpaceAttribute : PropertyAttribute
     {
-        public SpaceAttribute()
-        {
-        }
-
         public SpaceAttribute(float height)
         {
         }
@@ -65,10 +57,6 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public RequireComponent(Type type)
-        {
-        }
-
-        public RequireComponent(Type type, Type type2)
         {
         }
     }
@@ -83,7 +71,6 @@ namespace UnityEngine
     {
         public string fileName;
         public string menuName;
-        public int order;
     }
 
     [AttributeUsage(AttributeTargets.Method)]

@@ -23,11 +23,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return handle >= 0 ? Engine.buildScenes[handle] : "DontDestroyOnLoad"; }
         }
-
-        public string path
-        {
-            get { return "Assets/Scenes/" + name + ".unity"; }
-        }
     }
 
     public static class SceneManager

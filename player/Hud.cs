@@ -101,8 +101,7 @@ public static class Hud
         GameObject go = UnityEngine.Object.Instantiate(prefab);
         go.name = name;
         go.transform.position = position;
-        UserController user = go.GetComponent<UserController>();
-        return user;
+        return go.GetComponent<UserController>();
     }
 
     // GameManager, made before the HUD and the player so that it starts first; the scene sets the player once made.
